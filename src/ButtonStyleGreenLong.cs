@@ -1,0 +1,87 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the same BigButtonsUtilConstants sizes as the big variant, so big and long green buttons
+/// look identical unless those values differ.
+/// </summary>
+[ExecuteInEditMode]
+public class ButtonStyleGreenLong : MonoBehaviour
+{
+	private const string buttonSpriteName = "btn_green";
+
+	private Color labelEffectColor = new Color32 ( 12, 92, 24, 255 );
+
+	// Use this for initialization
+	void Start ()
+	{
+		InitStyle ();
+	}
+
+	// Update is called once per frame
+	void Update ()
+	{
+
+	}
+
+	public void InitStyle ()
+	{
+		InitButtonStyle (); 
+		InitLabelStyle ();
+	}
+
+	/// <summary>
+	/// Looks up the child "Label"; nothing happens if it or its UILabel is missing. Its depth must
+	/// stay above the background depth for the text to show.
+	/// </summary>
+	public void InitLabelStyle ()
+	{
+		Transform labelTransform = transform.FindChild ( "Label" );
+		if ( labelTransform != null )
+		{
+			UILabel label = labelTransform.GetComponent <UILabel> ();
+			if ( label != null )
+			{
+				label.width = BigButtonsUtilConstants.labelWidth;
+				label.height = BigButtonsUtilConstants.labelHeight;
+				label.depth = BigButtonsUtilConstants.labelDepth;
+				label.effectStyle = UILabel.Effect.Shadow;
+				label.effectDistance = new Vector2 ( 1.0f, 3.0f );
+				label.fontSize = BigButtonsUtilConstants.labelFontSize;
+				label.effectColor = labelEffectColor;
+				// Raised 6 units to offset the 3-unit downward shadow, as on the other button
+				// styles.
+				label.transform.localPosition = new Vector3 ( 0.0f , 6.0f, 0.0f );
+		    }
+		}
+	}
+
+	public void InitButtonStyle ()
+	{
+		if ( GetComponent <UIButton> () != null )
+		{
+			UIButton button = GetComponent <UIButton> ();
+			// White in every state keeps the sprite's own colours, so hover and press cause no
+			// tint.
+			button.defaultColor = Color.white;
+			button.hover = Color.white;
+			button.pressed = Color.white;
+			button.disabledColor = Color.white;
+		}
+
+		// The child must be named "Background"; its sprite is re-centred and given the shared size
+		// and depth.
+		Transform backGroundTransform = transform.FindChild ( "Background" );
+		if ( backGroundTransform != null )
+		{
+			UISprite sprite = backGroundTransform.GetComponent <UISprite> ();
+			if ( sprite != null )
+			{
+				sprite.transform.localPosition = new Vector3 ( 0.0f, 0.0f, 0.0f );
+				sprite.width = BigButtonsUtilConstants.buttonWidth;
+				sprite.height = BigButtonsUtilConstants.buttonHeight;
+				sprite.spriteName = buttonSpriteName;
+				sprite.depth = BigButtonsUtilConstants.buttonDepth;
+			}
+		}
+	}
+}

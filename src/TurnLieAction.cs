@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// A turn that uses the shared turning logic, played from lying.
+/// </summary>
+public class TurnLieAction : TurnAction
+{
+	public TurnLieAction(DogAI dog, GameScene scene, string name, int layer, IDictionary dogJson,IDictionary dogCurJson) : base(dog,scene,name,layer,dogJson,dogCurJson){
+
+	}
+
+}

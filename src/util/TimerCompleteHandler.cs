@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace util
+{
+	/// <summary>
+	/// It has no parameters, so a handler that needs the timer must capture it in a closure.
+	/// </summary>
+	public delegate void TimerCompleteHandler ();
+}
