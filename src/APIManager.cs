@@ -7,7 +7,7 @@ using System.Net;
 using System.IO;
 using MiniJSON;
 using System.Text;
-using com.velvevia.ad;
+using IxnoLin.Base.ExtensionMethods;
 
 /// <summary>
 /// Singleton client that queues HTTP requests onto one background thread and downloads files
