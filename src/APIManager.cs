@@ -8,6 +8,7 @@ using System.IO;
 using MiniJSON;
 using System.Text;
 using IxnoLin.Base.ExtensionMethods;
+using Encoding = System.Text.Encoding;
 
 /// <summary>
 /// Singleton client that queues HTTP requests onto one background thread and downloads files
@@ -19,7 +20,7 @@ public class APIManager {
     /// it.
     /// </summary>
     private class RequestRunnable {
-        private ConcurrentQueue<RequestObject> requestQueue = new ConcurrentQueue<RequestObject>();
+        private util.ConcurrentQueue<RequestObject> requestQueue = new util.ConcurrentQueue<RequestObject>();
         private bool threadStarted = true;
         public RequestRunnable() {
         }

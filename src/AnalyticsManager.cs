@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Firebase.Analytics;
-using SimpleUI;
 using UnityEngine;
 using util;
 using data;
@@ -834,7 +833,7 @@ public class AnalyticsManager
         Array.Copy(rewardParams, mergedWithChestParams, rewardParams.Length);
         Array.Copy(chestParams, 0, mergedWithChestParams, rewardParams.Length, chestParams.Length);
 
-        int priceAmount = chestData.price;
+        int priceAmount = (int)chestData.price;
 
         // The chest id is appended to the name, and the price goes into the value field.
         string eventName = EVENT_PACK_BUY + "_" + chestData.id;

@@ -14,7 +14,8 @@ public abstract class AnimAction : GlobalAction, IAction, IAnimAction
 	{
 		Timer,
 		Loop,
-		Custom
+		Custom,
+		Clip
 	}
 
 

@@ -1,12 +1,10 @@
 using data;
-using DataStructs;
 using manager;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 using util;
-using BSVBilling;
 
 /// <summary>
 /// Shop purchase dialog for one bird: shows its price in tokens, sell values and a

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Collections.Generic;
-using AssemblyCSharp;
 
 using manager;
 using loader;

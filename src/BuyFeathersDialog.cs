@@ -2,9 +2,7 @@ using data;
 using UnityEngine;
 using util;
 using DG.Tweening;
-using states;
 using manager;
-using click;
 using Firebase.Analytics;
 
 public class BuyFeathersDialog : Dialog

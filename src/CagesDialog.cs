@@ -4,7 +4,6 @@ using data;
 using UnityEngine;
 using util;
 using DG.Tweening;
-using states;
 using manager;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
-using click;
 using data;
 using DG.Tweening;
-using states;
 using util;
 using manager;
 

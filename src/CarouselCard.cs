@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using data;
 using DG.Tweening;
 using manager;
-using translate;
 using UnityEngine;
 using util;
 using UnityEngine.UI;
 using TMPro;
 using constants;
-using localization;
 
 public class CarouselCard : MonoBehaviour
 {

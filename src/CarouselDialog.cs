@@ -1,7 +1,6 @@
 using UnityEngine;
 using data;
 using manager;
-using network;
 
 /// <summary>
 /// Spin-to-win reward dialog; while it is open, the carousel scene and camera replace the main

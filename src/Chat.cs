@@ -2,9 +2,7 @@ using UnityEngine;
 using data;
 using System.Collections.Generic;
 using System;
-using network;
 using manager;
-using Common.Constants;
 
 /// <summary>
 /// Club chat panel that slides in from the side by the width of its background, fills in messages

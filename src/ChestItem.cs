@@ -1,5 +1,4 @@
 using item;
-using ui;
 using util;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 
 using loader;
-using graphic;
 using manager;
 using util;
 using data;

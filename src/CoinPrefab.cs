@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using utill;
 
 /// <summary>
 /// Floating reward counter: pops up at a source object, drifts up, scales in and fades out, then

@@ -226,7 +226,7 @@ public class DogAI : Egg {
         // Base clips for the breed are applied first, and the dog's own clips then override any
         // with the same name.
         for (int i = 0; i < DataManager.GetInstanse().anim[dogData.animationBase].Length; i++) {
-            animator[DataManager.GetInstanse().anim[dogData.animationBase][i].name] = DataManager.GetInstanse().anim[dogData.animationBase][i];
+            animator[DataManager.GetInstanse().anim[dogData.animationBase][i].name] = (AnimationClip)DataManager.GetInstanse().anim[dogData.animationBase][i];
         }
 
         for (int i = 0; i < ownAnimations.Length; i++) {
@@ -1041,7 +1041,7 @@ public class DogAI : Egg {
             Append(ActionParametersKeys.failAction, cannotMove).
             Append(ActionParametersKeys.targetReachedAction, targetReach);
 
-        MoveAction walkAction = GetActionByType<MoveAction>(-1);
+        MoveAction walkAction = (MoveAction)GetActionByType<MoveAction>(-1);
         PlayAction(walkAction, paramers);
     }
 
@@ -1051,7 +1051,7 @@ public class DogAI : Egg {
             Append(ActionParametersKeys.failAction, cannotMove).
             Append(ActionParametersKeys.targetReachedAction, targetReach);
 
-        MoveAction walkAction = GetActionByType<MoveAction>(-1);
+        MoveAction walkAction = (MoveAction)GetActionByType<MoveAction>(-1);
         PlayActionInPoseWithRotation(walkAction, startPosition, startRotation, paramers);
     }
 

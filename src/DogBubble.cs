@@ -1,10 +1,7 @@
 using System;
 using data;
-using data.achievements;
-using data.quests;
 using manager;
 using UnityEngine;
-using utill;
 
 /// <summary>
 /// Speech bubble that follows a dog, recalculated every frame.

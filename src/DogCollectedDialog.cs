@@ -1,5 +1,4 @@
 using System;
-using data.clans;
 using manager;
 using UnityEngine; 
 

@@ -1,6 +1,5 @@
 using data;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using System.Collections.Generic;
 using util;
 using manager;

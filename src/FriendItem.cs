@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using data;
-using com.fenriren.hotelbird;
 using System;
 using manager;
 using util;
@@ -434,7 +433,7 @@ public class FriendItem : MonoBehaviour {
 		IDictionary neighbor = ((IDictionary)jsonData["neighbor"]);
 		friendData = new FriendData(neighbor);
 		gameScene.friendsDialogScript.friendsTabScript.AddFriend(friendData);
-		GoalManager.getInstance().HandleGoal((int)GoalManager.GoalsIds.addFriend);
+		GoalManager.getInstance().HandleGoal(GoalData.TYPE_HAVE_X_FRIEND, 0, 0);
 		InitVisitBtn();
 		DialogManager.GetInstance().HideLoadingScreen();
 		gameScene.friendsDialogScript.communityTabScript.EnableTouches();

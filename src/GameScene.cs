@@ -9,11 +9,9 @@ using GooglePlayGames;
 using loader;
 using logger;
 using manager;
-using ScriptableDataNs;
 using UnityEngine;
 using util;
 using global::data;
-using GooglePlayGames.BasicApi;
 using global::item;
 using Object = UnityEngine.Object;
 

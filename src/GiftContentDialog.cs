@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using data;
 using util;
 using loader;
-using helper;
 using manager;
 
 public class GiftContentDialog : Dialog {

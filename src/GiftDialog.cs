@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using data;
 using util;
-using helper;
 using manager;
 
 /// <summary>

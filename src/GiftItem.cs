@@ -4,11 +4,8 @@ using manager;
 using data;
 using System;
 using System.Collections.Generic;
-using mobileconnect.util;
-using com.fenriren.hotelbird;
 using util;
 using loader;
-using Stores;
 
 /// <summary>
 /// One entry in the received-gifts list, switching between expired, claimable and countdown views

@@ -7,10 +7,7 @@ using manager;
 using System.Xml.Serialization;
 using logger;
 using util;
-using json;
-using logger.info;
 using UnityEngine.SceneManagement;
-using dorlara.extension;
 using GooglePlayGames;
 
 public class GlobalScene : MonoBehaviour
@@ -100,7 +97,7 @@ public class GlobalScene : MonoBehaviour
     public static void RestartGame()
     {
         ClearGameData();
-        SceneManager.LoadScene("Loading");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
     }
 
     /// <summary>

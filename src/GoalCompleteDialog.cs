@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using data;
 using util;
-using helper;
 using manager;
 using System.IO;
 using loader;

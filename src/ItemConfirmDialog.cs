@@ -157,7 +157,7 @@ public class ItemConfirmDialog : SemiDialog
 
     void Show()
     {
-        Show(isSmoothAnimation: true);
+        Show(isStationary: true);
 
         if (GameScene.instance.itemPropertiesDialogScript.IsOpen)
         {

@@ -43,7 +43,7 @@ public class ItemPropertiesDialog : SemiDialog
         // Avoids replaying the open animation when the same item is tapped again.
         if (!IsOpen || itemController != item)
         {
-            Show(isSmoothAnimation: false);
+            Show(isStationary: false);
         }
         leftLabel.text = StringsConstants.LEFT;
         rightLabel.text = StringsConstants.RIGHT;

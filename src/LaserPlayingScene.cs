@@ -1,12 +1,8 @@
 using UnityEngine;
 using DG.Tweening;
 using manager;
-using json;
 using util;
 using logger;
-using logger.info;
-using assets.scripts.Core;
-using assets.scripts.Core.dto;
 
     public class LaserPlayingScene : MonoBehaviour
     {

@@ -252,11 +252,11 @@ public class LoadingScene : GlobalScene {
     public void CheckForceUpdate()
     {
         DialogManager.GetInstance().ShowOkDialog(
-            parent: null,
-            message: DataManager.GetInstanse().userData.configData.updateDialogText,
-            okBtn: StringsConstants.update,
-            okHandler: () => OpenUpdateUrl(),
-            completeHandler: null
+            title: null,
+            description: DataManager.GetInstanse().userData.configData.updateDialogText,
+            okLblText: StringsConstants.update,
+            okBtnClick: () => OpenUpdateUrl(),
+            onHide: null
         );
     }
 
@@ -371,7 +371,7 @@ public class LoadingScene : GlobalScene {
             // Once set, this stays true, so LoadScene is called every frame until the scene
             // actually changes.
             if (isInitilized) {
-                SceneManager.LoadScene("GameScene");
+                UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
             }
 
             // Back/Escape opens the quit dialog only when no alert dialog is already open, so

@@ -1,7 +1,6 @@
 using UnityEngine;
 using data;
 using util;
-using console.view;
 
 
 public class MiniGamesManager {

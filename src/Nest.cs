@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using data;
 using manager;
-using scene.shop.util;
 using UnityEngine;
 using util;
 

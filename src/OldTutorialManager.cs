@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using data;
 using manager;
-using console.view;
 
 public class OldTutorialManager : MonoBehaviour
 {

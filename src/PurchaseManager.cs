@@ -14,8 +14,8 @@ public class PurchaseManager
 {
     static PurchaseManager instance;
     GameScene gameScene;
-    string purchaseIndex = string.Empty;
-    string purchaseType = "coin";
+    public string purchaseIndex = string.Empty;
+    public string purchaseType = "coin";
     
     public bool purchaseInitialised {get;set;}
     
@@ -139,7 +139,7 @@ public class PurchaseManager
     /// Callbacks may arrive off the Unity main thread, so UI and game actions are posted through
     /// gameScene.
     /// </summary>
-    void GoogleCheckoutCallbackHandle(System.Object jsonObject){
+    public void GoogleCheckoutCallbackHandle(System.Object jsonObject){
         gameScene.RunOnMainThread(() => { GoogleCheckoutCallbackHandleOnMainThread(jsonObject);});
     }
     

@@ -81,7 +81,7 @@ public class QuestStorySelectedItem : MonoBehaviour
                 {
                     ClearStoryQuestItem();
                 }
-                else if (GameScene.instance.questStoryDialog.CurrentMode == QuestStoryDialog.QuestMode.breed_quest)
+                else if (GameScene.instance.questStoryDialog.CurrentMode == QuestStoryDialog.QuestMode.breed)
                 {
                     // Breed mode does not reset this view here; the breed manager is expected to
                     // refresh it.

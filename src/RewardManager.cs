@@ -140,7 +140,7 @@ public class RewardManager
 		// When the current cage already holds as many birds as its upgrade level allows, the flag
 		// stays 1, otherwise 0. The value is passed to the server to choose where the bird is
 		// placed.
-		if (manager.DataManager.GetInstanse().GetUserCurCage().getBirdCount() >= manager.DataManager.GetInstanse().GetCageUpgradeData(manager.DataManager.GetInstanse().GetUserCurCage().level, manager.DataManager.GetInstanse().GetUserCurCage().cageId).petCount)
+		if (DataManager.GetInstanse().GetUserCurCage().getBirdCount() >= DataManager.GetInstanse().GetCageUpgradeData(DataManager.GetInstanse().GetUserCurCage().level, DataManager.GetInstanse().GetUserCurCage().cageId).petCount)
 		{
 			iscurrentCage = 1;
 		}
@@ -181,7 +181,7 @@ public class RewardManager
 		if (idList.Count > 0)
 			rndBehaviorId = idList[UnityEngine.Random.Range(0, idList.Count)];
 		
-		manager.HttpClientManager.getInstance().BuyBirdAsync(manager.DataManager.GetInstanse().userData.id, birdId, name, sexType, data.BirdData.teenage, rndBehaviorId, util.Global.sizeString, util.Global.animQualityString, iscurrentCage, 1, manager.DataManager.GetInstanse().userData.cages[0].userCageId, buyRequest);
+		manager.HttpClientManager.getInstance().BuyBirdAsync(DataManager.GetInstanse().userData.id, birdId, name, sexType, data.BirdData.teenage, rndBehaviorId, util.Global.sizeString, util.Global.animQualityString, iscurrentCage, 1, DataManager.GetInstanse().userData.cages[0].userCageId, buyRequest);
 	}
 
 	public void BirdDownloadSuccess(data.BirdData birdData)

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using manager;
 using data;
-using enums;
 using loader;
 using util;
 

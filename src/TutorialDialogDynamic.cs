@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using manager;
 using data;
-using enums;
 using System.Collections.Generic;
 using util;
 using loader;

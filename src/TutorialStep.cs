@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using util;
 using manager;
-using model;
 using System;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using util;
 using System.Collections.Generic;
 using manager;
-using model;
 using item;
 using System.Linq;
 

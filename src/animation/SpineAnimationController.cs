@@ -1,7 +1,6 @@
 using System.IO;
 using loader;
 using Spine;
-using spine.unity;
 using UnityEngine;
 
 namespace animation

@@ -4,7 +4,6 @@ using MiniJSON;
 using System.Collections.Generic;
 using loader;
 using data;
-using std;
 using System;
 using util;
 using animation;

@@ -5,9 +5,7 @@ using util;
 using manager;
 using System.Collections;
 using MiniJSON;
-using phrase;
 using DG.Tweening;
-using dialog;
 
 namespace data
 {

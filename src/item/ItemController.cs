@@ -3,11 +3,9 @@ using System.Collections;
 using manager;
 using util;
 using data;
-using model;
 using TMPro;
 using DG.Tweening;
 using System.Collections.Generic;
-using DG.Tweening.Core;
 
 namespace item {
 	public class ItemController : MonoBehaviour

@@ -129,7 +129,7 @@ namespace item
             {
                 tempGameObject = new GameObject();
                 newItem = tempGameObject.AddComponent<BirdHouseItemEyes>();
-                newItem.InitEyes(tempTexture[i], gameScene);
+                newItem.InitEyes(tempTexture[i], abw);
                 newItem.transform.parent = gameObject.transform;
                 newItem.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                 birdHouseEyes.Add(tempGameObject);

@@ -5,8 +5,6 @@ using data;
 using util;
 using System;
 using logger;
-using AIs;
-using data.rpc;
 using Object = UnityEngine.Object;
 
 namespace manager

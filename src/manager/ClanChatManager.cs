@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using data;
 using util;
-using casino;
 using UnityEngine;
 
 namespace manager

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using casino;
-using com.ralrerix.ninedeck;
 using data;
 using UnityEngine;
 using util;

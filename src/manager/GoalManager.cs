@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using data;
-using dialog;
 using logger;
 using util;
 
@@ -443,7 +442,7 @@ namespace manager
             allGoals = new List<GoalData>();
             IList<object> goalsArray = (List<object>) goalDataJson;
 
-            var userLevel = manager.DataManager.GetInstanse().userData.level;
+            var userLevel = DataManager.GetInstanse().userData.level;
             IList<GoalData> tempGoals = DbAdapter.GetInstance().GetAllGoals();
 
             for (var i = 0; i < goalsArray.Count; i++)
@@ -677,7 +676,7 @@ namespace manager
                 return;
             }
 
-            var userLevel = manager.DataManager.GetInstanse().userData.level;
+            var userLevel = DataManager.GetInstanse().userData.level;
 
             if (userLevel == cur.Value)
             {

@@ -8,13 +8,10 @@ using System.Threading;
 using System.Security.Cryptography;
 using logger;
 using util;
-using UI;
 using UnityEngine;
 using MiniJSON;
 using data;
-using GameSchema;
 using manager;
-using Balaso;
 using Logger = logger.Logger;
 
 namespace manager

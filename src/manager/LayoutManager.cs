@@ -1,4 +1,3 @@
-using console.view;
 using data;
 using UnityEngine;
 using util;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using data;
-using console.view;
 using util;
 using System.IO;
 using System;

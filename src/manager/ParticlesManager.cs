@@ -216,7 +216,7 @@ namespace manager
             return particle;
         }
 
-        public void RemoveParticles(string name, bool forceStop)
+        public void RemoveParticles(string name, bool forceStop = false)
         {
             if (curParticles.ContainsKey(name))
             {
@@ -232,7 +232,7 @@ namespace manager
             }
         }
 
-        public void RemoveParticles(BaseParticleSystem particle, bool forceStop)
+        public void RemoveParticles(BaseParticleSystem particle, bool forceStop = false)
         {
             if (particle == null)
                 return;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 
-using firebase;
-using cloud;
 
 namespace manager
 {

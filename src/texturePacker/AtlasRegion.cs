@@ -10,6 +10,7 @@ namespace texturePacker
 		public Vector2 packedWH;
 		public Vector2 originalWH;
 		public bool rotate;
+		public Sprite sprite;
 
 		public AtlasRegion(Texture2D texture, int x, int y, int width, int height) : base(texture, x, y, width, height)
 		{

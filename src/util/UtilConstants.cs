@@ -30,6 +30,10 @@ namespace util
 	    /// </summary>
 	    public static readonly float COLLECT_BUTTON_SHOW_PERCENTAGE = 0.05f;
 	    public static readonly int RENAME_CHARACTERS_MAX_COUNT = 20;
+		/// <summary>
+		/// The view mode in which cross-promotion rewards are given: the player's own room.
+		/// </summary>
+		public static readonly Global.ViewMode SCENE_MODE_NORMAL = Global.ViewMode.viewModeUser;
 	    public static readonly string FB_APP_ID = "YOUR_FACEBOOK_APP_ID";
 
 		/// <summary>

@@ -1,0 +1,32 @@
+// Stand-in for NGUI's EventDelegate: a callback kept in a widget's listener list (onClick, onChange, onFinished).
+using System.Collections.Generic;
+
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	Callback callback;
+
+	public EventDelegate(Callback call) { callback = call; }
+
+	public void Execute() { if (callback != null) callback(); }
+
+	// adds the callback unless an equal one (same method on the same target) is already listed
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return null;
+		foreach (EventDelegate d in list)
+			if (d != null && d.callback != null && d.callback.Equals(callback)) return d;
+		EventDelegate added = new EventDelegate(callback);
+		list.Add(added);
+		return added;
+	}
+
+	// runs each listed callback in order; a callback may change the list while it runs
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		for (int i = 0; i < list.Count; i++)
+			if (list[i] != null) list[i].Execute();
+	}
+}
