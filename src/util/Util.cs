@@ -250,7 +250,8 @@ namespace util
 						return TryDouble (value, out number) ? number != 0 : defaultValue;
 				}
 
-				// Numbers and booleans are returned as text; lists and objects give the default.
+				// Numbers and booleans are returned as text, lists and objects as their JSON (GoalData tests
+				// "params" for presence this way).
 				public static string OptString (IDictionary json, string key, string defaultValue = "")
 				{
 						object value = Opt (json, key);
@@ -262,6 +263,9 @@ namespace util
 						}
 						if (value is long) {
 								return ((long)value).ToString (CultureInfo.InvariantCulture);
+						}
+						if (value is IDictionary || value is IList) {
+								return MiniJSON.Json.Serialize (value);
 						}
 						double number;
 						return TryDouble (value, out number) ? number.ToString (CultureInfo.InvariantCulture) : defaultValue;

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine's AssetBundle: the served "bundle" lists asset names (a JSON array of strings, or one per line); each loads as a blank placeholder typed by its extension.
+// A name "model/part/sub:MeshRenderer,BoxCollider" gives the model asset a child part (with those components), as a model's art would hold.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +30,8 @@ namespace UnityEngine
 
 		public AssetBundleRequest LoadAllAssetsAsync()
 		{
-			var r = new AssetBundleRequest { allAssets = assetNames.Select(Load).Where(o => o != null).ToArray() };
+			var r = new AssetBundleRequest { allAssets = assetNames.Where(n => !n.Contains('/')).Select(Load).Where(o => o != null).ToArray() };
+			foreach (string part in assetNames.Where(n => n.Contains('/'))) AddPart(r.allAssets, part);
 			r.Finish();
 			return r;
 		}
@@ -40,6 +42,24 @@ namespace UnityEngine
 			Object o = Resources.MakeBlank(type ?? typeof(GameObject), Path.GetFileNameWithoutExtension(assetName));
 			loaded.Add(o);
 			return o;
+		}
+
+		static void AddPart(Object[] assets, string spec)
+		{
+			string[] typed = spec.Split(':');
+			string[] path = typed[0].Split('/');
+			var model = assets.OfType<GameObject>().FirstOrDefault(g => g.name == path[0]);
+			if (model == null) return;
+			Transform t = model.transform;
+			foreach (string name in path.Skip(1))
+			{
+				Transform next = t.Find(name);
+				if (next == null) { next = GameObject.Asset(name).transform; next.SetParent(t, false); }
+				t = next;
+			}
+			if (typed.Length > 1)
+				foreach (string type in typed[1].Split(','))
+					t.gameObject.AddComponent(typeof(Object).Assembly.GetType("UnityEngine." + type.Trim()));
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

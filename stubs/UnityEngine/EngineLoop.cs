@@ -11,7 +11,10 @@ namespace UnityEngine
 	{
 		public static float DeltaTime = 1f / 30f;
 		public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>();
+		// what a scene's file would hold beyond its root script: run on the root when the scene is built
+		public static readonly Dictionary<string, Action<GameObject>> SceneContent = new Dictionary<string, Action<GameObject>>();
 		public static event Action OnFrame;
+		public static Component AddFilled(GameObject g, Type type) { return SceneBuilder.AddFilled(g, type); }
 		public static bool QuitRequested { get; internal set; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();

@@ -8,15 +8,29 @@ namespace UnityEngine
 {
 	internal static class SceneBuilder
 	{
+		static Component rootScript; // fields of the scene script's type are linked to the one scene script
+
 		internal static void Build(Type rootType)
 		{
 			var root = new GameObject("Main Camera") { tag = "MainCamera" };
 			root.SetActive(false);
 			root.AddComponent<Camera>();
 			var made = new List<GameObject>();
-			Fill(root.AddComponent(rootType), new HashSet<Type> { rootType }, made);
+			rootScript = root.AddComponent(rootType);
+			Fill(rootScript, new HashSet<Type> { rootType }, made);
+			if (EngineLoop.SceneContent.TryGetValue(EngineLoop.activeScene, out Action<GameObject> content)) content(root);
 			for (int i = made.Count - 1; i >= 0; i--) made[i].SetActive(true);
 			root.SetActive(true);
+		}
+
+		// adds a component with its serialized fields filled as a scene's would be
+		internal static Component AddFilled(GameObject g, Type type)
+		{
+			var made = new List<GameObject>();
+			Component c = g.AddComponent(type);
+			Fill(c, new HashSet<Type> { type }, made);
+			for (int i = made.Count - 1; i >= 0; i--) made[i].SetActive(true);
+			return c;
 		}
 
 		// gives each null serialized field of c's game-side classes a blank of its type, recursing into the components so made
@@ -30,6 +44,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (rootScript && ft.IsInstanceOfType(rootScript) && ft.Assembly != typeof(Object).Assembly) f.SetValue(c, rootScript);
 					else if (typeof(Object).IsAssignableFrom(ft) && !path.Contains(ft) && !ft.IsAbstract)
 						f.SetValue(c, Blank(ft, f.Name, path, made));
 				}
