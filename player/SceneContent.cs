@@ -64,7 +64,6 @@ public static class SceneContent
 		{ LayoutManager.RATE_DIALOG, typeof(RateDialog) },
 		{ LayoutManager.RENAME_CONTAINER, typeof(RenameBird) },
 		{ LayoutManager.REWARD_DIALOG, typeof(RewardDialog) },
-		{ LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog) },
 		{ LayoutManager.ROULETTE_EGG_DIALOG, typeof(RouletteEggDialog) },
 		{ LayoutManager.SCREEN_SHOT, typeof(ScreenShotDialog) },
 		{ LayoutManager.SELECT_AVATAR_DIALOG, typeof(AvatarSelectDialog) },
@@ -85,16 +84,52 @@ public static class SceneContent
 			Layout(UiRoot(), LayoutManager.ALERT_DIALOG, typeof(AlertDialog));
 			root.GetComponent<LoadingScene>().progressBarSlider.gameObject.AddComponent<ProgressBar>();
 		};
+		// the project's script execution order: the dialog queue is ready before the scene script starts
+		EngineLoop.ExecutionOrder[typeof(DialogQueueManager)] = -100;
 		EngineLoop.SceneContent["GameScene"] = root =>
 		{
 			GameObject ui = UiRoot();
-			foreach (KeyValuePair<string, Type> layout in Layouts) Layout(ui, layout.Key, layout.Value);
+			var dialogs = new Dictionary<string, Component>();
+			foreach (KeyValuePair<string, Type> layout in Layouts) dialogs[layout.Key] = Layout(ui, layout.Key, layout.Value);
 			foreach (string name in new[] { "Cage View Button", "BottomLeftAnchor", "BottomRightAnchor", "Left Wall Button", "Right Wall Button", "Anchor", "Dialog Container" })
 				new GameObject(name).transform.SetParent(ui.transform, false);
-			foreach (Type script in new[] { typeof(AudioSource), typeof(AmplifyColorEffect), typeof(IgnoreCamera), typeof(LookAtCam), typeof(AppPaused), typeof(InputController) })
+			foreach (Type script in new[] { typeof(AudioSource), typeof(AmplifyColorEffect), typeof(IgnoreCamera), typeof(LookAtCam), typeof(AppPaused), typeof(InputController),
+				typeof(DialogQueueManager), typeof(CurrencyCollectorFactory), typeof(FoodDelivery), typeof(GiftGameObject) })
 				EngineLoop.AddFilled(root, script);
 			root.GetComponent<InputController>().uiCamera = ui.GetComponent<Camera>();
+			var scene = root.GetComponent<GameScene>();
+			// set at run time (when a dog is opened; by Start from the main camera), not in the scene
+			foreach (Component blank in new Component[] { scene.OpenedBirdController, scene.lookAtCam, scene.ignoreCamera,
+				((BirdDialog)dialogs[LayoutManager.BIRD_DIALOG]).birdController, ((DogInfoNewDialog)dialogs[LayoutManager.DOG_INFO_NEW_DIALOG]).birdController,
+				((FriendsBirdDialog)dialogs[LayoutManager.FRIENDS_BIRD_DIALOG]).birdController })
+				UnityEngine.Object.DestroyImmediate(blank.gameObject);
+			// inactive until shown: the carousel (by its dialog) and the tutorial bubble (by the tutorial)
+			UnityEngine.Object.DestroyImmediate(scene.carousel.gameObject);
+			var carousel = new GameObject("carousel");
+			carousel.SetActive(false);
+			scene.carousel = (CreateCarousel)EngineLoop.AddFilled(carousel, typeof(CreateCarousel));
+			UnityEngine.Object.DestroyImmediate(scene.tutorialBubble);
+			var bubble = (TutorialBubble)Layout(ui, LayoutManager.TUTORIAL_BUBBLE, typeof(TutorialBubble));
+			scene.tutorialBubble = bubble.transform.parent.gameObject;
+			scene.tutorialBubble.SetActive(false);
+			bubble.character.AddComponent<UISprite>();
+			bubble.bubble.AddComponent<UISprite>();
+			// the components the scene script asks of its objects
+			scene.goalButton.AddComponent<UIButton>();
+			scene.mainViewPanel.AddComponent<UIPanel>();
+			dialogs[LayoutManager.MENU_DIALOG].gameObject.AddComponent<BoxCollider>();
+			// the room menu is always on screen
+			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
+			roomMenu.roomShadowOverlap.gameObject.AddComponent<UIButton>();
+			roomMenu.roomBigContainer.AddComponent<TweenPosition>();
+			roomMenu.gameObject.SetActive(true);
 		};
+		// the prefabs the game loads from Resources, with the scripts it asks of them
+		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
+		EngineLoop.PrefabContent["Prefabs/dogSound"] = sound => sound.AddComponent<AudioSource>();
+		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
+			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
+			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
 	}
 
 	// the NGUI root with its camera, under which the dialogs stand
@@ -105,12 +140,14 @@ public static class SceneContent
 		return ui;
 	}
 
-	static void Layout(GameObject ui, string name, Type script)
+	// a dialog's layout under the UI root, its script on the "Small" child
+	static Component Layout(GameObject ui, string name, Type script)
 	{
 		var layout = new GameObject(name);
 		layout.transform.SetParent(ui.transform, false);
 		var small = new GameObject("Small");
 		small.transform.SetParent(layout.transform, false);
-		EngineLoop.AddFilled(small, script);
+		small.SetActive(false); // a dialog stays inactive until shown
+		return EngineLoop.AddFilled(small, script);
 	}
 }

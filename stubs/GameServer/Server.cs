@@ -78,7 +78,8 @@ namespace GameServer
 			{
 				try
 				{
-					var head = ReadHead(stream);
+					var input = new BufferedStream(stream);
+					var head = ReadHead(input);
 					if (head == null) return;
 					string[] line = head[0].Split(' ');
 					var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -90,7 +91,7 @@ namespace GameServer
 					string v;
 					if (headers.TryGetValue("Expect", out v) && v.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
 						Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-					byte[] body = ReadBody(stream, headers);
+					byte[] body = ReadBody(input, headers);
 
 					string target = line.Length > 1 ? line[1] : "/";
 					Uri uri = target.StartsWith("http://", StringComparison.OrdinalIgnoreCase) ? new Uri(target)
@@ -125,7 +126,8 @@ namespace GameServer
 				foreach (var kv in Form.ParseBody(body, ct)) form[kv.Key] = kv.Value;
 				return Encoding.UTF8.GetBytes(handlers.Handle(form));
 			}
-			if (uri.Host.StartsWith("errors.")) return Encoding.UTF8.GetBytes("{\"status\":\"ok\"}");
+			// the crash reports' host takes anything; any host's root answers, so a connection check passes
+			if (uri.Host.StartsWith("errors.") || path == "/") return Encoding.UTF8.GetBytes("{\"status\":\"ok\"}");
 			string file = Path.GetFullPath(Path.Combine(dataDir, uri.Host, path.TrimStart('/')));
 			string ext = Path.GetExtension(file).ToLowerInvariant();
 			type = ext == ".png" || ext == ".jpg" || ext == ".jpeg" ? "image/png" : ext == ".xml" ? "text/xml" : ext == ".json" ? "application/json" : "text/plain";
@@ -139,20 +141,17 @@ namespace GameServer
 		static List<string> ReadHead(Stream s)
 		{
 			var lines = new List<string>();
+			string l;
+			while ((l = ReadLine(s)) != null && l.Length > 0) lines.Add(l);
+			return l == null || lines.Count == 0 ? null : lines;
+		}
+
+		static string ReadLine(Stream s)
+		{
 			var sb = new StringBuilder();
 			int b;
-			while ((b = s.ReadByte()) >= 0)
-			{
-				if (b == '\n')
-				{
-					string l = sb.ToString().TrimEnd('\r');
-					sb.Clear();
-					if (l.Length == 0) return lines.Count > 0 ? lines : null;
-					lines.Add(l);
-				}
-				else sb.Append((char)b);
-			}
-			return null;
+			while ((b = s.ReadByte()) >= 0 && b != '\n') sb.Append((char)b);
+			return b < 0 && sb.Length == 0 ? null : sb.ToString().TrimEnd('\r');
 		}
 
 		static byte[] ReadBody(Stream s, Dictionary<string, string> headers)
@@ -163,8 +162,8 @@ namespace GameServer
 			{
 				while (true)
 				{
-					var size = ReadHead(s);
-					int n = size == null ? 0 : Convert.ToInt32(size[0].Split(';')[0].Trim(), 16);
+					string size = ReadLine(s);
+					int n = string.IsNullOrWhiteSpace(size) ? 0 : Convert.ToInt32(size.Split(';')[0].Trim(), 16);
 					if (n == 0) break;
 					Copy(s, ms, n);
 					s.ReadByte();

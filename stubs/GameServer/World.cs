@@ -24,7 +24,8 @@ namespace GameServer
 	{
 		public int Id, Level = 1, Money, Feather, Food, Bone, ClanId, Review, Chapter = 1;
 		public long Exp;
-		public string Name = "Player", Avatar = "1", Device = "", Google = "", Fb = "", DailyDay = "1";
+		public string Name = "Player", Avatar = "1", Device = "", Google = "", Fb = "", DailyClaimed = "";
+		public int DailyCount;
 		public string Registered = DateTime.UtcNow.ToString("yyyy-MM-dd");
 		public bool FirstTime = true;
 		public List<Cage> Cages = new List<Cage>();
@@ -341,7 +342,7 @@ namespace GameServer
 				["fb_id"] = u.Fb, ["google_plus_id"] = u.Google, ["registration_date"] = u.Registered,
 				["level"] = u.Level, ["experience"] = u.Exp, ["money"] = u.Money, ["feather"] = u.Feather, ["food"] = u.Food, ["bone"] = u.Bone,
 				["first_time"] = u.FirstTime ? 1 : 0, ["open_chest"] = 0, ["has_gift_box"] = 0, ["has_easter_basket"] = 0,
-				["inventory"] = 1, ["app_review_state"] = u.Review, ["last_claimed_reward_day"] = u.DailyDay,
+				["inventory"] = 1, ["app_review_state"] = u.Review, ["last_claimed_reward_day"] = DailyDay(u),
 				["current_chapter_id"] = u.Chapter, ["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
 				["daily_rewards"] = NewUser["daily_rewards"],
 				["user_cages"] = new[] { first }.Concat(u.Cages.Where(c => c != first).OrderBy(c => c.Order)).Select(SummaryCage).ToList(),
@@ -370,6 +371,13 @@ namespace GameServer
 				["friend_requests"] = Each(FriendRequests).Where(r => N(r, "from") == u.Id || N(r, "to") == u.Id).Select(r => RequestRecord(r, u)).ToList(),
 				["clan_levels"] = NewUser["clan_levels"],
 			};
+		}
+
+		// The daily reward due today ("1", "2", ... round the table), or "0" once today's is claimed.
+		public string DailyDay(User u)
+		{
+			int days = ((J)NewUser["daily_rewards"]).Count;
+			return u.DailyClaimed == DateTime.UtcNow.ToString("yyyy-MM-dd") ? "0" : (u.DailyCount % days + 1).ToString();
 		}
 
 		public J RequestRecord(J r, User viewer)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's AssetBundle: the served "bundle" lists asset names (a JSON array of strings, or one per line); each loads as a blank placeholder typed by its extension.
-// A name "model/part/sub:MeshRenderer,BoxCollider" gives the model asset a child part (with those components), as a model's art would hold.
+// A name "model/part/sub:MeshRenderer,BoxCollider" gives the model asset a child part (with those components), as a model's art would hold; "model:BoxCollider" gives them to the model itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,8 +30,8 @@ namespace UnityEngine
 
 		public AssetBundleRequest LoadAllAssetsAsync()
 		{
-			var r = new AssetBundleRequest { allAssets = assetNames.Where(n => !n.Contains('/')).Select(Load).Where(o => o != null).ToArray() };
-			foreach (string part in assetNames.Where(n => n.Contains('/'))) AddPart(r.allAssets, part);
+			var r = new AssetBundleRequest { allAssets = assetNames.Where(n => !n.Contains('/') && !n.Contains(':')).Select(Load).Where(o => o != null).ToArray() };
+			foreach (string part in assetNames.Where(n => n.Contains('/') || n.Contains(':'))) AddPart(r.allAssets, part);
 			r.Finish();
 			return r;
 		}

@@ -13,6 +13,10 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>();
 		// what a scene's file would hold beyond its root script: run on the root when the scene is built
 		public static readonly Dictionary<string, Action<GameObject>> SceneContent = new Dictionary<string, Action<GameObject>>();
+		// what a prefab under Resources holds beyond its art: run on the blank when Resources.Load makes it
+		public static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>();
+		// the project's script execution order (lower first; 0 when not listed) for Start and the updates
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 		public static event Action OnFrame;
 		public static Component AddFilled(GameObject g, Type type) { return SceneBuilder.AddFilled(g, type); }
 		public static bool QuitRequested { get; internal set; }
@@ -35,7 +39,8 @@ namespace UnityEngine
 			inFrame = true;
 			try
 			{
-				MonoBehaviour[] all = objects.ToArray().SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray();
+				MonoBehaviour[] all = objects.ToArray().SelectMany(g => g.components).OfType<MonoBehaviour>()
+					.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int order) ? order : 0).ToArray();
 				foreach (MonoBehaviour b in all)
 					if (!b.started && b && b.isActiveAndEnabled)
 					{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Resources: the art is missing, so every load gives a blank placeholder of the asked type.
+// Stand-in for the Unity engine's Resources: the art is missing, so every load gives a blank placeholder of the asked type (a prefab with the scripts EngineLoop.PrefabContent gives it).
 using System;
 using System.Linq;
 
@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		// untyped loads: the type is guessed from words in the path, else a prefab (GameObject)
+		// untyped loads: under "Prefabs/" a prefab (GameObject), else the type is guessed from words in the path, else a prefab
 		static readonly string[][] guesses =
 		{
 			new[] { "Controller", "RuntimeAnimatorController" },
@@ -17,14 +17,20 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, Guess(path)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path, Type type) { return MakeBlank(type, path.Substring(path.LastIndexOf('/') + 1)); }
+		public static Object Load(string path, Type type)
+		{
+			Object o = MakeBlank(type, path.Substring(path.LastIndexOf('/') + 1));
+			GameObject prefab = o as GameObject ?? (o as Component)?.gameObject;
+			if (prefab != null && EngineLoop.PrefabContent.TryGetValue(path, out Action<GameObject> content)) content(prefab);
+			return o;
+		}
 		public static Object[] LoadAll(string path) { return new[] { Load(path.TrimEnd('/')) }; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new[] { Load<T>(path.TrimEnd('/')) }; }
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 
 		internal static Type Guess(string path)
 		{
-			string[] hit = guesses.FirstOrDefault(g => path.Contains(g[0]));
+			string[] hit = path.StartsWith("Prefabs/") ? null : guesses.FirstOrDefault(g => path.Contains(g[0]));
 			return hit == null ? typeof(GameObject) : typeof(Object).Assembly.GetType("UnityEngine." + hit[1]) ?? typeof(Object);
 		}
 

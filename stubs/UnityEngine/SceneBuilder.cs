@@ -2,13 +2,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	internal static class SceneBuilder
 	{
-		static Component rootScript; // fields of the scene script's type are linked to the one scene script
+		static Component rootScript; // fields of the scene script's type are linked to the one scene script; other scenes' scripts stay null
 
 		internal static void Build(Type rootType)
 		{
@@ -23,13 +24,16 @@ namespace UnityEngine
 			root.SetActive(true);
 		}
 
-		// adds a component with its serialized fields filled as a scene's would be
+		// adds a component with its serialized fields filled as a scene's would be (it wakes once they are)
 		internal static Component AddFilled(GameObject g, Type type)
 		{
 			var made = new List<GameObject>();
+			bool active = g.activeSelf;
+			g.SetActive(false);
 			Component c = g.AddComponent(type);
 			Fill(c, new HashSet<Type> { type }, made);
 			for (int i = made.Count - 1; i >= 0; i--) made[i].SetActive(true);
+			g.SetActive(active);
 			return c;
 		}
 
@@ -45,8 +49,9 @@ namespace UnityEngine
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 					else if (rootScript && ft.IsInstanceOfType(rootScript) && ft.Assembly != typeof(Object).Assembly) f.SetValue(c, rootScript);
+					else if (EngineLoop.Scenes.Values.Any(ft.IsAssignableFrom)) continue; // another scene's script is not in this one
 					else if (typeof(Object).IsAssignableFrom(ft) && !path.Contains(ft) && !ft.IsAbstract)
-						f.SetValue(c, Blank(ft, f.Name, path, made));
+						f.SetValue(c, Blank(ft, f.Name, path, made, rootScript && c.gameObject == rootScript.gameObject ? null : c.transform));
 				}
 		}
 
@@ -56,12 +61,14 @@ namespace UnityEngine
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}
 
-		static Object Blank(Type type, string name, HashSet<Type> path, List<GameObject> made)
+		// a blank object stands under the one whose field it fills (as a dialog's widgets do), those of the scene's root alone
+		static Object Blank(Type type, string name, HashSet<Type> path, List<GameObject> made, Transform holder)
 		{
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				var g = new GameObject(name);
 				g.SetActive(false);
+				g.transform.SetParent(holder, false);
 				made.Add(g);
 				if (type == typeof(GameObject)) return g;
 				if (type == typeof(Transform)) return g.transform;

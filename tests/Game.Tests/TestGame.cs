@@ -6,6 +6,12 @@ using UnityEngine;
 // Shared set-up: a fresh engine and fresh managers, as the game's own restart gives them.
 public static class TestGame
 {
+	// The game's server stand-in, one for the run. .NET reads http_proxy once per process, so it is
+	// started and set on the first use of TestGame (every test's Reset), before any request.
+	public static GameServer.Server Server { get; } = new GameServer.Server();
+
+	static TestGame() { Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Server.Start()); }
+
 	public static void Reset()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests");

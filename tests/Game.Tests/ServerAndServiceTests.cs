@@ -1,0 +1,169 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using data;
+using manager;
+using MiniJSON;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// The game's requests against the server stand-in (new user, user info, buying, sync) and the
+// services that are not rebuilt (store, Facebook, video ads) through the game's own paths.
+public class ServerAndServiceTests
+{
+	// A game scene whose own Start (sign-in, rooms) is skipped: only its GlobalScene part runs,
+	// which gives the HTTP client its scene and the queue that replies are handed to.
+	static GameScene OpenGameScene()
+	{
+		TestGame.Reset();
+		EngineLoop.Scenes["GameScene"] = typeof(GameScene);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+		GameScene scene = GameScene.instance = Camera.main.GetComponent<GameScene>();
+		scene.enabled = false;
+		((GlobalScene)scene).Start(); // GameScene.Start hides it: this runs the base part only
+		scene.mainViewPanel.AddComponent<UIPanel>(); // faded in by its Update
+		UnityEngine.Object.DestroyImmediate(scene.OpenedBirdController.gameObject); // set only when a dog is opened
+		scene.gameObject.AddComponent<AppPaused>();
+		return scene;
+	}
+
+	// Runs frames and the disabled scene's own update, which runs the replies queued for it.
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) { TestGame.RunFrames(1); GameScene.instance.Update(); }
+	}
+
+	// Runs frames until done() holds (a reply has come and been handled), at most 5 s.
+	static void WaitFor(Func<bool> done)
+	{
+		for (var clock = Stopwatch.StartNew(); !done() && clock.ElapsedMilliseconds < 5000; Thread.Sleep(5)) Frames(1);
+		Assert.True(done());
+	}
+
+	// Sends a request as the game does and runs frames until its reply has come.
+	static IDictionary Ask(Action<HttpClientManager.RequestObject> send)
+	{
+		object reply = null;
+		var request = new HttpClientManager.RequestObject();
+		request.onSuccess += json => reply = json;
+		send(request);
+		WaitFor(() => reply != null);
+		return (IDictionary)reply;
+	}
+
+	// The user info, asked as LoadingScene asks it: newUser's id "-1", or GetUserInfo's known id.
+	static UserData UserInfo(string userId)
+	{
+		int[] size = { 800, 480 };
+		if (userId == null) return new UserData(Ask(r => HttpClientManager.getInstance().getUserInfo(null, "-1", null, -1, -1, -1L, size, null, "en", true, r)));
+		return new UserData(Ask(r => HttpClientManager.getInstance().getUserInfo(userId, null, null, 0, 0, 0L, size, null, "en", false, r)));
+	}
+
+	// A new player, kept as LoadingScene.GetUserInfoSuccess and GetResources keep it.
+	static UserData NewPlayer()
+	{
+		UserData user = DataManager.GetInstanse().userData = UserInfo(null);
+		HttpClientManager.getInstance().SetSyncUserCageId(user.cageData.userCageId);
+		HttpClientManager.getInstance().cageOwnerId = user.cageData.userId;
+		HttpClientManager.getInstance().userId = user.id;
+		return user;
+	}
+
+	[Fact]
+	public void ANewUserIsCreatedOnTheServerAndKnownByItsDeviceAfterwards()
+	{
+		OpenGameScene();
+		lock (TestGame.Server.World) TestGame.Server.World.Users.Clear(); // a device the server has not seen
+		Assert.Equal("0", Ask(HttpClientManager.getInstance().checkForNewUser)["status"].ToString());
+		UserData user = NewPlayer();
+		Assert.Equal((1000, 20, 1), (user.coin, user.feather, user.level));
+		Assert.Equal(2, user.cageData.birdDataList.Count);
+		IDictionary known = Ask(HttpClientManager.getInstance().checkForNewUser);
+		Assert.Equal(("1", user.id), (known["status"].ToString(), known["user_id"].ToString()));
+		UserData again = UserInfo(user.id);
+		Assert.Equal((user.id, user.cageData.userCageId, 1000), (again.id, again.cageData.userCageId, again.coin));
+	}
+
+	[Fact]
+	public void ABoughtShopItemIsInTheCageAndChargedInTheNextUserInfo()
+	{
+		OpenGameScene();
+		UserData user = NewPlayer();
+		// sent as ItemConfirmDialog.ConfirmItemBuy sends it; its reply handler takes the price off locally
+		IDictionary reply = Ask(r => HttpClientManager.getInstance().BuyItem("3", "x:0.5,y:0,z:-1,rotateY:45,onOff:false,wallIndex:1", false, util.Global.sizeString, 0, r));
+		ItemData bought = new ItemData((IDictionary)reply["item"]);
+		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_BUY_ITEM, bought, false);
+		UserData next = UserInfo(user.id);
+		ItemData placed = next.cageData.itemDataList.Single(i => i.userItemId == bought.userItemId);
+		Assert.Equal(("3", 0.5f, 45f), (placed.itemId, placed.x, placed.rotateY));
+		Assert.Equal((850, 850), (next.coin, user.coin));
+	}
+
+	[Fact]
+	public void TheCageSyncSendsTheCoinsAddedToTheServerAndClearsTheAmountsToSend()
+	{
+		GameScene scene = OpenGameScene();
+		UserData user = NewPlayer();
+		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, 40, false);
+		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, -15, false);
+		scene.callSyncCage();
+		Assert.Equal(0, ActionManager.getInstanse().sendingMoney); // cleared once sent, before the reply
+		WaitFor(() => scene.coinsLabel.text == "1025"); // the reply refreshes the counters
+		Assert.Equal(1025, TestGame.Server.World.Users[int.Parse(user.id)].Money);
+	}
+
+	[Fact]
+	public void AFeatherPackIsCreditedOnlyWhenTheStorePaysAndTheServerTakesTheTransaction()
+	{
+		GameScene scene = OpenGameScene();
+		UserData user = NewPlayer();
+		Purchaser.GetInstance().Init(scene);
+		// as BuyFeathersDialog's first row buys
+		Purchaser.kProductIDNonConsumable = user.configData.feather_skus[0];
+		Purchaser.dollarPrice = user.configData.paymentPackagesFeathers[0][1];
+		Purchaser.GetInstance().BuyNonConsumable();
+		Frames(5);
+		Assert.Equal((20, 0), (user.feather, ActionManager.getInstanse().sendingFeather));
+		UnityPurchasing.PurchasesPaid = true;
+		try
+		{
+			Purchaser.GetInstance().BuyNonConsumable();
+			WaitFor(() => user.feather == 30);
+			Assert.Equal(10, ActionManager.getInstanse().sendingFeather);
+		}
+		finally { UnityPurchasing.PurchasesPaid = false; }
+	}
+
+	[Fact]
+	public void AFacebookSignInLeavesThePlayerSignedOutWithoutAnError()
+	{
+		OpenGameScene();
+		UserData user = NewPlayer();
+		FacebookManager.GetInstance().FacebookLogin(); // a signed-in answer would read the token and connect on the server
+		Assert.Equal("", user.fbId);
+	}
+
+	[Fact]
+	public void AskingForAVideoWhenNoneIsReadyShowsTheNoVideoToastAndGivesNothing()
+	{
+		GameScene scene = OpenGameScene();
+		UserData user = NewPlayer();
+		scene.gameObject.AddComponent<InputController>().uiCamera = new GameObject("UI Root").AddComponent<Camera>();
+		EngineLoop.PrefabContent["Prefabs/Toast"] = toast => EngineLoop.AddFilled(toast, typeof(ToastLabel));
+		try
+		{
+			// a video network offered by the ad list, under the game's default daily limit (the data set allows none)
+			user.configData.videoAdsLimit = 10;
+			AdvertManager.GetInstance().Init((IList)Json.Deserialize("[{\"ad_id\":\"1\",\"name\":\"vungle\"}]"));
+			Frames(330); // its 10 s wait for a cached ad runs out
+			Assert.False(AdvertManager.GetInstance().AdExists());
+			new GameObject("Buy Feathers").AddComponent<BuyFeathersDialog>().WatchVideo();
+			Assert.Equal(StringsConstants.NO_VIDEO_AVAILABLE, UnityEngine.Object.FindObjectsOfType<ToastLabel>().Single().longLabel.text);
+			Assert.Equal((20, 0), (user.feather, ActionManager.getInstanse().sendingFeather));
+		}
+		finally { EngineLoop.PrefabContent.Remove("Prefabs/Toast"); }
+	}
+}
