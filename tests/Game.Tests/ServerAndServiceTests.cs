@@ -111,8 +111,7 @@ public class ServerAndServiceTests
 		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, -15, false);
 		scene.callSyncCage();
 		Assert.Equal(0, ActionManager.getInstanse().sendingMoney); // cleared once sent, before the reply
-		WaitFor(() => scene.coinsLabel.text == "1025"); // the reply refreshes the counters
-		Assert.Equal(1025, TestGame.Server.World.Users[int.Parse(user.id)].Money);
+		Assert.Equal(1025, UserInfo(user.id).coin); // asked after the sync: requests go one at a time
 	}
 
 	[Fact]

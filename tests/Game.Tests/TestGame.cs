@@ -16,6 +16,8 @@ public static class TestGame
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests");
 		EngineLoop.Reset();
+		EngineLoop.SceneContent.Clear(); // the start's scene content, set only by the test of the start
+		EngineLoop.PrefabContent.Clear();
 		GlobalScene.ClearGameData();
 		DataManager.ClearInstance();
 	}

@@ -1,0 +1,33 @@
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void TheLoadingSceneSignsANewPlayerInAndOpensTheHomeSceneWithTheirData()
+	{
+		TestGame.Reset();
+		PlayerPrefs.DeleteAll(); // a device the game has not run on
+		lock (TestGame.Server.World) TestGame.Server.World.Users.Clear();
+		SceneContent.Register();
+		SceneManager.LoadScene("Loading");
+		var clock = Stopwatch.StartNew();
+		while (SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 30)
+		{
+			EngineLoop.RunFrame();
+			Thread.Sleep(2);
+		}
+		TestGame.RunFrames(2);
+
+		Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+		data.UserData user = DataManager.GetInstanse().userData;
+		GameServer.User kept = TestGame.Server.World.Users[int.Parse(user.id)];
+		Assert.Equal((kept.Money, kept.Feather, kept.Level), (user.coin, user.feather, user.level));
+		Assert.Equal(2, DataManager.GetInstanse().GetUserCurCage().birdDataList.Count);
+		Assert.Equal(user.coin.ToString(), GameScene.instance.coinsLabel.text);
+		Assert.Equal(user.feather.ToString(), GameScene.instance.feathersLabel.text);
+	}
+}
