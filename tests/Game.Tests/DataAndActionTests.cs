@@ -32,14 +32,6 @@ public class DataAndActionTests
 		+ "\"sell_price_coins\":25,\"value\":40,\"max_value\":100,\"position\":\"x:1.5,y:0,z:-2,rotateY:90,wallIndex:1,onOff:true\"}],"
 		+ "\"parrots\":[" + Pet("201", "1", "adult", 1) + "," + Pet("202", "2", "teenage", 3) + "]}}";
 
-	// The server stand-in's config table, as get_user_info sends it.
-	static IDictionary ServerConfig()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "stubs/GameServer/data/tables/config.json"))) dir = Path.GetDirectoryName(dir);
-		return (IDictionary)Json.Deserialize(File.ReadAllText(Path.Combine(dir, "stubs/GameServer/data/tables/config.json")));
-	}
-
 	// A started scene (pets queue their animations on it) and the cached behaviour table pets read,
 	// then the user read as LoadingScene.GetUserInfoSuccess does.
 	static UserData LoadUser()
@@ -51,7 +43,7 @@ public class DataAndActionTests
 		new GameObject("Scene").AddComponent<GlobalScene>();
 		TestGame.RunFrames(1);
 		IDictionary json = (IDictionary)Json.Deserialize(UserJson());
-		json["config"] = ServerConfig();
+		json["config"] = TestGame.ServerConfig();
 		DataManager.GetInstanse().userData = new UserData(json);
 		return DataManager.GetInstanse().userData;
 	}

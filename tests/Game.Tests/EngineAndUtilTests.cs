@@ -23,9 +23,7 @@ public class EngineAndUtilTests
 	// The config the server stand-in serves, with some keys replaced, parsed by the game into the user's data.
 	static void LoadConfig(string replaced)
 	{
-		string dir = AppContext.BaseDirectory, file = Path.Combine("stubs", "GameServer", "data", "tables", "config.json");
-		while (!File.Exists(Path.Combine(dir, file))) dir = Path.GetDirectoryName(dir);
-		Dictionary<string, object> json = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(dir, file)));
+		Dictionary<string, object> json = TestGame.ServerConfig();
 		foreach (KeyValuePair<string, object> entry in (Dictionary<string, object>)Json.Deserialize(replaced)) json[entry.Key] = entry.Value;
 		DataManager.GetInstanse().userData = new UserData { configData = new ConfigData(json) };
 	}

@@ -18,15 +18,9 @@ public class SceneTests
 	// (instance, game modes) and add the scene objects it looks up: dialog queue, pause watch, input.
 	static GameScene OpenGameScene()
 	{
-		TestGame.Reset();
-		EngineLoop.Scenes["GameScene"] = typeof(GameScene);
-		UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-		GameScene scene = GameScene.instance = Camera.main.GetComponent<GameScene>();
-		scene.enabled = false;
+		GameScene scene = TestGame.OpenGameScene();
 		GameModeManager.instance.Init(scene);
-		Object.DestroyImmediate(scene.OpenedBirdController.gameObject); // set only when a dog is opened
 		scene.gameObject.AddComponent<DialogQueueManager>();
-		scene.gameObject.AddComponent<AppPaused>();
 		scene.gameObject.AddComponent<InputController>().uiCamera = new GameObject("UI Root").AddComponent<Camera>();
 		return scene;
 	}
@@ -34,10 +28,7 @@ public class SceneTests
 	// the config the server stand-in serves, for a level 1 player
 	static void LoadConfig()
 	{
-		string dir = AppContext.BaseDirectory, file = Path.Combine("stubs", "GameServer", "data", "tables", "config.json");
-		while (!File.Exists(Path.Combine(dir, file))) dir = Path.GetDirectoryName(dir);
-		var json = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(dir, file)));
-		DataManager.GetInstanse().userData = new UserData { level = 1, configData = new ConfigData(json) };
+		DataManager.GetInstanse().userData = new UserData { level = 1, configData = new ConfigData(TestGame.ServerConfig()) };
 	}
 
 	static object Parse(string singleQuoted) { return Json.Deserialize(singleQuoted.Replace('\'', '"')); }

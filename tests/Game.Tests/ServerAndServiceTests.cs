@@ -18,15 +18,9 @@ public class ServerAndServiceTests
 	// which gives the HTTP client its scene and the queue that replies are handed to.
 	static GameScene OpenGameScene()
 	{
-		TestGame.Reset();
-		EngineLoop.Scenes["GameScene"] = typeof(GameScene);
-		UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-		GameScene scene = GameScene.instance = Camera.main.GetComponent<GameScene>();
-		scene.enabled = false;
+		GameScene scene = TestGame.OpenGameScene();
 		((GlobalScene)scene).Start(); // GameScene.Start hides it: this runs the base part only
 		scene.mainViewPanel.AddComponent<UIPanel>(); // faded in by its Update
-		UnityEngine.Object.DestroyImmediate(scene.OpenedBirdController.gameObject); // set only when a dog is opened
-		scene.gameObject.AddComponent<AppPaused>();
 		return scene;
 	}
 

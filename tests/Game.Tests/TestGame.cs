@@ -22,6 +22,25 @@ public static class TestGame
 		DataManager.ClearInstance();
 	}
 
+	// the scene the stand-in builds from GameScene, its own Start (sign-in, rooms) kept from running
+	public static GameScene OpenGameScene()
+	{
+		Reset();
+		EngineLoop.Scenes["GameScene"] = typeof(GameScene);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+		GameScene scene = GameScene.instance = Camera.main.GetComponent<GameScene>();
+		scene.enabled = false;
+		UnityEngine.Object.DestroyImmediate(scene.OpenedBirdController.gameObject); // set only when a dog is opened
+		scene.gameObject.AddComponent<AppPaused>();
+		return scene;
+	}
+
+	// the config the server stand-in serves (copied beside the tests), as the game reads its JSON
+	public static System.Collections.Generic.Dictionary<string, object> ServerConfig()
+	{
+		return (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", "config.json")));
+	}
+
 	public static void RunFrames(int count)
 	{
 		for (int i = 0; i < count; i++) EngineLoop.RunFrame();
