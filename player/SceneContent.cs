@@ -1,8 +1,10 @@
 // What the game's scene files would hold beyond their root scripts (no scene file exists here):
 // the dialogs that LayoutManager finds by name, with their scripts on a "Small" child, the other
-// objects the game finds by name, and the components it looks up on the main camera.
+// objects the game finds by name, the components it looks up on the main camera and on the
+// dialogs' widgets, and the item prefabs the dialogs fill their lists with.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using manager;
 using UnityEngine;
 
@@ -91,13 +93,16 @@ public static class SceneContent
 			GameObject ui = UiRoot();
 			var dialogs = new Dictionary<string, Component>();
 			foreach (KeyValuePair<string, Type> layout in Layouts) dialogs[layout.Key] = Layout(ui, layout.Key, layout.Value);
+			foreach (Component dialog in dialogs.Values) { Dress(dialog); CloseButton(dialog); }
 			foreach (string name in new[] { "Cage View Button", "BottomLeftAnchor", "BottomRightAnchor", "Left Wall Button", "Right Wall Button", "Anchor", "Dialog Container" })
 				new GameObject(name).transform.SetParent(ui.transform, false);
+			new GameObject("temp-navmesh"); // the room's navmesh piece the nest turns off while it breeds
 			foreach (Type script in new[] { typeof(AudioSource), typeof(AmplifyColorEffect), typeof(IgnoreCamera), typeof(LookAtCam), typeof(AppPaused), typeof(InputController),
 				typeof(DialogQueueManager), typeof(CurrencyCollectorFactory), typeof(FoodDelivery), typeof(GiftGameObject) })
 				EngineLoop.AddFilled(root, script);
 			root.GetComponent<InputController>().uiCamera = ui.GetComponent<Camera>();
 			var scene = root.GetComponent<GameScene>();
+			Dress(scene);
 			// set at run time (when a dog is opened; by Start from the main camera), not in the scene
 			foreach (Component blank in new Component[] { scene.OpenedBirdController, scene.lookAtCam, scene.ignoreCamera,
 				((BirdDialog)dialogs[LayoutManager.BIRD_DIALOG]).birdController, ((DogInfoNewDialog)dialogs[LayoutManager.DOG_INFO_NEW_DIALOG]).birdController,
@@ -114,14 +119,14 @@ public static class SceneContent
 			scene.tutorialBubble.SetActive(false);
 			bubble.character.AddComponent<UISprite>();
 			bubble.bubble.AddComponent<UISprite>();
-			// the components the scene script asks of its objects
-			scene.goalButton.AddComponent<UIButton>();
-			scene.mainViewPanel.AddComponent<UIPanel>();
 			dialogs[LayoutManager.MENU_DIALOG].gameObject.AddComponent<BoxCollider>();
+			// the old tutorial's six pages on its page strip
+			var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
+			tutorial.tutorialItems = Enumerable.Range(1, 6).Select(i => new GameObject("item" + i)).ToArray();
+			foreach (GameObject page in tutorial.tutorialItems) page.transform.SetParent(tutorial.tutorialObjects.transform, false);
 			// the room menu is always on screen
 			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
-			roomMenu.roomShadowOverlap.gameObject.AddComponent<UIButton>();
-			roomMenu.roomBigContainer.AddComponent<TweenPosition>();
+			Dress(roomMenu);
 			roomMenu.gameObject.SetActive(true);
 		};
 		// the prefabs the game loads from Resources, with the scripts it asks of them
@@ -132,10 +137,92 @@ public static class SceneContent
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
 	}
 
-	// the NGUI root with its camera, under which the dialogs stand
+	// the parts the game asks of the objects a screen's fields hold: (screen, null for any; field, "*" ends a name's tail; parts).
+	// A *Prefab field holds an item prefab (an asset, not in the scene) with its script, instantiated into the screen's list.
+	static readonly (Type, string, Type[])[] Parts =
+	{
+		// lists, scroll views and their tables
+		(null, "*gridView", P(typeof(UIGrid))), (null, "*GridView", P(typeof(UIGrid))), (null, "uiGrid", P(typeof(UIGrid))),
+		(null, "tabsTable", P(typeof(UIGrid))), (null, "buttonsContainer", P(typeof(UIGrid))), (null, "controlButtonsTableObject", P(typeof(UIGrid))),
+		(typeof(RewardDialog), "gridView", P(typeof(UITable))), (typeof(GoalsRewardDialogNew), "gridView", P(typeof(UITable))),
+		(typeof(SpecialOfferDialog), "table", P(typeof(UITable))),
+		(null, "gridPanel", P(typeof(UIScrollView))), (null, "*ScrollView", P(typeof(UIScrollView))), (null, "scrollViewObject", P(typeof(UIScrollView))),
+		(null, "giftDragablePanel", P(typeof(UIScrollView))), (null, "membersListPanel", P(typeof(UIScrollView))), (typeof(ShopDialog), "scrollPanel", P(typeof(UIPanel))),
+		// widgets that take clicks, tweens and effects
+		(typeof(GameScene), "goalButton", P(typeof(UIButton))), (typeof(GameScene), "mainViewPanel", P(typeof(UIPanel))),
+		(typeof(RoomMenuDialog), "roomShadowOverlap", P(typeof(UIButton))), (typeof(RoomMenuDialog), "roomBigContainer", P(typeof(TweenPosition))),
+		(typeof(GoalItem), "cageInfoContainer", P(typeof(UIButton))), (typeof(PrologueDialog), "prefabsContainer", P(typeof(UIButton))),
+		(typeof(ProfileTab), "picture", P(typeof(UIButton))), (typeof(CardDialog), "darkRoundBg", P(typeof(UIButton))), (typeof(ClanDialog), "clanName", P(typeof(BoxCollider))),
+		(typeof(BirdDialog), "breedBtn", P(typeof(BoxCollider))), (typeof(BirdListItem), "teenSellBtn", P(typeof(BoxCollider))),
+		(typeof(BirdListItem), "adultSellBtn", P(typeof(BoxCollider))), (typeof(QuestStoryDialog), "dailyQuestTabBtn", P(typeof(UIToggle))),
+		(typeof(FoodDeliveryDialog), "tapToClaimLabel", P(typeof(TweenScale))), (typeof(DogInfoNewDialog), "cardBtn", P(typeof(TweenScale))),
+		(typeof(ShopDialog), "comeToGameObject", P(typeof(TweenScale))), (typeof(BirdDialog), "bigContainer", P(typeof(TweenPosition))),
+		(typeof(PackDialog), "shineImage", P(typeof(ParticleSystem))),
+		// item prefabs
+		(typeof(GameScene), "coinPrefab", P(typeof(CoinPrefab), typeof(UIPanel))),
+		(null, "starPrefab", P(typeof(UISprite))),
+		(typeof(GoalsDialog), "goalItemPrefab", P(typeof(GoalItem))), (typeof(GoalItem), "rewardItemPrefab", P(typeof(QuestReward))),
+		(typeof(QuestStoryDialog), "successRewardPrefab", P(typeof(QuestReward))), (typeof(QuestStoryDialog), "selectedDogPrefab", P(typeof(QuestStorySelectedItem))),
+		(typeof(QuestStoryDialog), "nextQuestItemPrefab", P(typeof(NextQuestItem))),
+		(typeof(QuestStoryDialog), "itemPrefab", P(typeof(QuestStoryItem), typeof(UIButton), typeof(UIToggle), typeof(BoxCollider))),
+		(typeof(ShopDialog), "flingerItemPrefab", P(typeof(FlingerItem), typeof(TweenScale), typeof(UIButton))),
+		(typeof(CagesDialog), "cageCellPrefab", P(typeof(CageCell), typeof(UIButton))), (typeof(NewsDialog), "newsItemPrefab", P(typeof(NewsItem))),
+		(typeof(BirdListDialog), "birdListItemPrefab", P(typeof(BirdListItem))), (typeof(GiftDialog), "giftItemPrefab", P(typeof(GiftItem))),
+		(typeof(AllCleanDialog), "giftItemPrefab", P(typeof(RewardItem))), (typeof(GoalsRewardDialogNew), "giftItemPrefab", P(typeof(RewardItem))),
+		(typeof(RewardDialog), "rewardItemPrefab", P(typeof(RewardItem))), (typeof(DailyRewardDialog), "DailyRewardItemPrefab", P(typeof(DailyRewardItem))),
+		(typeof(PackDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
+		(typeof(CardDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
+		(typeof(SpecialOfferDialog), "specialRewardItemPrefab", P(typeof(SpecialRewardIIem))), (null, "friendItemPrefab", P(typeof(FriendItem), typeof(UIButton))),
+	};
+	static Type[] P(params Type[] parts) { return parts; }
+
+	// gives the objects a screen's fields hold the parts above, and each checkbox (a toggle) its button, as NGUI's have
+	static void Dress(Component screen, HashSet<Component> done = null)
+	{
+		done = done ?? new HashSet<Component>();
+		if (!done.Add(screen)) return;
+		var fields = screen.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+		foreach (var field in fields)
+		{
+			var holder = field.GetValue(screen) as UnityEngine.Object;
+			GameObject g = holder as GameObject ?? (holder as Component)?.gameObject;
+			if (g == null) continue;
+			var rules = Parts.Where(r => r.Item1 != null && r.Item1.IsInstanceOfType(screen) && r.Item2 == field.Name).ToList();
+			if (rules.Count == 0) rules = Parts.Where(r => r.Item1 == null && (r.Item2 == field.Name || r.Item2[0] == '*' && field.Name.EndsWith(r.Item2.Substring(1)))).ToList();
+			bool prefab = rules.Count > 0 && field.Name.EndsWith("Prefab");
+			if (prefab)
+			{
+				UnityEngine.Object.DestroyImmediate(g);
+				field.SetValue(screen, g = Resources.Load<GameObject>(field.Name));
+			}
+			foreach (Type part in rules.SelectMany(r => r.Item3))
+				if (g.GetComponent(part) == null) EngineLoop.AddFilled(g, part);
+			if (prefab) // a prefab holds no screen of the scene: the screen sets it on each item it makes
+				foreach (Component script in g.GetComponents<MonoBehaviour>())
+					foreach (var f in script.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+						if (f.GetValue(script) is Dialog blank && blank.transform.IsChildOf(g.transform)) { UnityEngine.Object.DestroyImmediate(blank.gameObject); f.SetValue(script, null); }
+			if (prefab || g.transform.parent == screen.transform) // its item prefabs and the scripts of its own widgets
+				foreach (Component script in g.GetComponents<MonoBehaviour>())
+					if (script.GetType().Assembly == screen.GetType().Assembly) Dress(script, done);
+		}
+		foreach (Transform t in screen.GetComponentsInChildren<Transform>(true))
+			if (t.GetComponent<UIToggle>() != null && t.GetComponent<UIButton>() == null) t.gameObject.AddComponent<UIButton>();
+	}
+
+	// a screen whose script wires no close button of its own has one in the scene, calling its Hide
+	static void CloseButton(Component screen)
+	{
+		if (!(screen is Dialog dialog) || screen.GetType().GetFields().Any(f => f.Name == "closeBtn" || f.Name == "closeButton" || f.Name.EndsWith("Close"))) return;
+		var close = new GameObject("closeBtn");
+		close.transform.SetParent(screen.transform, false);
+		EventDelegate.Add(close.AddComponent<UIButton>().onClick, dialog.Hide);
+	}
+
+	// the NGUI root with its camera, under which the dialogs stand, away from the room (its colliders are not in the room's rays)
 	static GameObject UiRoot()
 	{
 		var ui = new GameObject("UI Root (2D)");
+		ui.transform.position = new Vector3(0f, -1000f, 0f);
 		ui.AddComponent<Camera>().orthographic = true;
 		return ui;
 	}

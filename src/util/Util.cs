@@ -314,7 +314,7 @@ namespace util
 				// 999 stays "999", 1500 gives "1.5K", 2000000 gives "2M".
 				public static string KiloFormat (int num)
 				{
-						if (num >= 1000000) {
+						if (num >= 999950) { // what would show as 1000K shows as 1M
 								return (num / 1000000.0).ToString ("0.#", CultureInfo.InvariantCulture) + "M";
 						}
 						if (num >= 1000) {

@@ -235,17 +235,17 @@ namespace GameServer
 			foreach (KeyValuePair<string, object> c in (J)NewUser["cards"]) u.Cards[int.Parse(c.Key)] = System.Convert.ToInt32(c.Value);
 			int quest = 0;
 			foreach (J q in Each(QuestTable["daily"])) u.Quests.Add(NewQuest(q, "daily", 0, quest++ == 0));
+			quest = 0; // one story quest is current: the first of the first chapter
 			foreach (KeyValuePair<string, object> chapter in (J)QuestTable["story"])
-			{
-				quest = 0;
 				foreach (J q in Each(chapter.Value)) u.Quests.Add(NewQuest(q, "story", int.Parse(chapter.Key), quest++ == 0));
-			}
 			foreach (J c in Each(ChestTable).Where(c => S(c, "type") == "free" || S(c, "type") == "daily"))
 				u.ChestClaims[(int)N(c, "chest_id")] = new J
 				{
 					["chest_id"] = N(c, "chest_id"), ["level"] = N(c, "level"), ["user_chest_claim_id"] = NextId(), ["remaining_time"] = 0,
 					["is_opened"] = 0, ["max_count"] = 1, ["curront_count"] = 0,
 				};
+			// the oven comes with the first contract, idle until food is ordered
+			u.FoodContract = new J { ["user_food_contract_id"] = NextId(), ["food_contract_id"] = 1, ["amount"] = 0, ["remaining_time"] = 0, ["upgrade_remaining_time"] = 0 };
 			Users[u.Id] = u;
 			return u;
 		}

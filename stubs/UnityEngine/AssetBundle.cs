@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's AssetBundle: the served "bundle" lists asset names (a JSON array of strings, or one per line); each loads as a blank placeholder typed by its extension.
-// A name "model/part/sub:MeshRenderer,BoxCollider" gives the model asset a child part (with those components), as a model's art would hold; "model:BoxCollider" gives them to the model itself.
+// A name "model/part/sub:MeshRenderer,BoxCollider" gives the model asset a child part (with those components, engine or NGUI), as a model's art would hold; "model:BoxCollider" gives them to the model itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,7 +59,7 @@ namespace UnityEngine
 			}
 			if (typed.Length > 1)
 				foreach (string type in typed[1].Split(','))
-					t.gameObject.AddComponent(typeof(Object).Assembly.GetType("UnityEngine." + type.Trim()));
+					t.gameObject.AddComponent(typeof(Object).Assembly.GetType("UnityEngine." + type.Trim()) ?? typeof(Object).Assembly.GetType(type.Trim()));
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
