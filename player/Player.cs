@@ -34,7 +34,7 @@ static class Player
 			case "frames": Run(rest == "" ? 30 : int.Parse(rest)); break;
 			case "click":
 				GameObject target = GameObject.Find(rest);
-				Console.WriteLine(target != null && NGUITools.Click(target) ? "clicked " + rest : "no active object named " + rest);
+				Console.WriteLine(target != null && NGUITools.Click(target) ? "clicked " + rest : "nothing clickable named " + rest);
 				Run(30);
 				break;
 			case "buttons":

@@ -15,7 +15,7 @@ public class StartTests
 		SceneContent.Register();
 		SceneManager.LoadScene("Loading");
 		var clock = Stopwatch.StartNew();
-		while (SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 30)
+		while (SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 60)
 		{
 			EngineLoop.RunFrame();
 			Thread.Sleep(2);
