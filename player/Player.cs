@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Player
+public static class Player
 {
 	static int Main(string[] args)
 	{
@@ -25,36 +25,39 @@ static class Player
 
 		Console.WriteLine("commands: frames N | click NAME | buttons | labels | quit");
 		string line;
-		while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
-		{
-			string[] words = line.Trim().Split(new[] { ' ' }, 2);
-			string rest = words.Length > 1 ? words[1] : "";
-			switch (words[0])
-			{
-			case "frames": Run(rest == "" ? 30 : int.Parse(rest)); break;
-			case "click":
-				GameObject target = GameObject.Find(rest);
-				Console.WriteLine(target != null && NGUITools.Click(target) ? "clicked " + rest : "nothing clickable named " + rest);
-				Run(30);
-				break;
-			case "buttons":
-				foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>()) Console.WriteLine("  " + b.name);
-				break;
-			case "labels":
-				foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
-					Console.WriteLine("  " + l.name + ": " + l.text);
-				break;
-			case "quit": Environment.Exit(0); break;
-			case "": break;
-			default: Console.WriteLine("unknown command: " + words[0]); break;
-			}
-		}
+		while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null) Do(line);
 		Environment.Exit(0);
 		return 0;
 	}
 
+	// Carries out one typed command.
+	public static void Do(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 2);
+		string rest = words.Length > 1 ? words[1] : "";
+		switch (words[0])
+		{
+		case "frames": Run(rest == "" ? 30 : int.Parse(rest)); break;
+		case "click":
+			GameObject target = GameObject.Find(rest);
+			Console.WriteLine(target != null && NGUITools.Click(target) ? "clicked " + rest : "nothing clickable named " + rest);
+			Run(30);
+			break;
+		case "buttons":
+			foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>()) Console.WriteLine("  " + b.name);
+			break;
+		case "labels":
+			foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
+				Console.WriteLine("  " + l.name + ": " + l.text);
+			break;
+		case "quit": Environment.Exit(0); break;
+		case "": break;
+		default: Console.WriteLine("unknown command: " + words[0]); break;
+		}
+	}
+
 	// Runs frames; says so when the game reaches its home scene.
-	static void Run(int count)
+	public static void Run(int count)
 	{
 		string scene = SceneManager.GetActiveScene().name;
 		var clock = System.Diagnostics.Stopwatch.StartNew();

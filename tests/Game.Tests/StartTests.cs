@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,18 +7,7 @@ public class StartTests
 	[Fact]
 	public void TheLoadingSceneSignsANewPlayerInAndOpensTheHomeSceneWithTheirData()
 	{
-		TestGame.Reset();
-		PlayerPrefs.DeleteAll(); // a device the game has not run on
-		lock (TestGame.Server.World) TestGame.Server.World.Users.Clear();
-		SceneContent.Register();
-		SceneManager.LoadScene("Loading");
-		var clock = Stopwatch.StartNew();
-		while (SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 60)
-		{
-			EngineLoop.RunFrame();
-			Thread.Sleep(2);
-		}
-		TestGame.RunFrames(2);
+		TestGame.StartHome();
 
 		Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
 		data.UserData user = DataManager.GetInstanse().userData;

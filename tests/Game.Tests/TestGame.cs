@@ -41,6 +41,24 @@ public static class TestGame
 		return (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", "config.json")));
 	}
 
+	// the start as the player runs it: a new player on a device the game has not run on, from the
+	// loading scene to the home scene with the start's scene content; typed commands then go through Player.Do
+	public static void StartHome()
+	{
+		Reset();
+		PlayerPrefs.DeleteAll();
+		lock (Server.World) Server.World.Users.Clear();
+		SceneContent.Register();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 60)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+		RunFrames(2);
+	}
+
 	public static void RunFrames(int count)
 	{
 		for (int i = 0; i < count; i++) EngineLoop.RunFrame();
