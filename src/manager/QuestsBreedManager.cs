@@ -499,7 +499,7 @@ namespace manager
                 name, gender.ToString(), breedType, requestObject);
 
             // goal
-            GoalManager.getInstance().HandleGoal((int)Goal.GoalCriteria.BREED, 0, 0);
+            GoalManager.getInstance().HandleGoal((int)Goal.GoalCriteria.BREED, 0);
             // Uses only the first parent's specie; Int32.Parse throws if specie is not a number.
             GoalManager.getInstance().HandleGoal((int)Goal.GoalCriteria.BREED_SPECIE, 0,
                                 Int32.Parse(breedSelectedDogs[0].specie), string.Empty);

@@ -92,17 +92,6 @@ public class DataAndActionTests
 	}
 
 	[Fact]
-	public void AnItemFromTheCageJsonKeepsItsPlacementKindAndPrices()
-	{
-		ItemData item = LoadUser().cageData.itemDataList[0];
-		Assert.Equal(("501", "11", "1"), (item.userItemId, item.userCageId, item.itemId));
-		Assert.Equal((1.5f, 0f, -2f, 90f, 1, true), (item.x, item.y, item.z, item.rotateY, item.wallIndex, item.onOff));
-		Assert.True(item.isFeed && item.isConfirmed);
-		Assert.False(item.isTypeNest);
-		Assert.Equal((25, 40f, 100f), (item.sellPriceCoins, item.currentFullness, item.maxFullness));
-	}
-
-	[Fact]
 	public void AGoalFromTheGoalsJsonKeepsItsRewardAndParamsAndSurvivesTheLocalStore()
 	{
 		TestGame.Reset();

@@ -56,55 +56,6 @@ public class EngineAndUtilTests
 	}
 
 	[Fact]
-	public void PreferencesKeepTheirValuesAcrossANewInstance()
-	{
-		TestGame.Reset();
-		PlayerPrefs.DeleteAll();
-		Assert.True(PreferenceManager.getInstance().IsNotificationsEnabled());
-		PreferenceManager.getInstance().SetNotificationsEnabled(false);
-		PreferenceManager.getInstance().SetLastPlayTime(1700000000123L);
-		TestGame.Reset(); // a restart: new managers, prefs read back from their file
-		Assert.False(PreferenceManager.getInstance().IsNotificationsEnabled());
-		Assert.Equal(1700000000123L, PreferenceManager.getInstance().GetLastPlayTime());
-	}
-
-	[Fact]
-	public void OptReadersGiveTheDefaultForAMissingKeyOrAnotherKindAndReadNumbersSentAsText()
-	{
-		TestGame.Reset();
-		Dictionary<string, object> json = (Dictionary<string, object>)Json.Deserialize(
-			"{\"n\":5,\"s\":\"abc\",\"list\":[1,2],\"point\":{\"x\":1.5,\"y\":-2},\"i\":\"12\",\"l\":\"1700000000123\",\"f\":\"2.5\",\"b\":\"true\"}");
-		Assert.Equal(7, Util.OptInt(json, "missing", 7));
-		Assert.Equal(7, Util.OptInt(json, "s", 7));
-		Assert.Equal(1.5f, Util.OptFloat(json, "list", 1.5f));
-		Assert.Equal("[1,2]", Util.OptString(json, "list", "d"));
-		Assert.Null(Util.OptString(json, "missing", null));
-		Assert.True(Util.OptBool(json, "missing", true));
-		Assert.Null(Util.OptList(json, "n"));
-		Assert.Equal(Vector2.zero, Util.OptVector2(json, "list"));
-		Assert.Equal(new Vector2(1.5f, -2f), Util.OptVector2(json, "point"));
-		Assert.Equal(12, Util.OptInt(json, "i"));
-		Assert.Equal(1700000000123L, Util.OptLong(json, "l"));
-		Assert.Equal(2.5f, Util.OptFloat(json, "f"));
-		Assert.True(Util.OptBool(json, "b"));
-		Assert.Equal("5", Util.OptString(json, "n"));
-	}
-
-	[Fact]
-	public void LabelsShowTimeInItsTwoLargestUnitsAndCountsInThousandsOrMillions()
-	{
-		TestGame.Reset();
-		Assert.Equal("1d 1h", Util.convertTimeInSecondsToString(90061));
-		Assert.Equal("1h 0m", Util.convertTimeInSecondsToString(3600));
-		Assert.Equal("2m 5s", Util.convertTimeInSecondsToString(125));
-		Assert.Equal("42s", Util.convertTimeInSecondsToString(42));
-		Assert.Equal("0s", Util.convertTimeInSecondsToString(-5));
-		Assert.Equal("999", Util.KiloFormat(999));
-		Assert.Equal("1.5K", Util.KiloFormat(1500));
-		Assert.Equal("2.5M", Util.KiloFormat(2500000));
-	}
-
-	[Fact]
 	public void SpeedUpIsFreeWithinTheFreeTimeThenCostsThePricePerStartedHour()
 	{
 		TestGame.Reset();

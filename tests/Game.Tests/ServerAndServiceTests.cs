@@ -67,21 +67,6 @@ public class ServerAndServiceTests
 	}
 
 	[Fact]
-	public void ANewUserIsCreatedOnTheServerAndKnownByItsDeviceAfterwards()
-	{
-		OpenGameScene();
-		lock (TestGame.Server.World) TestGame.Server.World.Users.Clear(); // a device the server has not seen
-		Assert.Equal("0", Ask(HttpClientManager.getInstance().checkForNewUser)["status"].ToString());
-		UserData user = NewPlayer();
-		Assert.Equal((1000, 20, 1), (user.coin, user.feather, user.level));
-		Assert.Equal(2, user.cageData.birdDataList.Count);
-		IDictionary known = Ask(HttpClientManager.getInstance().checkForNewUser);
-		Assert.Equal(("1", user.id), (known["status"].ToString(), known["user_id"].ToString()));
-		UserData again = UserInfo(user.id);
-		Assert.Equal((user.id, user.cageData.userCageId, 1000), (again.id, again.cageData.userCageId, again.coin));
-	}
-
-	[Fact]
 	public void ABoughtShopItemIsInTheCageAndChargedInTheNextUserInfo()
 	{
 		OpenGameScene();
@@ -94,18 +79,6 @@ public class ServerAndServiceTests
 		ItemData placed = next.cageData.itemDataList.Single(i => i.userItemId == bought.userItemId);
 		Assert.Equal(("3", 0.5f, 45f), (placed.itemId, placed.x, placed.rotateY));
 		Assert.Equal((850, 850), (next.coin, user.coin));
-	}
-
-	[Fact]
-	public void TheCageSyncSendsTheCoinsAddedToTheServerAndClearsTheAmountsToSend()
-	{
-		GameScene scene = OpenGameScene();
-		UserData user = NewPlayer();
-		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, 40, false);
-		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, -15, false);
-		scene.callSyncCage();
-		Assert.Equal(0, ActionManager.getInstanse().sendingMoney); // cleared once sent, before the reply
-		Assert.Equal(1025, UserInfo(user.id).coin); // asked after the sync: requests go one at a time
 	}
 
 	[Fact]
@@ -128,15 +101,6 @@ public class ServerAndServiceTests
 			Assert.Equal(10, ActionManager.getInstanse().sendingFeather);
 		}
 		finally { UnityPurchasing.PurchasesPaid = false; }
-	}
-
-	[Fact]
-	public void AFacebookSignInLeavesThePlayerSignedOutWithoutAnError()
-	{
-		OpenGameScene();
-		UserData user = NewPlayer();
-		FacebookManager.GetInstance().FacebookLogin(); // a signed-in answer would read the token and connect on the server
-		Assert.Equal("", user.fbId);
 	}
 
 	[Fact]

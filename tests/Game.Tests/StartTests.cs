@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void TheLoadingSceneSignsANewPlayerInAndOpensTheHomeSceneWithTheirData()
+	public void TheLoadingSceneSignsANewPlayerInAndOpensTheHomeSceneWithTheirDataAndKnowsTheDeviceNextTime()
 	{
 		TestGame.StartHome();
 
@@ -16,5 +16,8 @@ public class StartTests
 		Assert.Equal(2, DataManager.GetInstanse().GetUserCurCage().birdDataList.Count);
 		Assert.Equal(user.coin.ToString(), GameScene.instance.coinsLabel.text);
 		Assert.Equal(user.feather.ToString(), GameScene.instance.feathersLabel.text);
+
+		TestGame.StartHome(newPlayer: false); // the device is known: the same player comes back
+		Assert.Equal((user.id, 1), (DataManager.GetInstanse().userData.id, TestGame.Server.World.Users.Count));
 	}
 }

@@ -41,13 +41,17 @@ public static class TestGame
 		return (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", "config.json")));
 	}
 
-	// the start as the player runs it: a new player on a device the game has not run on, from the
-	// loading scene to the home scene with the start's scene content; typed commands then go through Player.Do
-	public static void StartHome()
+	// the start as the player runs it: a new player on a device the game has not run on (or, with
+	// newPlayer false, the same device again), from the loading scene to the home scene with the
+	// start's scene content; typed commands then go through Player.Do
+	public static void StartHome(bool newPlayer = true)
 	{
 		Reset();
-		PlayerPrefs.DeleteAll();
-		lock (Server.World) Server.World.Users.Clear();
+		if (newPlayer)
+		{
+			PlayerPrefs.DeleteAll();
+			lock (Server.World) Server.World.Users.Clear();
+		}
 		SceneContent.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
 		var clock = System.Diagnostics.Stopwatch.StartNew();
