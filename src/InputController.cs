@@ -36,6 +36,9 @@ public class InputController : MonoBehaviour
 	// Turned off while a loading screen covers the screen.
 	private bool uiTouchesEnabled = true;
 
+	// The object a press on the room landed on; it gets the drag and the release.
+	private GameObject touchedObject;
+
 	public static InputController GetInstance()
 	{
 		return instance;
@@ -51,6 +54,39 @@ public class InputController : MonoBehaviour
 		if (uiCamera != null)
 		{
 			dialogList = uiCamera.transform.root.GetComponentsInChildren<Dialog>(true);
+		}
+	}
+
+	/// <summary>
+	/// Hands a touch on the room to the object under it: MouseDown on the press, MouseDrag while
+	/// held, MouseUp on release. A touch on no object drags the camera.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0) && AllowWorldTouch())
+		{
+			RaycastHit hit;
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
+			{
+				touchedObject = hit.collider.gameObject;
+				touchedObject.SendMessage("MouseDown", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		else if (touchedObject != null && Input.GetMouseButton(0))
+		{
+			if (AllowWorldTouch(true))
+			{
+				touchedObject.SendMessage("MouseDrag", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		else if (touchedObject != null && Input.GetMouseButtonUp(0))
+		{
+			touchedObject.SendMessage("MouseUp", SendMessageOptions.DontRequireReceiver);
+			touchedObject = null;
+		}
+		if (touchedObject == null && Input.GetMouseButton(0) && AllowWorldTouch())
+		{
+			GameScene.instance.DragCamera();
 		}
 	}
 

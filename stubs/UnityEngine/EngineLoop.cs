@@ -48,6 +48,7 @@ namespace UnityEngine
 						if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e);
 					}
 				Each(all, "FixedUpdate");
+				Physics.Step();
 				Each(all, "Update");
 				OnFrame?.Invoke();
 				RunInvokes();
@@ -75,6 +76,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
+			Physics.Reset();
 			PlayerPrefs.Forget();
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics: colliders and bodies keep their settings; rays are tested against live box colliders.
+// Stand-in for the Unity engine's physics: colliders and bodies keep their settings; rays are tested against live box colliders; overlapping colliders tell their scripts of the trigger (OnTriggerEnter/Stay/Exit). Bodies are not simulated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,9 +137,50 @@ namespace UnityEngine
 	{
 		const int DefaultRaycastLayers = ~(1 << 2); // all but "Ignore Raycast"
 
-		// bodies are not simulated, so there are no collisions to leave out
-		public static void IgnoreLayerCollision(int layer1, int layer2) { }
-		public static void IgnoreCollision(Collider a, Collider b) { }
+		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+		static readonly List<(Collider, Collider)> ignoredPairs = new List<(Collider, Collider)>();
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		// pairs left out of the trigger messages
+		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
+		public static void IgnoreCollision(Collider a, Collider b) { if (a != null && b != null) ignoredPairs.Add((a, b)); }
+
+		// EngineLoop.RunFrame calls this after FixedUpdate, as the engine's physics step: for each pair of enabled colliders whose
+		// bounds overlap, one of them a trigger and one with a Rigidbody, both objects' scripts get OnTriggerEnter on the first step,
+		// then OnTriggerStay, and OnTriggerExit once they part
+		internal static void Step()
+		{
+			ignoredPairs.RemoveAll(p => !p.Item1 || !p.Item2);
+			Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < all.Length; i++)
+				for (int j = i + 1; j < all.Length; j++)
+					if (Triggers(all[i], all[j])) now.Add((all[i], all[j]));
+			foreach (var pair in touching.Where(p => !now.Contains(p)).ToArray())
+				if (pair.Item1 && pair.Item2) Tell(pair, "OnTriggerExit");
+			foreach (var pair in now) Tell(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+
+		static bool Triggers(Collider a, Collider b)
+		{
+			if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) return false;
+			if (a.GetComponentInParent<Rigidbody>() == null && b.GetComponentInParent<Rigidbody>() == null) return false;
+			int la = a.gameObject.layer, lb = b.gameObject.layer;
+			if (ignoredLayers.Contains((Math.Min(la, lb), Math.Max(la, lb))) || ignoredPairs.Any(p => p.Item1 == a && p.Item2 == b || p.Item1 == b && p.Item2 == a)) return false;
+			Bounds x = a.bounds, y = b.bounds;
+			return x.min.x < y.max.x && y.min.x < x.max.x && x.min.y < y.max.y && y.min.y < x.max.y && x.min.z < y.max.z && y.min.z < x.max.z;
+		}
+
+		static void Tell((Collider, Collider) pair, string message)
+		{
+			pair.Item1.gameObject.SendMessage(message, pair.Item2, SendMessageOptions.DontRequireReceiver);
+			if (pair.Item1 && pair.Item2) pair.Item2.gameObject.SendMessage(message, pair.Item1, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// EngineLoop.Reset calls this: nothing is left out or touching
+		internal static void Reset() { ignoredLayers.Clear(); ignoredPairs.Clear(); touching.Clear(); }
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
