@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the world it keeps in memory (users with their cages, pets,
-// items, themes, currencies, quests, chests, gifts and friends; clans with their chat) and the
+// items, themes, currencies, quests, chests, offers, gifts and friends; clans with their chat) and the
 // data set's tables, with the JSON records built in the shapes the game's data classes read.
 using System;
 using System.Collections.Generic;
@@ -26,10 +26,12 @@ namespace GameServer
 		public long Exp;
 		public string Name = "Player", Avatar = "1", Device = "", Google = "", Fb = "", DailyClaimed = "";
 		public int DailyCount;
+		// Unix times (0: none): when the wait for helping friends and the wait for new daily quests end.
+		public long HelpUntil, DailyUntil;
 		public string Registered = DateTime.UtcNow.ToString("yyyy-MM-dd");
 		public bool FirstTime = true;
 		public List<Cage> Cages = new List<Cage>();
-		public L InvPets = new L(), InvItems = new L(), InvThemes = new L(), Gifts = new L(), Inbox = new L(), Elixirs = new L(), Quests = new L();
+		public L InvPets = new L(), InvItems = new L(), InvThemes = new L(), Gifts = new L(), Inbox = new L(), Elixirs = new L(), Quests = new L(), Offers = new L();
 		public Dictionary<int, int> Cards = new Dictionary<int, int>(), Tokens = new Dictionary<int, int>(), Chests = new Dictionary<int, int>();
 		public Dictionary<int, J> ChestClaims = new Dictionary<int, J>();
 		public List<string> Unlocked = new List<string>(), CompletedCards = new List<string>(), ClaimedGoals = new List<string>(), Helped = new List<string>();
@@ -50,7 +52,7 @@ namespace GameServer
 
 	public class World
 	{
-		public readonly J Config, Shop, NewUser, QuestTable;
+		public readonly J Config, Shop, NewUser, QuestTable, Ads;
 		public readonly L Goals, Tutorial, News, ChestTable;
 		public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
 		public readonly Dictionary<int, Clan> Clans = new Dictionary<int, Clan>();
@@ -70,6 +72,7 @@ namespace GameServer
 			Tutorial = (L)load("tutorial");
 			News = (L)load("news");
 			ChestTable = (L)load("chests");
+			Ads = (J)load("ads");
 		}
 
 		public int NextId() { return ++nextId; }
@@ -228,6 +231,7 @@ namespace GameServer
 			u.Food = (int)N(NewUser, "food");
 			u.Bone = (int)N(NewUser, "bone");
 			Cage cage = NewCage(u, 1);
+			cage.Dirty = true;
 			foreach (J it in Each(NewUser["items"])) cage.Items.Add(NewItem(ShopEntry("items", "item_id", S(it, "item_id")), S(it, "position"), cage));
 			foreach (J p in Each(NewUser["pets"]))
 				cage.Pets.Add(NewPet(ShopEntry("parrots", "parrot_id", S(p, "parrot_id")), S(p, "name"), (int)N(p, "gender"), S(p, "stage"), S(p, "behaviour", "1"), cage));
@@ -244,6 +248,12 @@ namespace GameServer
 					["chest_id"] = N(c, "chest_id"), ["level"] = N(c, "level"), ["user_chest_claim_id"] = NextId(), ["remaining_time"] = 0,
 					["is_opened"] = 0, ["max_count"] = 1, ["curront_count"] = 0,
 				};
+			foreach (J o in Each(NewUser["offers"]))
+				u.Offers.Add(new J
+				{
+					["user_offer_id"] = NextId().ToString(), ["name"] = S(o, "name"), ["description"] = S(o, "description"),
+					["reward"] = o["reward"], ["until"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + N(o, "duration"),
+				});
 			// the oven comes with the first contract, idle until food is ordered
 			u.FoodContract = new J { ["user_food_contract_id"] = NextId(), ["food_contract_id"] = 1, ["amount"] = 0, ["remaining_time"] = 0, ["upgrade_remaining_time"] = 0 };
 			Users[u.Id] = u;
@@ -336,6 +346,8 @@ namespace GameServer
 		public J UserInfo(User u)
 		{
 			Cage first = u.First;
+			EndHelpWait(u);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			var info = new J
 			{
 				["uid"] = u.Id.ToString(), ["first_name"] = u.Name, ["last_name"] = "", ["pic_url"] = "", ["picture"] = u.Avatar,
@@ -343,7 +355,7 @@ namespace GameServer
 				["level"] = u.Level, ["experience"] = u.Exp, ["money"] = u.Money, ["feather"] = u.Feather, ["food"] = u.Food, ["bone"] = u.Bone,
 				["first_time"] = u.FirstTime ? 1 : 0, ["open_chest"] = 0, ["has_gift_box"] = 0, ["has_easter_basket"] = 0,
 				["inventory"] = 1, ["app_review_state"] = u.Review, ["last_claimed_reward_day"] = DailyDay(u),
-				["current_chapter_id"] = u.Chapter, ["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+				["current_chapter_id"] = u.Chapter, ["server_time"] = now,
 				["daily_rewards"] = NewUser["daily_rewards"],
 				["user_cages"] = new[] { first }.Concat(u.Cages.Where(c => c != first).OrderBy(c => c.Order)).Select(SummaryCage).ToList(),
 				["user_themes"] = u.Cages.SelectMany(c => Each(c.Themes)).Concat(Each(u.InvThemes)).Select(t => new J { ["theme_id"] = S(t, "theme_id") }).ToList(),
@@ -357,7 +369,13 @@ namespace GameServer
 					.Select(g => new J { ["item_id"] = g.Key, ["item_count"] = g.Count() }).ToList(),
 				["user_gifts"] = u.Gifts,
 				["user_sent_gifts_info"] = new J { ["remaining_time_for_gifting_phase"] = 0, ["receiver_ids"] = u.GiftedTo },
-				["friends_help_info"] = new J { ["remaining_time"] = 0, ["friend_ids"] = u.Helped },
+				["friends_help_info"] = new J { ["remaining_time"] = Math.Max(0, u.HelpUntil - now), ["friend_ids"] = u.Helped },
+				// end_date: the seconds the offer has left
+				["user_offers"] = Each(u.Offers).Where(o => N(o, "until") > now).Select(o => new J
+				{
+					["user_offer_id"] = o["user_offer_id"], ["name"] = o["name"], ["description"] = o["description"], ["reward"] = o["reward"],
+					["end_date"] = N(o, "until") - now,
+				}).ToList(),
 				["food_contract"] = u.FoodContract,
 			};
 			Clan clan;
@@ -371,6 +389,14 @@ namespace GameServer
 				["friend_requests"] = Each(FriendRequests).Where(r => N(r, "from") == u.Id || N(r, "to") == u.Id).Select(r => RequestRecord(r, u)).ToList(),
 				["clan_levels"] = NewUser["clan_levels"],
 			};
+		}
+
+		// A wait for helping friends that is over starts the helped list anew.
+		public void EndHelpWait(User u)
+		{
+			if (u.HelpUntil == 0 || u.HelpUntil > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) return;
+			u.HelpUntil = 0;
+			u.Helped.Clear();
 		}
 
 		// The daily reward due today ("1", "2", ... round the table), or "0" once today's is claimed.
@@ -403,6 +429,7 @@ namespace GameServer
 				["birds"] = Each(Shop["parrots"]).GroupBy(p => S(p, "bundle_name")).Select(g => bundle(g.First())).ToList(),
 				["items_new"] = Each(Shop["items"]).GroupBy(p => S(p, "bundle_name")).Select(g => bundle(g.First())).ToList(),
 				["back_new"] = Each(Shop["themes"]).Select(bundle).ToList(),
+				["trash_res"] = NewUser["trash_res"],
 				["prologue_res"] = NewUser["prologue_res"],
 			};
 		}
