@@ -197,10 +197,10 @@ public static class SceneContent
 			}
 			foreach (Type part in rules.SelectMany(r => r.Item3))
 				if (g.GetComponent(part) == null) EngineLoop.AddFilled(g, part);
-			if (prefab) // a prefab holds no screen of the scene: the screen sets it on each item it makes
+			if (prefab) // a prefab holds no screen or dog of the scene: the screen sets it on each item it makes
 				foreach (Component script in g.GetComponents<MonoBehaviour>())
 					foreach (var f in script.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
-						if (f.GetValue(script) is Dialog blank && blank.transform.IsChildOf(g.transform)) { UnityEngine.Object.DestroyImmediate(blank.gameObject); f.SetValue(script, null); }
+						if (f.GetValue(script) is MonoBehaviour blank && (blank is Dialog || blank is DogAI) && blank.transform.IsChildOf(g.transform)) { UnityEngine.Object.DestroyImmediate(blank.gameObject); f.SetValue(script, null); }
 			if (prefab || g.transform.parent == screen.transform) // its item prefabs and the scripts of its own widgets
 				foreach (Component script in g.GetComponents<MonoBehaviour>())
 					if (script.GetType().Assembly == screen.GetType().Assembly) Dress(script, done);

@@ -17,7 +17,7 @@ public class BirdListDialog : Dialog
 	/// dropped.
 	/// </summary>
 	private IList<BirdListItem> birdListItemList = new List<BirdListItem>();
-	private IList<DogAI> birdList =new List<DogAI>();
+	private IList<GameObject> birdList =new List<GameObject>();
 	public GameObject gridView;
 	public GameObject birdListItemPrefab;
 	public GameObject scrollViewObject;
@@ -187,7 +187,7 @@ public class BirdListDialog : Dialog
 			uiGrid = gridView.GetComponent<UIGrid> ();
 			// Alphabetic sorting depends on the item names set in CreateBirdListItem.
 			uiGrid.sorting = UIGrid.Sorting.Alphabetic;
-		
+			birdList = listData;
 			CreateBirdsList ();
 
 		}
@@ -197,7 +197,8 @@ public class BirdListDialog : Dialog
 	{
 		currentGiftsCount = birdList.Count;
 		for (int i = 0; i < birdList.Count; i++) {
-			CreateBirdListItem (birdList [i]);
+			// eggs are held without a DogAI and are not listed
+			if (birdList [i].GetComponent<DogAI> () != null) CreateBirdListItem (birdList [i].GetComponent<DogAI> ());
 		}
 	}
 

@@ -567,12 +567,10 @@ public class GameScene : GlobalScene
 			if (!PreferenceManager.getInstance().IsTutorialPassed())
 			{
 				// A player with some experience at tutorial step 0, or any player above level 6,
-				// skips the tutorial. That return ends Start before the rest of the scene is set
-				// up.
+				// skips the tutorial.
 				if (PreferenceManager.getInstance().GetTutorialStepIndex() == 0 && DataManager.GetInstanse().userData.experience > 0 || DataManager.GetInstanse().userData.level > 6)
 				{
 					PreferenceManager.getInstance().SetTutorialPassed(true);
-					return;
 				}
 				else
 				{
@@ -3912,6 +3910,11 @@ public class GameScene : GlobalScene
 
 	public void SkipTutorial()
 	{
+		// ends the tutorial at its current step, as the end of its last step does
+		TutorialManager.instance.tutorialSteps[TutorialManager.instance.currentStepIndex].gameObject.SetActive(false);
+		TutorialManager.instance.tutorialArrow.SetActive(false);
+		tutorialBubbleScript.Hide();
+		TutorialManager.instance.CompleteTutorial();
 	}
 
 	public void SkipNewBirthProcess()

@@ -155,6 +155,8 @@ namespace data
                     
 
                 }
+                // the room's theme is its model's
+                themeId = themeDataList["model"].themeId;
                 exp = int.Parse(cageJson["exp"].ToString());
                 level = int.Parse(cageJson["level"].ToString());
 
@@ -198,6 +200,7 @@ namespace data
                         themeDataList.Add(themeData.type, themeData);
                     }
                 }
+                themeId = themeDataList["model"].themeId;
                 // The level key is required; without it the parse fails after pets and themes are
                 // already filled.
                 level = int.Parse(cageJson["level"].ToString());

@@ -205,6 +205,7 @@ namespace data
                 // this same list instance, so cages added below also show in userFriendData.Cages.
                 cageData = new CageData(curCage, 0);
                 cages.Add(cageData);
+                currentTheme = cageData.themeId;
 				userFriendData = new FriendData();
 				userFriendData.Id=id;
 				userFriendData.Level=level;

@@ -18,14 +18,6 @@ namespace manager
         public int limitCount { get; set; }
         public int limitTimer { get; set; }
 
-        // Use this for initialization
-        private void Start()
-        {
-            // Read in Start, so limitCount is 0 until then.
-            limitCount = DataManager.GetInstanse().userData.configData.sentGiftsLimit;
-            limitTimer = DataManager.GetInstanse().userData.configData.sentGiftsTimer;
-        }
-
         // Update is called once per frame
         void Update()
         {
@@ -34,6 +26,9 @@ namespace manager
 
         private void Awake()
         {
+            // Read on waking, before the scene's Start asks for the limits (InitGiftLimits).
+            limitCount = DataManager.GetInstanse().userData.configData.sentGiftsLimit;
+            limitTimer = DataManager.GetInstanse().userData.configData.sentGiftsTimer;
             if (instance == null)
             {
                 instance = this;

@@ -492,7 +492,7 @@ namespace manager
                 CompleteTutorial();
         }
 
-        private void CompleteTutorial()
+        public void CompleteTutorial()
         {
             EventManager.StopListening(STEP_END_EVENT, StepEnded);
             EventManager.StopListening(POINT_ON_GAME_OBJECT_EVENT, PointOnGameObject);
