@@ -49,6 +49,9 @@ namespace UnityEngine
 					}
 				Each(all, "FixedUpdate");
 				Each(all, "Update");
+				// the engine's own parts after the scripts' Update: agents walk, animators play their clips and raise their events
+				foreach (Behaviour p in objects.ToArray().SelectMany(g => g.components.ToArray()).Where(c => c is NavMeshAgent || c is Animator).OrderBy(c => c is Animator).Cast<Behaviour>().ToArray())
+					if (p && p.isActiveAndEnabled) { (p as NavMeshAgent)?.Step(Time.deltaTime); (p as Animator)?.Step(Time.deltaTime); }
 				OnFrame?.Invoke();
 				RunInvokes();
 				RunCoroutines(false);

@@ -47,6 +47,7 @@ public static class TestGame
 	{
 		Reset();
 		PlayerPrefs.DeleteAll();
+		if (Directory.Exists(Path.Combine(Application.persistentDataPath, "dog_json"))) Directory.Delete(Path.Combine(Application.persistentDataPath, "dog_json"), true); // the behaviours a run cached
 		lock (Server.World) Server.World.Users.Clear();
 		SceneContent.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's navigation: no mesh is baked, so every spot is walkable and agents head straight for their goal.
+// Stand-in for the Unity engine's navigation: no mesh is baked, so every spot is walkable and agents walk straight for their goal, each frame by their speed.
 namespace UnityEngine
 {
 	public struct NavMeshHit
@@ -42,7 +42,9 @@ namespace UnityEngine
 		public float speed { get; set; } = 3.5f;
 		public float stoppingDistance { get; set; }
 		public bool updateRotation { get; set; } = true;
+		// the agent's velocity over the last frame
 		public Vector3 velocity { get; set; }
+		// the straight way needs no search
 		public bool pathPending { get { return false; } }
 		// the straight way to the goal, or none
 		public float remainingDistance { get { return destination == null ? 0f : Vector3.Distance(transform.position, destination.Value); } }
@@ -52,8 +54,19 @@ namespace UnityEngine
 		}
 
 		public bool SetDestination(Vector3 target) { destination = target; return true; }
-		public void ResetPath() { destination = null; }
+		public void ResetPath() { destination = null; velocity = Vector3.zero; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; return true; }
+
+		// one frame (EngineLoop): the object walks toward the goal by speed times the frame's time, stopping at the stopping distance; with updateRotation it faces its way
+		internal void Step(float deltaTime)
+		{
+			if (destination == null || deltaTime <= 0f || remainingDistance <= stoppingDistance) { velocity = Vector3.zero; return; }
+			Vector3 way = destination.Value - transform.position;
+			float step = Mathf.Min(speed * deltaTime, remainingDistance - stoppingDistance);
+			transform.position += way.normalized * step;
+			velocity = way.normalized * (step / deltaTime);
+			if (updateRotation) transform.rotation = Quaternion.LookRotation(new Vector3(way.x, 0f, way.z));
+		}
 	}
 
 	public class NavMeshObstacle : Behaviour
