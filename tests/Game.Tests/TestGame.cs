@@ -50,6 +50,7 @@ public static class TestGame
 		if (newPlayer)
 		{
 			PlayerPrefs.DeleteAll();
+			if (Directory.Exists(Path.Combine(Application.persistentDataPath, "dog_json"))) Directory.Delete(Path.Combine(Application.persistentDataPath, "dog_json"), true); // the behaviours a run cached
 			lock (Server.World) Server.World.Users.Clear();
 		}
 		SceneContent.Register();
