@@ -248,14 +248,15 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		static readonly Dictionary<string, int> added = new Dictionary<string, int>();
+		// the project's own layers: the game pairs "decors" with its floor bounds' layer 14 by number (IgnoreLayerCollision(10, 14)),
+		// so decors is 10; the other names get free numbers, past those the game uses by number (13, 14, 23)
+		static readonly Dictionary<string, int> added = new Dictionary<string, int> { { "dogs", 8 }, { "rooms", 9 }, { "decors", 10 } };
 
-		// the engine's built-in layers; the project's own layers get the free numbers from 8 on, in first-asked order
 		public static int NameToLayer(string layerName)
 		{
 			int i = Array.IndexOf(builtIn, layerName);
 			if (i >= 0 && layerName != "") return i;
-			if (!added.TryGetValue(layerName, out i)) added[layerName] = i = 8 + added.Count;
+			if (!added.TryGetValue(layerName, out i)) added[layerName] = i = 15 + added.Count - 3;
 			return i;
 		}
 	}
