@@ -35,4 +35,19 @@ public class TouchTests
 		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
 		Assert.Contains(GameScene.instance.dogInfoNewDialog.title.text, DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>().dogData.name)); // the dogs share the middle
 	}
+
+	[Fact]
+	public void AnItemDroppedOnAnotherGoesBackToItsLastFreeSpot()
+	{
+		StartHomeAfterTutorial();
+		ItemController bowl = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i.itemData.itemTypeString == "food");
+		ItemController nest = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i != bowl);
+		Player.Do("hold " + bowl.name);
+		Player.Do("frames 30");
+		Vector3 toNest = Camera.main.WorldToScreenPoint(nest.transform.position) - Camera.main.WorldToScreenPoint(bowl.transform.position);
+		Player.Do("drag " + bowl.name + " " + toNest.x + " " + toNest.y);
+		Bounds dropped = bowl.GetComponent<BoxCollider>().bounds, other = nest.GetComponent<BoxCollider>().bounds;
+		Assert.True(dropped.min.x >= other.max.x || dropped.max.x <= other.min.x || dropped.min.z >= other.max.z || dropped.max.z <= other.min.z);
+		Assert.Equal(bowl.transform.position.x, bowl.itemData.x);
+	}
 }

@@ -147,7 +147,7 @@ namespace UnityEngine
 
 		// EngineLoop.RunFrame calls this after FixedUpdate, as the engine's physics step: for each pair of enabled colliders whose
 		// bounds overlap, one of them a trigger and one with a Rigidbody, both objects' scripts get OnTriggerEnter on the first step,
-		// then OnTriggerStay, and OnTriggerExit once they part
+		// OnTriggerStay on every step they overlap, and OnTriggerExit once they part
 		internal static void Step()
 		{
 			ignoredPairs.RemoveAll(p => !p.Item1 || !p.Item2);
@@ -158,7 +158,8 @@ namespace UnityEngine
 					if (Triggers(all[i], all[j])) now.Add((all[i], all[j]));
 			foreach (var pair in touching.Where(p => !now.Contains(p)).ToArray())
 				if (pair.Item1 && pair.Item2) Tell(pair, "OnTriggerExit");
-			foreach (var pair in now) Tell(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (var pair in now.Where(p => !touching.Contains(p))) Tell(pair, "OnTriggerEnter");
+			foreach (var pair in now) if (pair.Item1 && pair.Item2) Tell(pair, "OnTriggerStay");
 			touching.Clear();
 			touching.UnionWith(now);
 		}
