@@ -85,6 +85,7 @@ public static class SceneContent
 		{
 			Layout(UiRoot(), LayoutManager.ALERT_DIALOG, typeof(AlertDialog));
 			root.GetComponent<LoadingScene>().progressBarSlider.gameObject.AddComponent<ProgressBar>();
+			EngineLoop.AddFilled(root, typeof(DialogQueueManager)); // the restore offer is an alert, shown through the queue
 		};
 		// the project's script execution order: the dialog queue is ready before the scene script starts
 		EngineLoop.ExecutionOrder[typeof(DialogQueueManager)] = -100;
@@ -128,6 +129,18 @@ public static class SceneContent
 			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
 			Dress(roomMenu);
 			roomMenu.gameObject.SetActive(true);
+			// a popup that has not started holds no scene: hidden, it leaves the dialog queue alone
+			((Dialog)dialogs[LayoutManager.FRIEND_INFO_DIALOG]).gameScene = null;
+			((Dialog)dialogs[LayoutManager.GIFT_INFO_DIALOG]).gameScene = null;
+			// no dialog holds a click source of its own: each falls back to the main camera's
+			foreach (MonoBehaviour dialog in ui.GetComponentsInChildren<Dialog>(true).Cast<MonoBehaviour>().Concat(ui.GetComponentsInChildren<SemiDialog>(true)))
+			{
+				var field = dialog.GetType().GetField("clickSoundSource");
+				if (field.GetValue(dialog) is AudioSource blank && blank.transform.IsChildOf(dialog.transform)) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+				field.SetValue(dialog, null);
+			}
+			((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).isCageDialog = true;
+			Targets(scene, dialogs);
 		};
 		// the prefabs the game loads from Resources, with the scripts it asks of them
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
@@ -135,6 +148,13 @@ public static class SceneContent
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
+		EngineLoop.PrefabContent["Prefabs/Dynamic Tutorial Item"] = g => EngineLoop.AddFilled(g, typeof(DynamicTutorialItem));
+		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
+		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
+			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })
+			EngineLoop.PrefabContent[ParticlesManager.rootPath + effect] = g => g.AddComponent<ParticleSystem>();
+		foreach (string effect in new[] { "Coin", "Diamond", "Food", "Silver" })
+			EngineLoop.PrefabContent[ParticlesManager.rootPath + "3D/" + effect + "Particles3D"] = g => { g.AddComponent<ParticleSystem>(); EngineLoop.AddFilled(g, typeof(Particles3D)); };
 	}
 
 	// the parts the game asks of the objects a screen's fields hold: (screen, null for any; field, "*" ends a name's tail; parts).
@@ -149,7 +169,7 @@ public static class SceneContent
 		(null, "gridPanel", P(typeof(UIScrollView))), (null, "*ScrollView", P(typeof(UIScrollView))), (null, "scrollViewObject", P(typeof(UIScrollView))),
 		(null, "giftDragablePanel", P(typeof(UIScrollView))), (null, "membersListPanel", P(typeof(UIScrollView))), (typeof(ShopDialog), "scrollPanel", P(typeof(UIPanel))),
 		// widgets that take clicks, tweens and effects
-		(typeof(GameScene), "goalButton", P(typeof(UIButton))), (typeof(GameScene), "mainViewPanel", P(typeof(UIPanel))),
+		(typeof(GameScene), "goalButton", P(typeof(UIButton))), (typeof(GameScene), "mainViewPanel", P(typeof(UIPanel))), (typeof(GameScene), "coinShineImage", P(typeof(UISpriteAnimation))),
 		(typeof(RoomMenuDialog), "roomShadowOverlap", P(typeof(UIButton))), (typeof(RoomMenuDialog), "roomBigContainer", P(typeof(TweenPosition))),
 		(typeof(GoalItem), "cageInfoContainer", P(typeof(UIButton))), (typeof(PrologueDialog), "prefabsContainer", P(typeof(UIButton))),
 		(typeof(ProfileTab), "picture", P(typeof(UIButton))), (typeof(CardDialog), "darkRoundBg", P(typeof(UIButton))), (typeof(ClanDialog), "clanName", P(typeof(BoxCollider))),
@@ -173,6 +193,8 @@ public static class SceneContent
 		(typeof(PackDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
 		(typeof(CardDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
 		(typeof(SpecialOfferDialog), "specialRewardItemPrefab", P(typeof(SpecialRewardIIem))), (null, "friendItemPrefab", P(typeof(FriendItem), typeof(UIButton))),
+		(typeof(AvatarSelectDialog), "avatarSelectPrefab", P(typeof(AvatarSelectItem))), (typeof(AvatarSelectItem), "selectItemBtn", P(typeof(UIToggle))),
+		(typeof(GiftPanelScript), "giftItemPrefab", P(typeof(GiftItem))), (typeof(RequestPanelScript), "requestItemPrefab", P(typeof(RequestItem))),
 	};
 	static Type[] P(params Type[] parts) { return parts; }
 
@@ -207,6 +229,78 @@ public static class SceneContent
 		}
 		foreach (Transform t in screen.GetComponentsInChildren<Transform>(true))
 			if (t.GetComponent<UIToggle>() != null && t.GetComponent<UIButton>() == null) t.gameObject.AddComponent<UIButton>();
+	}
+
+	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
+	// each a public method that nothing calls, matching the button by name and screen
+	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
+	{
+		On(scene.leftWallBtn, scene.SetLeftWall);
+		On(scene.rightWallBtn, scene.SetRightWall);
+		On(scene.cameraRotateLeftBtn, scene.RotateCameraLeft);
+		On(scene.cameraRotateRightBtn, scene.RotateCameraRight);
+		On(scene.cleanToggle, scene.StartClean);
+		On(scene.cageNameLabel, scene.RenameCage);
+		var rename = (Rename)dialogs[LayoutManager.PROFILE_RENAME_CONTAINER];
+		On(Button(rename, "renameBtn"), rename.RenameUser);
+		var renameCage = (RenameCage)dialogs[LayoutManager.CAGE_RENAME_CONTAINER];
+		On(Button(renameCage, "renameBtn"), renameCage.Rename);
+		On(Button(renameCage, "cancelBtn"), renameCage.Cancel);
+		var renameBird = (RenameBird)dialogs[LayoutManager.RENAME_CONTAINER];
+		On(Button(renameBird, "renameBtn"), renameBird.Rename);
+		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
+		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
+		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
+		On(friends.profileToggle, friends.ProfileTabSelected);
+		On(friends.friendsToggle, friends.FriendTabSelected);
+		On(friends.communityToggle, () => friends.CommunityTabSelected());
+		On(friends.requestToggle, friends.RequestTabSelected);
+		On(friends.giftToggle, friends.GiftTabSelected);
+		foreach (FriendItem item in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
+		{
+			On(item.sendGiftBtn, item.SendGift);
+			On(item.removeBtn, item.RemoveUser);
+			On(item.findInCommunityBtn, item.AddFriendBtn);
+			On(item.fbInviteButton, item.FBLogIn);
+		}
+		GiftItem gift = friends.giftPanelScript.giftItemPrefab.GetComponent<GiftItem>();
+		On(gift.messageBtn, gift.ShowMessage);
+		GoalItem goal = ((GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG]).goalItemPrefab.GetComponent<GoalItem>();
+		On(goal.ClaimBtn, goal.InitClaim);
+		var shop = (ShopDialog)dialogs[LayoutManager.SHOP_DIALOG];
+		foreach (var tab in new (Component, EventDelegate.Callback)[] {
+			(shop.themeFloorBtn, shop.SetFloorCategory), (shop.themeWallBtn, shop.SetWallCategory), (shop.themeRoofBtn, shop.SetRoofCategory), (shop.themeModelBtn, shop.SetModelCategory),
+			(shop.inventoryBirdsBtn, shop.SetInventoryBirds), (shop.inventoryItemsBtn, shop.SetInventoryItems), (shop.inventoryFloorBtn, shop.SetInventoryFloor),
+			(shop.inventoryWallBtn, shop.SetInventoryWall), (shop.inventoryRoofBtn, shop.SetInventoryRoof), (shop.inventoryModelBtn, shop.SetInventoryModel),
+			(shop.decorCarpetBtn, shop.SetDecorCarpetCategory), (shop.decorSofaBtn, shop.SetDecorSofaCategory), (shop.decorArmchairBtn, shop.SetDecorArmchairCategory),
+			(shop.decorLampBtn, shop.SetDecorLampCategory), (shop.decorBedBtn, shop.SetDecorBedCategory), (shop.decorShelfBtn, shop.SetDecorShelfCategory),
+			(shop.decorPictureBtn, shop.SetDecorPictureCategory), (shop.decorTableBtn, shop.SetDecorTableCategory), (shop.decorMiscBtn, shop.SetDecorMiscCategory),
+			(shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
+			(shop.dogTerriersBtn, shop.SetDogTerriersCategory), (shop.dogToyBtn, shop.SetDogToyCategory) })
+			On(tab.Item1, tab.Item2);
+		var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
+		On(Button(tutorial, "moveRightBtn"), tutorial.MoveRight);
+		On(Button(tutorial, "moveLeftBtn"), tutorial.MoveLeft);
+		On(scene.tutorialBubble.GetComponentsInChildren<TutorialBubble>(true)[0].moreButton, () => EventManager.TriggerEvent(TutorialManager.ANYWHERE_TOUCH_EVENT));
+		var eggs = (EggTypesDialog)dialogs[LayoutManager.EGG_TYPES_DIALOG];
+		foreach (var egg in new (Component, EventDelegate.Callback)[] { (eggs.egg1, eggs.Egg1Handler), (eggs.egg2, eggs.Egg2Handler), (eggs.egg3, eggs.Egg3Handler), (eggs.egg4, eggs.Egg4Handler), (eggs.egg5, eggs.Egg5Handler) })
+			On(egg.Item1, egg.Item2);
+	}
+
+	// a clickable widget calls the target (a toggle's click goes through its button, as NGUI's does)
+	static void On(UnityEngine.Object widget, EventDelegate.Callback target)
+	{
+		GameObject g = widget as GameObject ?? ((Component)widget).gameObject;
+		EventDelegate.Add((g.GetComponent<UIButton>() ?? g.AddComponent<UIButton>()).onClick, target);
+	}
+
+	// a button the screen's script holds no field for, under the screen
+	static Component Button(Component screen, string name)
+	{
+		var button = new GameObject(name);
+		button.transform.SetParent(screen.transform, false);
+		return button.AddComponent<UIButton>();
 	}
 
 	// a screen whose script wires no close button of its own has one in the scene, calling its Hide

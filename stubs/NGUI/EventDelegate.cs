@@ -11,6 +11,13 @@ public class EventDelegate
 
 	public void Execute() { if (callback != null) callback(); }
 
+	// a copied prefab's listener calls the copy of the component it named, as Unity's copy of a serialized target does
+	internal EventDelegate Copy(System.Collections.Generic.IDictionary<UnityEngine.Object, UnityEngine.Object> copies)
+	{
+		if (callback == null || !(callback.Target is UnityEngine.Object target) || !copies.TryGetValue(target, out UnityEngine.Object copy)) return this;
+		return new EventDelegate((Callback)System.Delegate.CreateDelegate(typeof(Callback), copy, callback.Method));
+	}
+
 	// adds the callback unless an equal one (same method on the same target) is already listed
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{

@@ -138,7 +138,7 @@ namespace UnityEngine
 			var copy = list is Array a ? (System.Collections.IList)a.Clone() : (System.Collections.IList)Activator.CreateInstance(list.GetType());
 			for (int i = 0; i < list.Count; i++)
 			{
-				object item = list[i] is Object o && map.TryGetValue(o, out Object no) ? no : list[i];
+				object item = list[i] is Object o && map.TryGetValue(o, out Object no) ? no : list[i] is EventDelegate d ? d.Copy(map) : list[i];
 				if (list is Array) copy[i] = item; else copy.Add(item);
 			}
 			return copy;
