@@ -149,6 +149,45 @@ public static class SceneContent
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
 		EngineLoop.PrefabContent["Prefabs/Dynamic Tutorial Item"] = g => EngineLoop.AddFilled(g, typeof(DynamicTutorialItem));
+		// the mini-game scenes, each named after its root script (nothing in the game opens one; the start's "scene NAME" does)
+		foreach (Type game in new[] { typeof(TrainingGames), typeof(RunningGame), typeof(BallGameScene), typeof(LaserPlayingScene), typeof(CheckpointGames) })
+			EngineLoop.Scenes[game.Name] = game;
+		EngineLoop.SceneContent["TrainingGames"] = root =>
+		{
+			EngineLoop.AddFilled(Dog(new GameObject("huskydog")), typeof(TrainingDog)); // the dog it trains, found by name
+			var card = (TrainingItem)EngineLoop.AddFilled(new GameObject("trainingCard"), typeof(TrainingItem)); // a card: a tap makes it the current training
+			On(card, card.TrainingCardsClick);
+		};
+		EngineLoop.SceneContent["BallGameScene"] = root =>
+		{
+			var scene = root.GetComponent<BallGameScene>();
+			EngineLoop.AddFilled(Dog(scene.playingDog), typeof(LaserPlayingDog));
+			scene.ball.AddComponent<Rigidbody>();
+		};
+		EngineLoop.SceneContent["LaserPlayingScene"] = root =>
+		{
+			EngineLoop.AddFilled(Dog(root.GetComponent<LaserPlayingScene>().playingDog), typeof(LaserPlayingDog));
+			// the camera looks down on the floor the laser's ray lands on
+			root.transform.position = new Vector3(0f, 4f, -6f);
+			root.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
+			new GameObject("floor").AddComponent<BoxCollider>().size = new Vector3(60f, 0.1f, 60f);
+		};
+		EngineLoop.PrefabContent["Prefabs/laser"] = laser => laser.AddComponent<LineRenderer>();
+		EngineLoop.SceneContent["CheckpointGames"] = root =>
+		{
+			// the shower: its container, found by name, holds the three steps' buttons in order
+			var scene = root.GetComponent<CheckpointGames>();
+			scene.currontType = CheckpointGames.SHOWER;
+			var shower = new GameObject(CheckpointGames.SHOWER);
+			var steps = new[] { (scene.cleanBtn, CheckpointGames.PointData.TYPE_COUNT, 20), (scene.washBtn, CheckpointGames.PointData.TYPE_TIME, 3), (scene.dryBtn, CheckpointGames.PointData.TYPE_DISTANCE, 5) };
+			for (int i = 0; i < steps.Length; i++)
+			{
+				steps[i].Item1.transform.SetParent(shower.transform, false);
+				steps[i].Item1.gameObject.AddComponent<CheckPointItem>().pointIndex = i;
+				scene.points.Add(new CheckpointGames.PointData { id = i, name = steps[i].Item1.name, type = steps[i].Item2, typeCount = steps[i].Item3 });
+			}
+		};
+		EngineLoop.PrefabContent["Prefabs/CleanParticleSystem"] = g => g.AddComponent<ParticleSystem>();
 		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
 		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
 			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })
@@ -293,6 +332,13 @@ public static class SceneContent
 	{
 		GameObject g = widget as GameObject ?? ((Component)widget).gameObject;
 		EventDelegate.Add((g.GetComponent<UIButton>() ?? g.AddComponent<UIButton>()).onClick, target);
+	}
+
+	// a mini-game's dog, with the animator its script plays
+	static GameObject Dog(GameObject dog)
+	{
+		dog.AddComponent<Animator>();
+		return dog;
 	}
 
 	// a button the screen's script holds no field for, under the screen
