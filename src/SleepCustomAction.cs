@@ -95,7 +95,8 @@ public class SleepCustomAction : AnimAction
 		// No usable point: the dog stops where it is and sleeps there, and the walk callback never
 		// runs.
 		dog.StopMoving (() => {
-			dog.PlayAction (dog.GetActionByName (GetRandomSleepAction()), null);
+			sleepActionName = GetRandomSleepAction();
+			dog.PlayAction (dog.GetActionByName (sleepActionName), null);
 		});
 	}
 
