@@ -94,8 +94,6 @@ public static class SceneContent
 			var dialogs = new Dictionary<string, Component>();
 			foreach (KeyValuePair<string, Type> layout in Layouts) dialogs[layout.Key] = Layout(ui, layout.Key, layout.Value);
 			foreach (Component dialog in dialogs.Values) { Dress(dialog); CloseButton(dialog); }
-			// a dialog's click source is left empty: its first click takes the main camera's (the one the sound setting mutes)
-			foreach (Dialog dialog in dialogs.Values.OfType<Dialog>().Where(d => d.clickSoundSource != null)) { UnityEngine.Object.DestroyImmediate(dialog.clickSoundSource.gameObject); dialog.clickSoundSource = null; }
 			foreach (string name in new[] { "Cage View Button", "BottomLeftAnchor", "BottomRightAnchor", "Left Wall Button", "Right Wall Button", "Anchor", "Dialog Container" })
 				new GameObject(name).transform.SetParent(ui.transform, false);
 			new GameObject("temp-navmesh"); // the room's navmesh piece the nest turns off while it breeds
