@@ -58,7 +58,11 @@ public static class Player
 		case "hold": Touch(rest, 0, 0, 30); break;
 		case "drag":
 			string[] d = rest.Split(' ');
-			Touch(string.Join(" ", d.Take(d.Length - 2)), float.Parse(d[d.Length - 2]), float.Parse(d[d.Length - 1]), 10);
+			var number = System.Globalization.CultureInfo.InvariantCulture;
+			if (d.Length < 3 || !float.TryParse(d[d.Length - 2], System.Globalization.NumberStyles.Float, number, out float dx) || !float.TryParse(d[d.Length - 1], System.Globalization.NumberStyles.Float, number, out float dy))
+				Console.WriteLine("drag NAME DX DY");
+			else
+				Touch(string.Join(" ", d.Take(d.Length - 2)), dx, dy, 10);
 			break;
 		case "type":
 			string[] nameAndText = rest.Split(new[] { ' ' }, 2);
@@ -74,6 +78,7 @@ public static class Player
 			break;
 		case "scene":
 			SceneManager.LoadScene(rest);
+			Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
 			Run(30);
 			break;
 		case "labels":

@@ -45,7 +45,7 @@ public class TouchTests
 		Player.Do("hold " + bowl.name);
 		Player.Do("frames 30");
 		Vector3 toNest = Camera.main.WorldToScreenPoint(nest.transform.position) - Camera.main.WorldToScreenPoint(bowl.transform.position);
-		Player.Do("drag " + bowl.name + " " + toNest.x + " " + toNest.y);
+		Player.Do("drag " + bowl.name + " " + (int)toNest.x + " " + (int)toNest.y);
 		Bounds dropped = bowl.GetComponent<BoxCollider>().bounds, other = nest.GetComponent<BoxCollider>().bounds;
 		Assert.True(dropped.min.x >= other.max.x || dropped.max.x <= other.min.x || dropped.min.z >= other.max.z || dropped.max.z <= other.min.z);
 		Assert.Equal(bowl.transform.position.x, bowl.itemData.x);
