@@ -315,7 +315,7 @@ public static class SceneContent
 			(shop.decorCarpetBtn, shop.SetDecorCarpetCategory), (shop.decorSofaBtn, shop.SetDecorSofaCategory), (shop.decorArmchairBtn, shop.SetDecorArmchairCategory),
 			(shop.decorLampBtn, shop.SetDecorLampCategory), (shop.decorBedBtn, shop.SetDecorBedCategory), (shop.decorShelfBtn, shop.SetDecorShelfCategory),
 			(shop.decorPictureBtn, shop.SetDecorPictureCategory), (shop.decorTableBtn, shop.SetDecorTableCategory), (shop.decorMiscBtn, shop.SetDecorMiscCategory),
-			(shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
+			(shop.dogAllBtn, shop.SetDogAllCategory), (shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
 			(shop.dogTerriersBtn, shop.SetDogTerriersCategory), (shop.dogToyBtn, shop.SetDogToyCategory) })
 			On(tab.Item1, tab.Item2);
 		var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
