@@ -14,7 +14,7 @@ public static class TestGame
 
 	public static void Reset()
 	{
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests");
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests", Environment.ProcessId.ToString());
 		EngineLoop.Reset();
 		EngineLoop.SceneContent.Clear(); // the start's scene content, set only by the test of the start
 		EngineLoop.PrefabContent.Clear();
@@ -41,13 +41,18 @@ public static class TestGame
 		return (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", "config.json")));
 	}
 
-	// the start as the player runs it: a new player on a device the game has not run on, from the
-	// loading scene to the home scene with the start's scene content; typed commands then go through Player.Do
-	public static void StartHome()
+	// the start as the player runs it: a new player on a device the game has not run on (or, with
+	// newPlayer false, the same device again), from the loading scene to the home scene with the
+	// start's scene content; typed commands then go through Player.Do
+	public static void StartHome(bool newPlayer = true)
 	{
 		Reset();
-		PlayerPrefs.DeleteAll();
-		lock (Server.World) Server.World.Users.Clear();
+		if (newPlayer)
+		{
+			PlayerPrefs.DeleteAll();
+			if (Directory.Exists(Path.Combine(Application.persistentDataPath, "dog_json"))) Directory.Delete(Path.Combine(Application.persistentDataPath, "dog_json"), true); // the behaviours a run cached
+			lock (Server.World) Server.World.Users.Clear();
+		}
 		SceneContent.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
 		var clock = System.Diagnostics.Stopwatch.StartNew();
