@@ -155,6 +155,9 @@ public static class SceneContent
 		EngineLoop.SceneContent["TrainingGames"] = root =>
 		{
 			EngineLoop.AddFilled(Dog(new GameObject("huskydog")), typeof(TrainingDog)); // the dog it trains, found by name
+			var training = root.GetComponent<TrainingGames>();
+			foreach (UIButton gesture in new[] { training.squareGuestureBtn, training.circleGuestureBtn, training.lineGuestureBtn })
+				gesture.transform.SetParent(training.guesturesContainer.transform, false);
 			var card = (TrainingItem)EngineLoop.AddFilled(new GameObject("trainingCard"), typeof(TrainingItem)); // a card: a tap makes it the current training
 			On(card, card.TrainingCardsClick);
 		};
@@ -178,6 +181,8 @@ public static class SceneContent
 			// the shower: its container, found by name, holds the three steps' buttons in order
 			var scene = root.GetComponent<CheckpointGames>();
 			scene.currontType = CheckpointGames.SHOWER;
+			UnityEngine.Object.DestroyImmediate(scene.currontButton.gameObject); // set when a step's button is tapped
+			scene.currontButton = null;
 			var shower = new GameObject(CheckpointGames.SHOWER);
 			var steps = new[] { (scene.cleanBtn, CheckpointGames.PointData.TYPE_COUNT, 20), (scene.washBtn, CheckpointGames.PointData.TYPE_TIME, 3), (scene.dryBtn, CheckpointGames.PointData.TYPE_DISTANCE, 5) };
 			for (int i = 0; i < steps.Length; i++)
