@@ -193,6 +193,7 @@ public static class SceneContent
 			}
 		};
 		EngineLoop.PrefabContent["Prefabs/CleanParticleSystem"] = g => g.AddComponent<ParticleSystem>();
+		EngineLoop.PrefabContent["Prefabs/Smelling Particle"] = g => g.AddComponent<ParticleSystem>();
 		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
 		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
 			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })

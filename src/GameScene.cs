@@ -586,6 +586,11 @@ public class GameScene : GlobalScene
 			InitCameraDecorPositions();
 			AddUpdateable(DataManager.GetInstanse().userData.claimTimer);
 			AddUpdateable(DataManager.GetInstanse().userData.cages[0].claimTimer);
+			if (SpecialOfferManager.GetInstance().OfferExists())
+			{
+				SpecialOfferManager.GetInstance().offerTimer.completeTimerHandler += offerTimerComplete;
+				AddUpdateable(SpecialOfferManager.GetInstance().offerTimer);
+			}
             
 			DbAdapter.GetInstance();
                 
@@ -2633,6 +2638,7 @@ public class GameScene : GlobalScene
 	{
 		InitRoomModel();
 		InitItems();
+		StartClean();
 
         CurrencyCollectorFactory.instance.ClearCurrencyCollectorList();
         CurrencyCollectorFactory.instance.InitCageLevelData();

@@ -134,6 +134,7 @@ public class GlobalScene : MonoBehaviour
         DogSoundsManager.ClearInstance();
         FriendsManager.ClearInstance();   
         GameModeManager.ClearInstance();
+        CleanManager.ClearInstance();
         TutorialManager.ClearInstance();
         GiftGameObject.ClearInstance();
         FoodDelivery.ClearInstance();

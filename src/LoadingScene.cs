@@ -474,7 +474,7 @@ public class LoadingScene : GlobalScene {
     }
 
     /// <summary>
-    /// Queues item, prologue, background and bird bundles in that order, which is also the download
+    /// Queues item, prologue, background, bird and dirt bundles in that order, which is also the download
     /// order, before the inventory request adds its own.
     /// </summary>
     private void processResources()
@@ -484,6 +484,7 @@ public class LoadingScene : GlobalScene {
         setProcessPrologue(jsonMap);  
         processBackgroundAssetBundleResources(jsonMap);
         processBirdsAssetBundleResources(jsonMap);
+        processDirtsAssetBundleResources(jsonMap);
         
         GetInventoryItems();
     }
