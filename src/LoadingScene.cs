@@ -474,8 +474,8 @@ public class LoadingScene : GlobalScene {
     }
 
     /// <summary>
-    /// Queues item, prologue, background, bird and dirt bundles in that order, which is also the download
-    /// order, before the inventory request adds its own.
+    /// Queues item, prologue, background, bird and dirt bundles in that order, which is also the
+    /// download order, before the inventory request adds its own.
     /// </summary>
     private void processResources()
     {
