@@ -132,6 +132,7 @@ public static class SceneContent
 		// the prefabs the game loads from Resources, with the scripts it asks of them
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
 		EngineLoop.PrefabContent["Prefabs/dogSound"] = sound => sound.AddComponent<AudioSource>();
+		EngineLoop.PrefabContent["Prefabs/CarouselCard"] = card => EngineLoop.AddFilled(card, typeof(CarouselCard)); // the roulette's card
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);

@@ -90,7 +90,7 @@ namespace UnityEngine
 				foreach (Component c in part.GetComponents<Component>())
 				{
 					var property = c.GetType().GetProperty(p.Name);
-					if (property != null && property.CanWrite) property.SetValue(c, JsonSerializer.Deserialize(p.Value.GetRawText(), property.PropertyType));
+					if (property != null && property.CanWrite) property.SetValue(c, JsonSerializer.Deserialize(p.Value.GetRawText(), property.PropertyType, new JsonSerializerOptions { IncludeFields = true }));
 				}
 		}
 

@@ -57,12 +57,12 @@ namespace UnityEngine
 		public void ResetPath() { destination = null; velocity = Vector3.zero; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; return true; }
 
-		// one frame (EngineLoop): the object walks toward the goal by speed times the frame's time, stopping at the stopping distance; with updateRotation it faces its way
+		// one frame (EngineLoop): the object walks toward the goal by speed times the frame's time until within the stopping distance; with updateRotation it faces its way
 		internal void Step(float deltaTime)
 		{
 			if (destination == null || deltaTime <= 0f || remainingDistance <= stoppingDistance) { velocity = Vector3.zero; return; }
 			Vector3 way = destination.Value - transform.position;
-			float step = Mathf.Min(speed * deltaTime, remainingDistance - stoppingDistance);
+			float step = Mathf.Min(speed * deltaTime, remainingDistance);
 			transform.position += way.normalized * step;
 			velocity = way.normalized * (step / deltaTime);
 			if (updateRotation) transform.rotation = Quaternion.LookRotation(new Vector3(way.x, 0f, way.z));

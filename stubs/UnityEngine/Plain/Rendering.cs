@@ -63,8 +63,16 @@ namespace UnityEngine
 				return (Material[])shared.Clone();
 			}
 		}
-		// no mesh data: the renderer is a point at its position
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		// the mesh's box in the renderer's own space (as a listing gives the art's), placed and scaled by the transform; no mesh data makes it a point
+		public Bounds localBounds { get; set; }
+		public virtual Bounds bounds
+		{
+			get
+			{
+				Vector3 s = Vector3.Scale(localBounds.size, transform.lossyScale);
+				return new Bounds(transform.TransformPoint(localBounds.center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
+		}
 	}
 
 	public class MeshRenderer : Renderer { }
