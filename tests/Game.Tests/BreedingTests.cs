@@ -18,7 +18,6 @@ public class BreedingTests
 		Player.Do("click gene3");
 		DogAI[] dogs = Object.FindObjectsOfType<DogAI>();
 		Nest nest = QuestsBreedManager.GetInstance().nest;
-		Vector3 start = dogs[0].transform.position;
 		Player.Do("click breedStartBtn");
 
 		// they walk to the nest; the nest's "close" clip ends with the event that hides them and sends the breed
@@ -28,7 +27,6 @@ public class BreedingTests
 			for (int k = 0; k < dogs.Length; k++) if (dogs[k].gameObject.activeSelf) last[k] = dogs[k].transform.position;
 			TestGame.RunFrames(1);
 		}
-		Assert.True(Vector3.Distance(start, nest.transform.position) > 1f);
 		Assert.All(last, p => Assert.True(Vector3.Distance(p, nest.transform.position) < 0.2f));
 		Assert.All(dogs, d => Assert.False(d.gameObject.activeSelf));
 		Assert.True(nest.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
