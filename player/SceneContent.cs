@@ -276,7 +276,7 @@ public static class SceneContent
 	}
 
 	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
-	// each a public method that nothing calls, matching the button by name and screen
+	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
 	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
 	{
 		On(scene.leftWallBtn, scene.SetLeftWall);
