@@ -54,7 +54,7 @@ public class GlobalScene : MonoBehaviour
             }
         }
 
-        if (temporaryRunnable != null) {
+        if (temporaryRunnable != null) lock (temporaryRunnable) {
             for (int i = 0; i < temporaryRunnable.Count; i++)
             {
                 // Callbacks queued by RunOnMainThread are moved into the run list here, so ones
@@ -159,7 +159,8 @@ public class GlobalScene : MonoBehaviour
     public void RunOnMainThread(Runnable run) {
         // The same delegate queued twice before the next frame runs only once. A delegate already
         // moved into the run list can be queued again.
-        if (!(temporaryRunnable.Contains(run)))
+        // requests' threads queue their replies here while the main thread moves them (Update)
+        lock (temporaryRunnable) if (!(temporaryRunnable.Contains(run)))
         {
             temporaryRunnable.Add(run);
         }
