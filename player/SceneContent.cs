@@ -296,6 +296,7 @@ public static class SceneContent
 		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
 		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
 		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		On(scene.specialOfferBtn, offer.Show);
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
 		On(friends.profileToggle, friends.ProfileTabSelected);
 		On(friends.friendsToggle, friends.FriendTabSelected);
