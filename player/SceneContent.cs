@@ -145,6 +145,7 @@ public static class SceneContent
 		// the prefabs the game loads from Resources, with the scripts it asks of them
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
 		EngineLoop.PrefabContent["Prefabs/dogSound"] = sound => sound.AddComponent<AudioSource>();
+		EngineLoop.PrefabContent["Prefabs/CarouselCard"] = card => EngineLoop.AddFilled(card, typeof(CarouselCard)); // the roulette's card
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
@@ -277,7 +278,7 @@ public static class SceneContent
 	}
 
 	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
-	// each a public method that nothing calls, matching the button by name and screen
+	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
 	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
 	{
 		On(scene.leftWallBtn, scene.SetLeftWall);
@@ -296,6 +297,7 @@ public static class SceneContent
 		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
 		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
 		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		On(scene.specialOfferBtn, offer.Show);
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
 		On(friends.profileToggle, friends.ProfileTabSelected);
 		On(friends.friendsToggle, friends.FriendTabSelected);
