@@ -17,9 +17,13 @@ public class TouchTests
 	}
 
 	[Fact]
-	public void ADragMovesAPlacedItemAndSendsWhereToAndATapOnADogOpensItsCard()
+	public void ATapOnADogOpensItsCardAndADragMovesAPlacedItemAndSendsWhereTo()
 	{
 		StartHomeAfterTutorial();
+		Player.Do("tap " + DataManager.GetInstanse().birdObjects[0].name);
+		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
+		Assert.Contains(GameScene.instance.dogInfoNewDialog.title.text, DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>().dogData.name)); // the dogs share the middle
+
 		ItemController bowl = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i.itemData.itemTypeString == "food");
 		Vector3 from = bowl.transform.position;
 		Player.Do("hold " + bowl.name);
@@ -30,10 +34,6 @@ public class TouchTests
 		Player.Do("click exitDecorModeBtn");
 		var kept = TestGame.Server.World.Users.Values.Single().First.Items.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(i => i["user_item_id"].ToString() == bowl.itemData.userItemId);
 		Assert.StartsWith("x:" + bowl.transform.position.x, (string)kept["position"]);
-
-		Player.Do("tap " + DataManager.GetInstanse().birdObjects[0].name);
-		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
-		Assert.Contains(GameScene.instance.dogInfoNewDialog.title.text, DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>().dogData.name)); // the dogs share the middle
 	}
 
 	[Fact]
@@ -42,10 +42,12 @@ public class TouchTests
 		StartHomeAfterTutorial();
 		ItemController bowl = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i.itemData.itemTypeString == "food");
 		ItemController nest = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i != bowl);
+		Vector3 from = bowl.transform.position;
 		Player.Do("hold " + bowl.name);
 		Player.Do("frames 30");
 		Vector3 toNest = Camera.main.WorldToScreenPoint(nest.transform.position) - Camera.main.WorldToScreenPoint(bowl.transform.position);
 		Player.Do("drag " + bowl.name + " " + (int)toNest.x + " " + (int)toNest.y);
+		Assert.True(Vector3.Distance(bowl.transform.position, from) > 0.5f); // it went most of the way
 		Bounds dropped = bowl.GetComponent<BoxCollider>().bounds, other = nest.GetComponent<BoxCollider>().bounds;
 		Assert.True(dropped.min.x >= other.max.x || dropped.max.x <= other.min.x || dropped.min.z >= other.max.z || dropped.max.z <= other.min.z);
 		Assert.Equal(bowl.transform.position.x, bowl.itemData.x);
