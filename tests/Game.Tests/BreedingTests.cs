@@ -30,7 +30,9 @@ public class BreedingTests
 		Assert.All(last, p => Assert.True(Vector3.Distance(p, nest.transform.position) < 0.2f));
 		Assert.All(dogs, d => Assert.False(d.gameObject.activeSelf));
 		Assert.True(nest.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
-		TestGame.RunFrames(10);
-		Assert.All(dogs, d => Assert.Equal("is_breeding", (string)TestGame.Server.World.FindPet(d.dogData.userBirdId, out _)["state"]));
+		string State(DogAI d) { lock (TestGame.Server.World) return (string)TestGame.Server.World.FindPet(d.dogData.userBirdId, out _)["state"]; }
+		var clock = System.Diagnostics.Stopwatch.StartNew(); // the request goes over HTTP
+		while (dogs.Any(d => State(d) != "is_breeding") && clock.Elapsed.TotalSeconds < 10) { TestGame.RunFrames(1); System.Threading.Thread.Sleep(5); }
+		Assert.All(dogs, d => Assert.Equal("is_breeding", State(d)));
 	}
 }

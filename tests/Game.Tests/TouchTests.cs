@@ -53,7 +53,8 @@ public class TouchTests
 		Assert.StartsWith("x:" + bowl.transform.position.x, (string)kept["position"]);
 
 		// a dog's box is the size its code starts it with, as the blank skin gives its baked mesh none
-		foreach (GameObject dog in DataManager.GetInstanse().birdObjects) dog.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 1f);
+		// (the dogs walk about the floor: they are brought back to its middle)
+		foreach (GameObject dog in DataManager.GetInstanse().birdObjects) { dog.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 1f); dog.GetComponent<NavMeshAgent>().Warp(Vector3.zero); }
 		Player.Do("tap " + DataManager.GetInstanse().birdObjects[0].name);
 		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
 		Assert.Contains(GameScene.instance.dogInfoNewDialog.title.text, DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>().dogData.name)); // the dogs share the middle
