@@ -12,11 +12,13 @@ public class CleaningTests
 		TestGame.StartHome();
 		Player.Do("frames 30");
 		Player.Do("click tutorialSkipBtn");
-		// the floor's mesh has no size, so the dirt lies at the middle of the room under the dogs: they go out of the way
+		// dirt lies anywhere on the floor, under an item or a dog too, where a player turns the camera to reach it: here it lies in view, the dogs away
+		DirtItem[] dirt = Object.FindObjectsOfType<DirtItem>();
+		for (int i = 0; i < dirt.Length; i++) dirt[i].transform.position = new Vector3(0.4f * i - 0.8f, 0f, 0.6f);
 		foreach (GameObject dog in DataManager.GetInstanse().birdObjects) dog.SetActive(false);
 		var user = DataManager.GetInstanse().userData;
 		Assert.True(user.cageData.isDirty);
-		Assert.Equal(5, Object.FindObjectsOfType<DirtItem>().Length);
+		Assert.Equal(5, dirt.Length);
 		long exp = user.experience;
 		int coins = user.coin;
 		GoalData cleanHome = GoalManager.getInstance().GetCurrentGoals(false).Single(g => g.Type == GoalData.TYPE_CLEAN_CAGE);
