@@ -47,10 +47,10 @@ public class APIManager {
                         Debug.LogException(e);
                     }
                 }
-                // Waiting under the same lock that addRequest takes before it pulses means an
-                // enqueue cannot slip in between the check and the wait unnoticed.
+                // Checking and waiting under the same lock that addRequest takes before it pulses
+                // means an enqueue cannot slip in between the check and the wait unnoticed.
                 lock(requestQueue) {
-                    System.Threading.Monitor.Wait(requestQueue);
+                    if (requestQueue.Count == 0) System.Threading.Monitor.Wait(requestQueue);
                 }    
             }        
         }

@@ -1673,7 +1673,8 @@ namespace manager
 
                     lock (requestQueue)
                     {
-                        Monitor.Wait(requestQueue);
+                        // a request added since the loop above found the queue empty is not waited past
+                        if (requestQueue.Count == 0) Monitor.Wait(requestQueue);
                     }
                 }
             }
