@@ -10,8 +10,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// The game's requests against the server stand-in (new user, user info, buying, sync) and the
-// services that are not rebuilt (store, Facebook, video ads) through the game's own paths.
+// Buying in the shop from the start, and the services that are not rebuilt (store, video ads)
+// through the game's own paths against the server stand-in.
 public class ServerAndServiceTests
 {
 	// A game scene whose own Start (sign-in, rooms) is skipped: only its GlobalScene part runs,
@@ -67,18 +67,21 @@ public class ServerAndServiceTests
 	}
 
 	[Fact]
-	public void ABoughtShopItemIsInTheCageAndChargedInTheNextUserInfo()
+	public void ASofaBoughtInTheShopStandsInTheRoomAndItsPriceLeavesTheCoinsLabel()
 	{
-		OpenGameScene();
-		UserData user = NewPlayer();
-		// sent as ItemConfirmDialog.ConfirmItemBuy sends it; its reply handler takes the price off locally
-		IDictionary reply = Ask(r => HttpClientManager.getInstance().BuyItem("3", "x:0.5,y:0,z:-1,rotateY:45,onOff:false,wallIndex:1", false, util.Global.sizeString, 0, r));
-		ItemData bought = new ItemData((IDictionary)reply["item"]);
-		ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_BUY_ITEM, bought, false);
-		UserData next = UserInfo(user.id);
-		ItemData placed = next.cageData.itemDataList.Single(i => i.userItemId == bought.userItemId);
-		Assert.Equal(("3", 0.5f, 45f), (placed.itemId, placed.x, placed.rotateY));
-		Assert.Equal((850, 850), (next.coin, user.coin));
+		TestGame.StartHome();
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click shopBtn");
+		Player.Do("click decorButton");
+		Player.Do("click buyBtn"); // the sofa's cell opens its buy dialog
+		Player.Do("click buyBtn 1"); // the dialog's: the sofa is placed in the room to confirm
+		Player.Do("click confirmBtn");
+
+		Assert.Equal("850", GameScene.instance.coinsLabel.text);
+		Assert.Contains(DataManager.GetInstanse().itemObjects, o => o.GetComponent<item.ItemController>().itemData.itemId == "3");
+		GameServer.User kept = TestGame.Server.World.Users.Values.Single();
+		Assert.Equal(850, kept.Money);
+		Assert.Contains(kept.First.Items.Cast<System.Collections.Generic.Dictionary<string, object>>(), i => i["item_id"].ToString() == "3");
 	}
 
 	[Fact]
