@@ -397,12 +397,15 @@ namespace manager
 			if (chestData.priceCurrency.Equals(ChestData.CURRENCY_DIMOND)) {
 				if (chestData.price <= DataManager.GetInstanse ().userData.feather) {
 					AddChest(chestData, 0);
+					// The server charges a chest it sells: only the local balance changes here.
+					DataManager.GetInstanse ().userData.feather -= (int)chestData.price;
 				} else {
 					DialogManager.GetInstance ().ShowBuyFeatherDialog ();
 				}
 			} else if (chestData.priceCurrency.Equals (ChestData.CURRENCY_COIN)) {
 				if (chestData.price <= DataManager.GetInstanse ().userData.coin) {
 					AddChest(chestData, 0);
+					DataManager.GetInstanse ().userData.coin -= (int)chestData.price;
 				}else{
 					util.Util.ShowToastMassage(StringsConstants.OUT_OF_COINS,Color.white, UtilConstants.TOAST_TIME);
 				}

@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Linq;
+using manager;
+using UnityEngine;
+using Xunit;
+
+// The home scene's jobs whose gaps were in the game's own code, from the start as a player plays them.
+public class GameGapTests
+{
+	static GameServer.User Kept { get { return TestGame.Server.World.Users[int.Parse(DataManager.GetInstanse().userData.id)]; } }
+
+	static IEnumerable<string> Labels(string name)
+	{
+		return Object.FindObjectsOfType<UILabel>().Where(l => l.name == name).Select(l => l.text);
+	}
+
+	// runs frames in real time (the server's answers take some) until the condition holds, ten seconds at most
+	static void Until(System.Func<bool> condition)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && clock.Elapsed.TotalSeconds < 10)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+	}
+
+	// a player with experience (level 3) whose tutorial stands at its first step comes back
+	static void ReturnAtLevelThree()
+	{
+		TestGame.StartHome();
+		lock (TestGame.Server.World) { Kept.Exp = 300; Kept.Level = TestGame.Server.World.LevelFor(Kept.Exp); }
+		TestGame.StartHome(newPlayer: false);
+		Assert.Equal(3, DataManager.GetInstanse().userData.level);
+		Until(() => GameScene.instance.dailyRewardDialog.IsOpen); // the tutorial counts as passed now: the daily reward comes
+		Player.Do("click collectBtn");
+	}
+
+	[Fact]
+	public void ThePetListListsTheRoomsDogsAndCountsThemByGender()
+	{
+		TestGame.StartHome();
+
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click petListBtn");
+
+		Assert.Equal(new[] { "Bella", "Rex" }, Labels("name").OrderBy(n => n));
+		Assert.Equal(new[] { "1" }, Labels("maleCountLabel"));
+		Assert.Equal(new[] { "1" }, Labels("femaleCountLabel"));
+	}
+
+	[Fact]
+	public void SkippingTheTutorialEndsItSoTheMenuOffersDecorationAndTheNextStartTheDailyReward()
+	{
+		TestGame.StartHome();
+		Until(() => InputController.instance.isTutorialMode);
+		Player.Do("click LeftMultimediaButton");
+		Assert.Null(GameObject.Find("decorBtn"));
+		Player.Do("click LeftMultimediaButton"); // closes the menu
+
+		Player.Do("click tutorialSkipBtn");
+		Player.Do("click LeftMultimediaButton");
+
+		Assert.True(PreferenceManager.getInstance().IsTutorialPassed());
+		Assert.False(InputController.instance.isTutorialMode);
+		Assert.NotNull(GameObject.Find("decorBtn"));
+		TestGame.StartHome(newPlayer: false);
+		Until(() => GameScene.instance.dailyRewardDialog.IsOpen);
+		Assert.True(GameScene.instance.dailyRewardDialog.IsOpen);
+	}
+
+	[Fact]
+	public void TheThemeTabListsTheThemesAndBuyingOneSendsItAndTakesItsPrice()
+	{
+		ReturnAtLevelThree();
+
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click shopBtn");
+		Player.Do("click themeButton");
+		Assert.Equal(new[] { "Marble floor", "Oak floor" }, Labels("title").Where(t => t.EndsWith("floor")).Distinct().OrderBy(t => t));
+		Player.Do("click buyBtn"); // Marble floor, 5 feathers: the buy dialog
+		Player.Do("click buyBtn"); // laid in the room: the confirm dialog
+		Player.Do("click confirmBtn");
+
+		Assert.Contains(Kept.First.Themes, t => (string)((Dictionary<string, object>)t)["theme_id"] == "106");
+		Assert.Equal((15, "15"), (Kept.Feather, GameScene.instance.feathersLabel.text));
+	}
+
+	[Fact]
+	public void ARoomUpgradeAtItsLevelReachesTheServerAndSurvivesARestart()
+	{
+		ReturnAtLevelThree();
+		int coins = DataManager.GetInstanse().userData.coin;
+
+		Player.Do("click roomUbgradeBtn");
+		Player.Do("click okButton");
+		EngineLoop.SendToAll("OnApplicationPause", true); // the player leaves: the room is synced
+		TestGame.RunFrames(30);
+		Assert.Equal((2, coins - 300), (Kept.First.Level, Kept.Money));
+
+		TestGame.StartHome(newPlayer: false);
+		Assert.Equal("2", GameScene.instance.roomMenuDialogScript.roomLevelValLabel.text);
+		Assert.Equal((coins - 300).ToString(), GameScene.instance.coinsLabel.text);
+	}
+
+	[Fact]
+	public void BuyingTheTwoHundredCoinChestTakesItsPriceOnTheCoinsLabel()
+	{
+		TestGame.StartHome();
+		Player.Do("click chestButton");
+
+		GameObject silver = Object.FindObjectsOfType<UIButton>().Where(b => b.name == "chestBuyButton").Select(b => b.gameObject)
+			.Single(b => b.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.name == "chestBuyPriceLabel" && l.text == "200"));
+		NGUITools.Click(silver);
+		TestGame.RunFrames(60);
+
+		Assert.Equal((800, "800"), (Kept.Money, GameScene.instance.coinsLabel.text));
+	}
+}
