@@ -120,6 +120,11 @@ public static class SceneContent
 			bubble.character.AddComponent<UISprite>();
 			bubble.bubble.AddComponent<UISprite>();
 			dialogs[LayoutManager.MENU_DIALOG].gameObject.AddComponent<BoxCollider>();
+			// the home screen's gift button shows the received gifts; the gift box offer's button claims the box
+			EventDelegate.Add(scene.giftGameObject.AddComponent<UIButton>().onClick, root.GetComponent<GiftGameObject>().SetGiftDialog);
+			var giftBoxBtn = new GameObject("giftBoxBtn");
+			giftBoxBtn.transform.SetParent(dialogs[LayoutManager.GIFT_CONTENT_DIALOG].transform, false);
+			EventDelegate.Add(giftBoxBtn.AddComponent<UIButton>().onClick, ((GiftContentDialog)dialogs[LayoutManager.GIFT_CONTENT_DIALOG]).SetGiftBox);
 			// the old tutorial's six pages on its page strip
 			var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
 			tutorial.tutorialItems = Enumerable.Range(1, 6).Select(i => new GameObject("item" + i)).ToArray();

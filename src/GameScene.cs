@@ -3156,7 +3156,7 @@ public class GameScene : GlobalScene
 				}
 				else if (DataManager.GetInstanse().userData != null && !DataManager.GetInstanse().userData.hasGiftBox)
 				{
-
+					giftContentDialogScript.Show();
 				}
 
 				if (enableShopBtn)

@@ -116,4 +116,20 @@ public class GameGapTests
 
 		Assert.Equal((800, "800"), (Kept.Money, GameScene.instance.coinsLabel.text));
 	}
+
+	[Fact]
+	public void APlayerWithoutAGiftBoxIsOfferedOneThatLandsInTheRoomAndTheGiftButtonShowsTheGiftsAndTheirLimit()
+	{
+		TestGame.StartHome();
+		Assert.True(GameScene.instance.giftContentDialogScript.IsOpen);
+		Assert.Equal("5/5", GameScene.instance.friendsDialogScript.friendsTabScript.giftCountLimitLabel.text);
+
+		Player.Do("click giftBoxBtn");
+		Until(() => GameScene.instance.GetGiftBoxItem() != null);
+		Player.Do("click giftGameObject");
+
+		Assert.Contains(Kept.First.Items, i => (string)((Dictionary<string, object>)i)["item_id"] == "419");
+		Assert.NotNull(GameScene.instance.GetGiftBoxItem());
+		Assert.True(GameScene.instance.giftDialogScript.IsOpen);
+	}
 }
