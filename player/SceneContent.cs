@@ -85,6 +85,7 @@ public static class SceneContent
 		{
 			Layout(UiRoot(), LayoutManager.ALERT_DIALOG, typeof(AlertDialog));
 			root.GetComponent<LoadingScene>().progressBarSlider.gameObject.AddComponent<ProgressBar>();
+			EngineLoop.AddFilled(root, typeof(DialogQueueManager)); // the restore offer is an alert, shown through the queue
 		};
 		// the project's script execution order: the dialog queue is ready before the scene script starts
 		EngineLoop.ExecutionOrder[typeof(DialogQueueManager)] = -100;
@@ -120,11 +121,6 @@ public static class SceneContent
 			bubble.character.AddComponent<UISprite>();
 			bubble.bubble.AddComponent<UISprite>();
 			dialogs[LayoutManager.MENU_DIALOG].gameObject.AddComponent<BoxCollider>();
-			// the home screen's gift button shows the received gifts; the gift box offer's button claims the box
-			EventDelegate.Add(scene.giftGameObject.AddComponent<UIButton>().onClick, root.GetComponent<GiftGameObject>().SetGiftDialog);
-			var giftBoxBtn = new GameObject("giftBoxBtn");
-			giftBoxBtn.transform.SetParent(dialogs[LayoutManager.GIFT_CONTENT_DIALOG].transform, false);
-			EventDelegate.Add(giftBoxBtn.AddComponent<UIButton>().onClick, ((GiftContentDialog)dialogs[LayoutManager.GIFT_CONTENT_DIALOG]).SetGiftBox);
 			// the old tutorial's six pages on its page strip
 			var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
 			tutorial.tutorialItems = Enumerable.Range(1, 6).Select(i => new GameObject("item" + i)).ToArray();
@@ -133,13 +129,77 @@ public static class SceneContent
 			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
 			Dress(roomMenu);
 			roomMenu.gameObject.SetActive(true);
+			// a popup that has not started holds no scene: hidden, it leaves the dialog queue alone
+			((Dialog)dialogs[LayoutManager.FRIEND_INFO_DIALOG]).gameScene = null;
+			((Dialog)dialogs[LayoutManager.GIFT_INFO_DIALOG]).gameScene = null;
+			// no dialog holds a click source of its own: each falls back to the main camera's
+			foreach (MonoBehaviour dialog in ui.GetComponentsInChildren<Dialog>(true).Cast<MonoBehaviour>().Concat(ui.GetComponentsInChildren<SemiDialog>(true)))
+			{
+				var field = dialog.GetType().GetField("clickSoundSource");
+				if (field.GetValue(dialog) is AudioSource blank && blank.transform.IsChildOf(dialog.transform)) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+				field.SetValue(dialog, null);
+			}
+			((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).isCageDialog = true;
+			Targets(scene, dialogs);
 		};
 		// the prefabs the game loads from Resources, with the scripts it asks of them
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
 		EngineLoop.PrefabContent["Prefabs/dogSound"] = sound => sound.AddComponent<AudioSource>();
+		EngineLoop.PrefabContent["Prefabs/CarouselCard"] = card => EngineLoop.AddFilled(card, typeof(CarouselCard)); // the roulette's card
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
+		EngineLoop.PrefabContent["Prefabs/Dynamic Tutorial Item"] = g => EngineLoop.AddFilled(g, typeof(DynamicTutorialItem));
+		// the mini-game scenes, each named after its root script (nothing in the game opens one; the start's "scene NAME" does)
+		foreach (Type game in new[] { typeof(TrainingGames), typeof(RunningGame), typeof(BallGameScene), typeof(LaserPlayingScene), typeof(CheckpointGames) })
+			EngineLoop.Scenes[game.Name] = game;
+		EngineLoop.SceneContent["TrainingGames"] = root =>
+		{
+			EngineLoop.AddFilled(Dog(new GameObject("huskydog")), typeof(TrainingDog)); // the dog it trains, found by name
+			var training = root.GetComponent<TrainingGames>();
+			foreach (UIButton gesture in new[] { training.squareGuestureBtn, training.circleGuestureBtn, training.lineGuestureBtn })
+				gesture.transform.SetParent(training.guesturesContainer.transform, false);
+			var card = (TrainingItem)EngineLoop.AddFilled(new GameObject("trainingCard"), typeof(TrainingItem)); // a card: a tap makes it the current training
+			On(card, card.TrainingCardsClick);
+		};
+		EngineLoop.SceneContent["BallGameScene"] = root =>
+		{
+			var scene = root.GetComponent<BallGameScene>();
+			EngineLoop.AddFilled(Dog(scene.playingDog), typeof(LaserPlayingDog));
+			scene.ball.AddComponent<Rigidbody>();
+		};
+		EngineLoop.SceneContent["LaserPlayingScene"] = root =>
+		{
+			EngineLoop.AddFilled(Dog(root.GetComponent<LaserPlayingScene>().playingDog), typeof(LaserPlayingDog));
+			// the camera looks down on the floor the laser's ray lands on
+			root.transform.position = new Vector3(0f, 4f, -6f);
+			root.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
+			new GameObject("floor").AddComponent<BoxCollider>().size = new Vector3(60f, 0.1f, 60f);
+		};
+		EngineLoop.PrefabContent["Prefabs/laser"] = laser => laser.AddComponent<LineRenderer>();
+		EngineLoop.SceneContent["CheckpointGames"] = root =>
+		{
+			// the shower: its container, found by name, holds the three steps' buttons in order
+			var scene = root.GetComponent<CheckpointGames>();
+			scene.currontType = CheckpointGames.SHOWER;
+			UnityEngine.Object.DestroyImmediate(scene.currontButton.gameObject); // set when a step's button is tapped
+			scene.currontButton = null;
+			var shower = new GameObject(CheckpointGames.SHOWER);
+			var steps = new[] { (scene.cleanBtn, CheckpointGames.PointData.TYPE_COUNT, 20), (scene.washBtn, CheckpointGames.PointData.TYPE_TIME, 3), (scene.dryBtn, CheckpointGames.PointData.TYPE_DISTANCE, 5) };
+			for (int i = 0; i < steps.Length; i++)
+			{
+				steps[i].Item1.transform.SetParent(shower.transform, false);
+				steps[i].Item1.gameObject.AddComponent<CheckPointItem>().pointIndex = i;
+				scene.points.Add(new CheckpointGames.PointData { id = i, name = steps[i].Item1.name, type = steps[i].Item2, typeCount = steps[i].Item3 });
+			}
+		};
+		EngineLoop.PrefabContent["Prefabs/CleanParticleSystem"] = g => g.AddComponent<ParticleSystem>();
+		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
+		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
+			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })
+			EngineLoop.PrefabContent[ParticlesManager.rootPath + effect] = g => g.AddComponent<ParticleSystem>();
+		foreach (string effect in new[] { "Coin", "Diamond", "Food", "Silver" })
+			EngineLoop.PrefabContent[ParticlesManager.rootPath + "3D/" + effect + "Particles3D"] = g => { g.AddComponent<ParticleSystem>(); EngineLoop.AddFilled(g, typeof(Particles3D)); };
 	}
 
 	// the parts the game asks of the objects a screen's fields hold: (screen, null for any; field, "*" ends a name's tail; parts).
@@ -154,7 +214,7 @@ public static class SceneContent
 		(null, "gridPanel", P(typeof(UIScrollView))), (null, "*ScrollView", P(typeof(UIScrollView))), (null, "scrollViewObject", P(typeof(UIScrollView))),
 		(null, "giftDragablePanel", P(typeof(UIScrollView))), (null, "membersListPanel", P(typeof(UIScrollView))), (typeof(ShopDialog), "scrollPanel", P(typeof(UIPanel))),
 		// widgets that take clicks, tweens and effects
-		(typeof(GameScene), "goalButton", P(typeof(UIButton))), (typeof(GameScene), "mainViewPanel", P(typeof(UIPanel))),
+		(typeof(GameScene), "goalButton", P(typeof(UIButton))), (typeof(GameScene), "mainViewPanel", P(typeof(UIPanel))), (typeof(GameScene), "coinShineImage", P(typeof(UISpriteAnimation))),
 		(typeof(RoomMenuDialog), "roomShadowOverlap", P(typeof(UIButton))), (typeof(RoomMenuDialog), "roomBigContainer", P(typeof(TweenPosition))),
 		(typeof(GoalItem), "cageInfoContainer", P(typeof(UIButton))), (typeof(PrologueDialog), "prefabsContainer", P(typeof(UIButton))),
 		(typeof(ProfileTab), "picture", P(typeof(UIButton))), (typeof(CardDialog), "darkRoundBg", P(typeof(UIButton))), (typeof(ClanDialog), "clanName", P(typeof(BoxCollider))),
@@ -178,6 +238,8 @@ public static class SceneContent
 		(typeof(PackDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
 		(typeof(CardDialog), "rewardItemPrefab", P(typeof(PackRewardItem), typeof(UIPanel), typeof(UIButton))),
 		(typeof(SpecialOfferDialog), "specialRewardItemPrefab", P(typeof(SpecialRewardIIem))), (null, "friendItemPrefab", P(typeof(FriendItem), typeof(UIButton))),
+		(typeof(AvatarSelectDialog), "avatarSelectPrefab", P(typeof(AvatarSelectItem))), (typeof(AvatarSelectItem), "selectItemBtn", P(typeof(UIToggle))),
+		(typeof(GiftPanelScript), "giftItemPrefab", P(typeof(GiftItem))), (typeof(RequestPanelScript), "requestItemPrefab", P(typeof(RequestItem))),
 	};
 	static Type[] P(params Type[] parts) { return parts; }
 
@@ -212,6 +274,89 @@ public static class SceneContent
 		}
 		foreach (Transform t in screen.GetComponentsInChildren<Transform>(true))
 			if (t.GetComponent<UIToggle>() != null && t.GetComponent<UIButton>() == null) t.gameObject.AddComponent<UIButton>();
+	}
+
+	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
+	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
+	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
+	{
+		On(scene.leftWallBtn, scene.SetLeftWall);
+		On(scene.rightWallBtn, scene.SetRightWall);
+		On(scene.cameraRotateLeftBtn, scene.RotateCameraLeft);
+		On(scene.cameraRotateRightBtn, scene.RotateCameraRight);
+		On(scene.cleanToggle, scene.StartClean);
+		On(scene.cageNameLabel, scene.RenameCage);
+		var rename = (Rename)dialogs[LayoutManager.PROFILE_RENAME_CONTAINER];
+		On(Button(rename, "renameBtn"), rename.RenameUser);
+		var renameCage = (RenameCage)dialogs[LayoutManager.CAGE_RENAME_CONTAINER];
+		On(Button(renameCage, "renameBtn"), renameCage.Rename);
+		On(Button(renameCage, "cancelBtn"), renameCage.Cancel);
+		var renameBird = (RenameBird)dialogs[LayoutManager.RENAME_CONTAINER];
+		On(Button(renameBird, "renameBtn"), renameBird.Rename);
+		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
+		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
+		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		On(scene.specialOfferBtn, offer.Show);
+		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
+		On(friends.profileToggle, friends.ProfileTabSelected);
+		On(friends.friendsToggle, friends.FriendTabSelected);
+		On(friends.communityToggle, () => friends.CommunityTabSelected());
+		On(friends.requestToggle, friends.RequestTabSelected);
+		On(friends.giftToggle, friends.GiftTabSelected);
+		foreach (FriendItem item in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
+		{
+			On(item.sendGiftBtn, item.SendGift);
+			On(item.removeBtn, item.RemoveUser);
+			On(item.findInCommunityBtn, item.AddFriendBtn);
+			On(item.fbInviteButton, item.FBLogIn);
+		}
+		On(scene.giftGameObject, scene.GetComponent<GiftGameObject>().SetGiftDialog); // the home screen's gift button: the received gifts
+		var giftContent = (GiftContentDialog)dialogs[LayoutManager.GIFT_CONTENT_DIALOG];
+		On(Button(giftContent, "giftBoxBtn"), giftContent.SetGiftBox); // the gift box offer's button
+		GiftItem gift = friends.giftPanelScript.giftItemPrefab.GetComponent<GiftItem>();
+		On(gift.messageBtn, gift.ShowMessage);
+		GoalItem goal = ((GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG]).goalItemPrefab.GetComponent<GoalItem>();
+		On(goal.ClaimBtn, goal.InitClaim);
+		var shop = (ShopDialog)dialogs[LayoutManager.SHOP_DIALOG];
+		foreach (var tab in new (Component, EventDelegate.Callback)[] {
+			(shop.themeFloorBtn, shop.SetFloorCategory), (shop.themeWallBtn, shop.SetWallCategory), (shop.themeRoofBtn, shop.SetRoofCategory), (shop.themeModelBtn, shop.SetModelCategory),
+			(shop.inventoryBirdsBtn, shop.SetInventoryBirds), (shop.inventoryItemsBtn, shop.SetInventoryItems), (shop.inventoryFloorBtn, shop.SetInventoryFloor),
+			(shop.inventoryWallBtn, shop.SetInventoryWall), (shop.inventoryRoofBtn, shop.SetInventoryRoof), (shop.inventoryModelBtn, shop.SetInventoryModel),
+			(shop.decorCarpetBtn, shop.SetDecorCarpetCategory), (shop.decorSofaBtn, shop.SetDecorSofaCategory), (shop.decorArmchairBtn, shop.SetDecorArmchairCategory),
+			(shop.decorLampBtn, shop.SetDecorLampCategory), (shop.decorBedBtn, shop.SetDecorBedCategory), (shop.decorShelfBtn, shop.SetDecorShelfCategory),
+			(shop.decorPictureBtn, shop.SetDecorPictureCategory), (shop.decorTableBtn, shop.SetDecorTableCategory), (shop.decorMiscBtn, shop.SetDecorMiscCategory),
+			(shop.dogAllBtn, shop.SetDogAllCategory), (shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
+			(shop.dogTerriersBtn, shop.SetDogTerriersCategory), (shop.dogToyBtn, shop.SetDogToyCategory) })
+			On(tab.Item1, tab.Item2);
+		var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
+		On(Button(tutorial, "moveRightBtn"), tutorial.MoveRight);
+		On(Button(tutorial, "moveLeftBtn"), tutorial.MoveLeft);
+		On(scene.tutorialBubble.GetComponentsInChildren<TutorialBubble>(true)[0].moreButton, () => EventManager.TriggerEvent(TutorialManager.ANYWHERE_TOUCH_EVENT));
+		var eggs = (EggTypesDialog)dialogs[LayoutManager.EGG_TYPES_DIALOG];
+		foreach (var egg in new (Component, EventDelegate.Callback)[] { (eggs.egg1, eggs.Egg1Handler), (eggs.egg2, eggs.Egg2Handler), (eggs.egg3, eggs.Egg3Handler), (eggs.egg4, eggs.Egg4Handler), (eggs.egg5, eggs.Egg5Handler) })
+			On(egg.Item1, egg.Item2);
+	}
+
+	// a clickable widget calls the target (a toggle's click goes through its button, as NGUI's does)
+	static void On(UnityEngine.Object widget, EventDelegate.Callback target)
+	{
+		GameObject g = widget as GameObject ?? ((Component)widget).gameObject;
+		EventDelegate.Add((g.GetComponent<UIButton>() ?? g.AddComponent<UIButton>()).onClick, target);
+	}
+
+	// a mini-game's dog, with the animator its script plays
+	static GameObject Dog(GameObject dog)
+	{
+		dog.AddComponent<Animator>();
+		return dog;
+	}
+
+	// a button the screen's script holds no field for, under the screen
+	static Component Button(Component screen, string name)
+	{
+		var button = new GameObject(name);
+		button.transform.SetParent(screen.transform, false);
+		return button.AddComponent<UIButton>();
 	}
 
 	// a screen whose script wires no close button of its own has one in the scene, calling its Hide

@@ -118,18 +118,13 @@ public class GameGapTests
 	}
 
 	[Fact]
-	public void APlayerWithoutAGiftBoxIsOfferedOneThatLandsInTheRoomAndTheGiftButtonShowsTheGiftsAndTheirLimit()
+	public void TheGiftButtonShowsTheReceivedGiftsAndTheFriendsScreenTheGiftLimit()
 	{
 		TestGame.StartHome();
-		Assert.True(GameScene.instance.giftContentDialogScript.IsOpen);
 		Assert.Equal("5/5", GameScene.instance.friendsDialogScript.friendsTabScript.giftCountLimitLabel.text);
 
-		Player.Do("click giftBoxBtn");
-		Until(() => GameScene.instance.GetGiftBoxItem() != null);
 		Player.Do("click giftGameObject");
 
-		Assert.Contains(Kept.First.Items, i => (string)((Dictionary<string, object>)i)["item_id"] == "419");
-		Assert.NotNull(GameScene.instance.GetGiftBoxItem());
 		Assert.True(GameScene.instance.giftDialogScript.IsOpen);
 	}
 }

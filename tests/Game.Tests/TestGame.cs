@@ -14,7 +14,7 @@ public static class TestGame
 
 	public static void Reset()
 	{
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests");
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests", Environment.ProcessId.ToString());
 		EngineLoop.Reset();
 		EngineLoop.SceneContent.Clear(); // the start's scene content, set only by the test of the start
 		EngineLoop.PrefabContent.Clear();
@@ -50,6 +50,7 @@ public static class TestGame
 		if (newPlayer)
 		{
 			PlayerPrefs.DeleteAll();
+			if (Directory.Exists(Path.Combine(Application.persistentDataPath, "dog_json"))) Directory.Delete(Path.Combine(Application.persistentDataPath, "dog_json"), true); // the behaviours a run cached
 			lock (Server.World) Server.World.Users.Clear();
 		}
 		SceneContent.Register();
