@@ -72,22 +72,23 @@ public class GameGapTests
 	[Fact]
 	public void TheThemeTabListsTheThemesAndBuyingOneSendsItAndTakesItsPrice()
 	{
-		ReturnAtLevelThree();
+		TestGame.StartHome();
 
 		Player.Do("click LeftMultimediaButton");
 		Player.Do("click shopBtn");
 		Player.Do("click themeButton");
-		Assert.Equal(new[] { "Marble floor", "Oak floor" }, Labels("title").Where(t => t.EndsWith("floor")).Distinct().OrderBy(t => t));
-		Player.Do("click buyBtn"); // Marble floor, 5 feathers: the buy dialog
+		Player.Do("click themeWallBtn");
+		Assert.Equal(new[] { "Blue walls", "Cream walls" }, Labels("title").Where(t => t.EndsWith("walls")).Distinct().OrderBy(t => t));
+		Player.Do("click buyBtn"); // Blue walls, 100 coins: the buy dialog
 		Player.Do("click buyBtn"); // laid in the room: the confirm dialog
 		Player.Do("click confirmBtn");
 
-		Assert.Contains(Kept.First.Themes, t => (string)((Dictionary<string, object>)t)["theme_id"] == "106");
-		Assert.Equal((15, "15"), (Kept.Feather, GameScene.instance.feathersLabel.text));
+		Assert.Contains(Kept.First.Themes, t => (string)((Dictionary<string, object>)t)["theme_id"] == "105");
+		Assert.Equal((900, "900"), (Kept.Money, GameScene.instance.coinsLabel.text));
 	}
 
 	[Fact]
-	public void ARoomUpgradeAtItsLevelReachesTheServerAndSurvivesARestart()
+	public void APlayerBackMidTutorialWithExperienceUpgradesTheRoomAtItsLevelAndTheServerKeepsIt()
 	{
 		ReturnAtLevelThree();
 		int coins = DataManager.GetInstanse().userData.coin;
