@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct Vector3 : IEquatable<Vector3>
 	{
-		[System.Text.Json.Serialization.JsonInclude] public float x, y, z; // a bundle's listing gives them as {"x": 1, ...}
+		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public Vector3(float x, float y) : this(x, y, 0f) { }
 

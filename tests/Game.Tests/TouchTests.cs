@@ -16,15 +16,34 @@ public class TouchTests
 		Player.Do("click collectBtn");
 	}
 
+	// the first that the player sees, nothing in front of it, waiting for the dogs to walk out of the way
+	static T InSightSoon<T>(System.Func<System.Collections.Generic.IEnumerable<T>> candidates) where T : Component
+	{
+		for (int i = 0; i < 40; i++, Player.Do("frames 15"))
+			foreach (T c in candidates())
+			{
+				Vector3 at = Camera.main.WorldToScreenPoint(c.GetComponent<Collider>().bounds.center);
+				RaycastHit hit;
+				if (at.z > 0f && Physics.Raycast(Camera.main.ScreenPointToRay(at), out hit) && hit.collider.gameObject == c.gameObject) return c;
+			}
+		return null;
+	}
+
+	static ItemController Bowl()
+	{
+		return InSightSoon(() => DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).Where(i => i.itemData.itemTypeString == "food"));
+	}
+
 	[Fact]
 	public void ATapOnADogOpensItsCardAndADragMovesAPlacedItemAndSendsWhereTo()
 	{
 		StartHomeAfterTutorial();
-		Player.Do("tap " + DataManager.GetInstanse().birdObjects[0].name);
+		DogAI dog = InSightSoon(() => DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>()));
+		Player.Do("tap " + dog.name);
 		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
-		Assert.Contains(GameScene.instance.dogInfoNewDialog.title.text, DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>().dogData.name)); // the dogs share the middle
+		Assert.Equal(dog.dogData.name, GameScene.instance.dogInfoNewDialog.title.text);
 
-		ItemController bowl = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i.itemData.itemTypeString == "food");
+		ItemController bowl = Bowl();
 		Vector3 from = bowl.transform.position;
 		Player.Do("hold " + bowl.name);
 		Assert.True(GameModeManager.instance.IsDecorMode());
@@ -40,11 +59,12 @@ public class TouchTests
 	public void AnItemDroppedOnAnotherGoesBackToItsLastFreeSpot()
 	{
 		StartHomeAfterTutorial();
-		ItemController bowl = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i.itemData.itemTypeString == "food");
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click decorBtn"); // decoration mode hides the dogs
+		Player.Do("frames 30");
+		ItemController bowl = Bowl();
 		ItemController nest = DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>()).First(i => i != bowl);
 		Vector3 from = bowl.transform.position;
-		Player.Do("hold " + bowl.name);
-		Player.Do("frames 30");
 		Vector3 toNest = Camera.main.WorldToScreenPoint(nest.transform.position) - Camera.main.WorldToScreenPoint(bowl.transform.position);
 		Player.Do("drag " + bowl.name + " " + (int)toNest.x + " " + (int)toNest.y);
 		Assert.True(Vector3.Distance(bowl.transform.position, from) > 0.5f); // it went most of the way

@@ -87,7 +87,6 @@ namespace UnityEngine
 		readonly Dictionary<int, float> blendShapes = new Dictionary<int, float>();
 		public void SetBlendShapeWeight(int index, float value) { blendShapes[index] = value; }
 		// there is no skinned mesh data: the baked mesh has the bounds the bundle's listing gives the skin (empty when it gives none)
-		public Bounds localBounds { get; set; }
 		public void BakeMesh(Mesh mesh) { mesh.bounds = localBounds; }
 	}
 
