@@ -42,7 +42,7 @@ public static class Player
 			// "click NAME N": the Nth active object of that name
 			int space = rest.LastIndexOf(' '), nth = 1;
 			string name = space > 0 && int.TryParse(rest.Substring(space + 1), out nth) ? rest.Substring(0, space) : rest;
-			GameObject target = Named(name).Skip(Math.Max(nth, 1) - 1).FirstOrDefault();
+			GameObject target = nth > 1 ? Named(name).Skip(nth - 1).FirstOrDefault() : GameObject.Find(name);
 			Console.WriteLine(target != null && NGUITools.Click(target) ? "clicked " + rest : "nothing clickable named " + rest);
 			Run(30);
 			break;
