@@ -194,6 +194,7 @@ public static class SceneContent
 			}
 		};
 		EngineLoop.PrefabContent["Prefabs/CleanParticleSystem"] = g => g.AddComponent<ParticleSystem>();
+		EngineLoop.PrefabContent["Prefabs/Smelling Particle"] = g => g.AddComponent<ParticleSystem>();
 		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
 		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
 			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })
@@ -277,7 +278,7 @@ public static class SceneContent
 	}
 
 	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
-	// each a public method that nothing calls, matching the button by name and screen
+	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
 	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
 	{
 		On(scene.leftWallBtn, scene.SetLeftWall);
@@ -296,6 +297,7 @@ public static class SceneContent
 		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
 		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
 		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		On(scene.specialOfferBtn, offer.Show);
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
 		On(friends.profileToggle, friends.ProfileTabSelected);
 		On(friends.friendsToggle, friends.FriendTabSelected);
