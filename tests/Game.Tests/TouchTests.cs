@@ -6,11 +6,12 @@ using Xunit;
 
 public class TouchTests
 {
-	// a player past the tutorial back in the home scene, the daily reward taken
+	// a player past the tutorial back in a clean room, the daily reward taken
 	static void StartHomeAfterTutorial()
 	{
 		TestGame.StartHome();
 		PreferenceManager.getInstance().SetTutorialPassed(true);
+		lock (TestGame.Server.World) TestGame.Server.World.Users.Values.Single().Cages[0].Dirty = false;
 		TestGame.StartHome(newPlayer: false);
 		Player.Do("frames 30");
 		Player.Do("click collectBtn");
