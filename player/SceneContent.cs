@@ -311,6 +311,9 @@ public static class SceneContent
 			On(item.findInCommunityBtn, item.AddFriendBtn);
 			On(item.fbInviteButton, item.FBLogIn);
 		}
+		On(scene.giftGameObject, scene.GetComponent<GiftGameObject>().SetGiftDialog); // the home screen's gift button: the received gifts
+		var giftContent = (GiftContentDialog)dialogs[LayoutManager.GIFT_CONTENT_DIALOG];
+		On(Button(giftContent, "giftBoxBtn"), giftContent.SetGiftBox); // the gift box offer's button
 		GiftItem gift = friends.giftPanelScript.giftItemPrefab.GetComponent<GiftItem>();
 		On(gift.messageBtn, gift.ShowMessage);
 		GoalItem goal = ((GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG]).goalItemPrefab.GetComponent<GoalItem>();
