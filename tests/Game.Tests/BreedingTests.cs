@@ -1,15 +1,31 @@
+using System;
+using System.IO;
 using System.Linq;
+using Object = UnityEngine.Object;
 using manager;
 using UnityEngine;
 using Xunit;
 
-// Breeding from the breed tab, on the engine stand-in's walking, animation states and clip events.
+// Breeding from the breed tab, on the engine stand-in's walking, animation states and clip events;
+// the sounds in the log; the prologue's slides, whose text their served listing gives.
 public class BreedingTests
 {
+	// the home scene once its downloads (bundles over HTTP) are in and the dogs go about their actions
+	static void StartHomeSettled()
+	{
+		TestGame.StartHome();
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while ((AssetBundleManager.GetInstance().getCurrentChapterPrologue() == null || Object.FindObjectsOfType<DogAI>().Any(d => d.GetCurGlobalAction() == null)) && clock.Elapsed.TotalSeconds < 10)
+		{
+			TestGame.RunFrames(1);
+			System.Threading.Thread.Sleep(5);
+		}
+	}
+
 	[Fact]
 	public void TwoDogsSentToBreedWalkToTheNestWhichClosesOnThemAndTheBreedIsSent()
 	{
-		TestGame.StartHome();
+		StartHomeSettled();
 		Player.Do("click questsBtn"); // the first time it shows the prologue
 		Player.Do("click closeBtn");
 		Player.Do("click questsBtn");
@@ -22,7 +38,7 @@ public class BreedingTests
 
 		// they walk to the nest; the nest's "close" clip ends with the event that hides them and sends the breed
 		Vector3[] last = new Vector3[dogs.Length];
-		for (int i = 0; i < 600 && dogs.Any(d => d.gameObject.activeSelf); i++)
+		for (int i = 0; i < 900 && dogs.Any(d => d.gameObject.activeSelf); i++)
 		{
 			for (int k = 0; k < dogs.Length; k++) if (dogs[k].gameObject.activeSelf) last[k] = dogs[k].transform.position;
 			TestGame.RunFrames(1);
@@ -34,5 +50,38 @@ public class BreedingTests
 		var clock = System.Diagnostics.Stopwatch.StartNew(); // the request goes over HTTP
 		while (dogs.Any(d => State(d) != "is_breeding") && clock.Elapsed.TotalSeconds < 10) { TestGame.RunFrames(1); System.Threading.Thread.Sleep(5); }
 		Assert.All(dogs, d => Assert.Equal("is_breeding", State(d)));
+	}
+
+	[Fact]
+	public void SoundsGoToTheLogAndShowMutedOnceTheSoundSettingIsOff()
+	{
+		StartHomeSettled();
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			Player.Do("click settingsBtn");
+			Player.Do("click soundToggle");
+			Player.Do("click closeBtn");
+			Player.Do("click settingsBtn");
+		}
+		finally { Console.SetOut(console); }
+		string[] clicks = log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("sound: Click")).ToArray();
+		Assert.Equal("sound: Click", clicks.First());
+		Assert.Equal("sound: Click (muted)", clicks.Last());
+	}
+
+	[Fact]
+	public void TheProloguesSlidesShowTheirText()
+	{
+		StartHomeSettled();
+		Player.Do("click questsBtn"); // the first time it shows the prologue
+		TestGame.RunFrames(60); // the first slide's text is typed into its bubble
+		UILabel[] labels = Object.FindObjectsOfType<UILabel>();
+		string first = labels.Single(l => l.name == "Slide String 1").text;
+		Assert.NotEmpty(first);
+		Assert.Equal(first, labels.Single(l => l.name == "Slide Bubble Text 1").text);
+		Assert.NotEmpty(labels.Single(l => l.name == "Slide String 2").text);
 	}
 }

@@ -14,7 +14,7 @@ public static class TestGame
 
 	public static void Reset()
 	{
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests");
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests-" + Environment.ProcessId); // one test run does not share it with another
 		EngineLoop.Reset();
 		EngineLoop.SceneContent.Clear(); // the start's scene content, set only by the test of the start
 		EngineLoop.PrefabContent.Clear();
