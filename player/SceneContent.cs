@@ -156,6 +156,9 @@ public static class SceneContent
 		EngineLoop.SceneContent["TrainingGames"] = root =>
 		{
 			EngineLoop.AddFilled(Dog(new GameObject("huskydog")), typeof(TrainingDog)); // the dog it trains, found by name
+			var training = root.GetComponent<TrainingGames>();
+			foreach (UIButton gesture in new[] { training.squareGuestureBtn, training.circleGuestureBtn, training.lineGuestureBtn })
+				gesture.transform.SetParent(training.guesturesContainer.transform, false);
 			var card = (TrainingItem)EngineLoop.AddFilled(new GameObject("trainingCard"), typeof(TrainingItem)); // a card: a tap makes it the current training
 			On(card, card.TrainingCardsClick);
 		};
@@ -179,6 +182,8 @@ public static class SceneContent
 			// the shower: its container, found by name, holds the three steps' buttons in order
 			var scene = root.GetComponent<CheckpointGames>();
 			scene.currontType = CheckpointGames.SHOWER;
+			UnityEngine.Object.DestroyImmediate(scene.currontButton.gameObject); // set when a step's button is tapped
+			scene.currontButton = null;
 			var shower = new GameObject(CheckpointGames.SHOWER);
 			var steps = new[] { (scene.cleanBtn, CheckpointGames.PointData.TYPE_COUNT, 20), (scene.washBtn, CheckpointGames.PointData.TYPE_TIME, 3), (scene.dryBtn, CheckpointGames.PointData.TYPE_DISTANCE, 5) };
 			for (int i = 0; i < steps.Length; i++)
@@ -189,6 +194,7 @@ public static class SceneContent
 			}
 		};
 		EngineLoop.PrefabContent["Prefabs/CleanParticleSystem"] = g => g.AddComponent<ParticleSystem>();
+		EngineLoop.PrefabContent["Prefabs/Smelling Particle"] = g => g.AddComponent<ParticleSystem>();
 		// the particle effects ParticlesManager loads: a particle system at the root; the 3D ones fly to their icon
 		foreach (string effect in new[] { ParticlesManager.CLEAN_PARTICLES, ParticlesManager.HAPPY_PARTICLES, ParticlesManager.SHINE_PARTICLES, ParticlesManager.BIRTH_PARTICLES,
 			ParticlesManager.COIN_PARTICLES_2D, ParticlesManager.DIAMOND_PARTICLES_2D, ParticlesManager.FOOD_PARTICLES_2D, ParticlesManager.SILVER_PARTICLES_2D })
@@ -272,7 +278,7 @@ public static class SceneContent
 	}
 
 	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
-	// each a public method that nothing calls, matching the button by name and screen
+	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
 	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
 	{
 		On(scene.leftWallBtn, scene.SetLeftWall);
@@ -291,6 +297,7 @@ public static class SceneContent
 		On(Button(renameBird, "cancelBtn"), renameBird.Cancel);
 		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
 		On(Button(offer, "buyBtn"), offer.BuyOffer);
+		On(scene.specialOfferBtn, offer.Show);
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
 		On(friends.profileToggle, friends.ProfileTabSelected);
 		On(friends.friendsToggle, friends.FriendTabSelected);
@@ -304,6 +311,9 @@ public static class SceneContent
 			On(item.findInCommunityBtn, item.AddFriendBtn);
 			On(item.fbInviteButton, item.FBLogIn);
 		}
+		On(scene.giftGameObject, scene.GetComponent<GiftGameObject>().SetGiftDialog); // the home screen's gift button: the received gifts
+		var giftContent = (GiftContentDialog)dialogs[LayoutManager.GIFT_CONTENT_DIALOG];
+		On(Button(giftContent, "giftBoxBtn"), giftContent.SetGiftBox); // the gift box offer's button
 		GiftItem gift = friends.giftPanelScript.giftItemPrefab.GetComponent<GiftItem>();
 		On(gift.messageBtn, gift.ShowMessage);
 		GoalItem goal = ((GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG]).goalItemPrefab.GetComponent<GoalItem>();
@@ -316,7 +326,7 @@ public static class SceneContent
 			(shop.decorCarpetBtn, shop.SetDecorCarpetCategory), (shop.decorSofaBtn, shop.SetDecorSofaCategory), (shop.decorArmchairBtn, shop.SetDecorArmchairCategory),
 			(shop.decorLampBtn, shop.SetDecorLampCategory), (shop.decorBedBtn, shop.SetDecorBedCategory), (shop.decorShelfBtn, shop.SetDecorShelfCategory),
 			(shop.decorPictureBtn, shop.SetDecorPictureCategory), (shop.decorTableBtn, shop.SetDecorTableCategory), (shop.decorMiscBtn, shop.SetDecorMiscCategory),
-			(shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
+			(shop.dogAllBtn, shop.SetDogAllCategory), (shop.dogSportingBtn, shop.SetDogMolosserCategory), (shop.dogHerdingBtn, shop.SetDogHerdingCategory), (shop.dogHoundBtn, shop.SetDogHoundsCategory),
 			(shop.dogTerriersBtn, shop.SetDogTerriersCategory), (shop.dogToyBtn, shop.SetDogToyCategory) })
 			On(tab.Item1, tab.Item2);
 		var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];

@@ -147,7 +147,7 @@ namespace UnityEngine
 
 		// EngineLoop.RunFrame calls this after FixedUpdate, as the engine's physics step: for each pair of enabled colliders whose
 		// bounds overlap, one of them a trigger and one with a Rigidbody, both objects' scripts get OnTriggerEnter on the first step,
-		// then OnTriggerStay, and OnTriggerExit once they part
+		// OnTriggerStay on every step they overlap, and OnTriggerExit once they part
 		internal static void Step()
 		{
 			ignoredPairs.RemoveAll(p => !p.Item1 || !p.Item2);
@@ -158,7 +158,8 @@ namespace UnityEngine
 					if (Triggers(all[i], all[j])) now.Add((all[i], all[j]));
 			foreach (var pair in touching.Where(p => !now.Contains(p)).ToArray())
 				if (pair.Item1 && pair.Item2) Tell(pair, "OnTriggerExit");
-			foreach (var pair in now) Tell(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (var pair in now.Where(p => !touching.Contains(p))) Tell(pair, "OnTriggerEnter");
+			foreach (var pair in now) if (pair.Item1 && pair.Item2) Tell(pair, "OnTriggerStay");
 			touching.Clear();
 			touching.UnionWith(now);
 		}
@@ -248,14 +249,15 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		static readonly Dictionary<string, int> added = new Dictionary<string, int>();
+		// the project's own layers: the game pairs "decors" with its floor bounds' layer 14 by number (IgnoreLayerCollision(10, 14)),
+		// so decors is 10; the other names get free numbers, past those the game uses by number (13, 14, 23)
+		static readonly Dictionary<string, int> added = new Dictionary<string, int> { { "dogs", 8 }, { "rooms", 9 }, { "decors", 10 } };
 
-		// the engine's built-in layers; the project's own layers get the free numbers from 8 on, in first-asked order
 		public static int NameToLayer(string layerName)
 		{
 			int i = Array.IndexOf(builtIn, layerName);
 			if (i >= 0 && layerName != "") return i;
-			if (!added.TryGetValue(layerName, out i)) added[layerName] = i = 8 + added.Count;
+			if (!added.TryGetValue(layerName, out i)) added[layerName] = i = 15 + added.Count - 3;
 			return i;
 		}
 	}
