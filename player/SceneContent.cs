@@ -98,7 +98,7 @@ public static class SceneContent
 			foreach (string name in new[] { "Cage View Button", "BottomLeftAnchor", "BottomRightAnchor", "Left Wall Button", "Right Wall Button", "Anchor", "Dialog Container" })
 				new GameObject(name).transform.SetParent(ui.transform, false);
 			new GameObject("temp-navmesh"); // the room's navmesh piece the nest turns off while it breeds
-			foreach (Type script in new[] { typeof(AudioSource), typeof(AmplifyColorEffect), typeof(IgnoreCamera), typeof(LookAtCam), typeof(AppPaused), typeof(InputController),
+			foreach (Type script in new[] { typeof(AudioSource), typeof(AmplifyColorEffect), typeof(IgnoreCamera), typeof(AppPaused), typeof(InputController),
 				typeof(DialogQueueManager), typeof(CurrencyCollectorFactory), typeof(FoodDelivery), typeof(GiftGameObject) })
 				EngineLoop.AddFilled(root, script);
 			root.GetComponent<InputController>().uiCamera = ui.GetComponent<Camera>();
