@@ -114,6 +114,8 @@ public static class SceneContent
 			var carousel = new GameObject("carousel");
 			carousel.SetActive(false);
 			scene.carousel = (CreateCarousel)EngineLoop.AddFilled(carousel, typeof(CreateCarousel));
+			new GameObject("GoldenFrame").transform.SetParent(carousel.transform, false); // the frame over the card in front
+			scene.carousel.curveEditor.customCurve = new AnimationCurve(); // the spin's ease-in curve (a blank one)
 			UnityEngine.Object.DestroyImmediate(scene.tutorialBubble);
 			var bubble = (TutorialBubble)Layout(ui, LayoutManager.TUTORIAL_BUBBLE, typeof(TutorialBubble));
 			scene.tutorialBubble = bubble.transform.parent.gameObject;
@@ -146,6 +148,8 @@ public static class SceneContent
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
 		EngineLoop.PrefabContent["Prefabs/dogSound"] = sound => sound.AddComponent<AudioSource>();
 		EngineLoop.PrefabContent["Prefabs/CarouselCard"] = card => EngineLoop.AddFilled(card, typeof(CarouselCard)); // the roulette's card
+		// the card's atlas: a background per rarity (up to the card's five stars), a colour per gene (ShopDataManager's five)
+		EngineLoop.AtlasContent["CarouselAtlas/CarouselAtlas"] = Enumerable.Range(1, 5).Select(i => "background_" + i).Concat(Enumerable.Range(1, 5).Select(i => "color_gene_" + i)).ToArray();
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
@@ -298,6 +302,7 @@ public static class SceneContent
 		var offer = (SpecialOfferDialog)dialogs[LayoutManager.SPECIAL_OFFER_DIALOG];
 		On(Button(offer, "buyBtn"), offer.BuyOffer);
 		On(scene.specialOfferBtn, offer.Show);
+		On(Button(dialogs[LayoutManager.CAROUSEL_DIALOG], "tapArea"), () => { scene.carousel.Pressed(true); scene.carousel.Pressed(false); }); // "tap to spin", "tap to stop"
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
 		On(friends.profileToggle, friends.ProfileTabSelected);
 		On(friends.friendsToggle, friends.FriendTabSelected);

@@ -15,6 +15,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action<GameObject>> SceneContent = new Dictionary<string, Action<GameObject>>();
 		// what a prefab under Resources holds beyond its art: run on the blank when Resources.Load makes it
 		public static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>();
+		// the names of the sprites an atlas under Resources holds: Resources.LoadAll gives a blank of each
+		public static readonly Dictionary<string, string[]> AtlasContent = new Dictionary<string, string[]>();
 		// the project's script execution order (lower first; 0 when not listed) for Start and the updates
 		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 		public static event Action OnFrame;

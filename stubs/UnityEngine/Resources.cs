@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Resources: the art is missing, so every load gives a blank placeholder of the asked type (a prefab with the scripts EngineLoop.PrefabContent gives it).
+// Stand-in for the Unity engine's Resources: the art is missing, so every load gives a blank placeholder of the asked type (a prefab with the scripts EngineLoop.PrefabContent gives it; an atlas listed in EngineLoop.AtlasContent gives a blank sprite per name).
 using System;
 using System.Linq;
 
@@ -25,7 +25,11 @@ namespace UnityEngine
 			return o;
 		}
 		public static Object[] LoadAll(string path) { return new[] { Load(path.TrimEnd('/')) }; }
-		public static T[] LoadAll<T>(string path) where T : Object { return new[] { Load<T>(path.TrimEnd('/')) }; }
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			if (EngineLoop.AtlasContent.TryGetValue(path, out string[] names)) return names.Select(n => (T)MakeBlank(typeof(T), n)).ToArray();
+			return new[] { Load<T>(path.TrimEnd('/')) };
+		}
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 
 		internal static Type Guess(string path)
