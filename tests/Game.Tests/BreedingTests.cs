@@ -6,7 +6,7 @@ using manager;
 using UnityEngine;
 using Xunit;
 
-// Breeding from the breed tab, on the engine stand-in's walking, animation states and clip events;
+// Breeding from the breed tab (on to the roulette and the puppy's card), on the engine stand-in's walking, animation states and clip events;
 // the sounds in the log; the prologue's slides, whose text their served listing gives.
 public class BreedingTests
 {
@@ -23,9 +23,10 @@ public class BreedingTests
 	}
 
 	[Fact]
-	public void TwoDogsSentToBreedWalkToTheNestWhichClosesOnThemAndTheBreedIsSent()
+	public void TwoDogsSentToBreedWalkToTheNestWhichClosesOnThemTheBreedIsSentAndItsRouletteGivesThePuppysCard()
 	{
 		StartHomeSettled();
+		Player.Do("click tutorialSkipBtn");
 		Player.Do("click questsBtn"); // the first time it shows the prologue
 		Player.Do("click closeBtn");
 		Player.Do("click questsBtn");
@@ -47,9 +48,27 @@ public class BreedingTests
 		Assert.All(dogs, d => Assert.False(d.gameObject.activeSelf));
 		Assert.True(nest.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
 		string State(DogAI d) { lock (TestGame.Server.World) return (string)TestGame.Server.World.FindPet(d.dogData.userBirdId, out _)["state"]; }
-		var clock = System.Diagnostics.Stopwatch.StartNew(); // the request goes over HTTP
-		while (dogs.Any(d => State(d) != "is_breeding") && clock.Elapsed.TotalSeconds < 10) { TestGame.RunFrames(1); System.Threading.Thread.Sleep(5); }
+		void Until(Func<bool> done) // the requests go over HTTP
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20) { TestGame.RunFrames(1); System.Threading.Thread.Sleep(5); }
+		}
+		Until(() => dogs.All(d => State(d) == "is_breeding" && d.dogData.breedTime > 0)); // the game has its answer
 		Assert.All(dogs, d => Assert.Equal("is_breeding", State(d)));
+
+		// sped up for a feather: the breed completes, its "ok" opens the roulette, a tap spins it and one more stops it on the puppy's card
+		Player.Do("click questsBtn");
+		Player.Do("click breedTabBtn");
+		Player.Do("click breedSpeedupButton");
+		Until(() => GameObject.Find("okBtn") != null);
+		Player.Do("click okBtn");
+		Player.Do("click tapArea");
+		Player.Do("click tapArea");
+		bool CardShown() => Object.FindObjectsOfType<UILabel>().Any(l => l.name == "dogName" && l.text == "Poodle");
+		Until(() => dogs.All(d => State(d) == "" && d.gameObject.activeSelf) && CardShown());
+		Assert.All(dogs, d => Assert.Equal("", State(d)));
+		Assert.All(dogs, d => Assert.True(d.gameObject.activeSelf));
+		Assert.True(CardShown());
 	}
 
 	[Fact]
