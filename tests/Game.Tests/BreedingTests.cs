@@ -14,12 +14,7 @@ public class BreedingTests
 	static void StartHomeSettled()
 	{
 		TestGame.StartHome();
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while ((AssetBundleManager.GetInstance().getCurrentChapterPrologue() == null || Object.FindObjectsOfType<DogAI>().Any(d => d.GetCurGlobalAction() == null)) && clock.Elapsed.TotalSeconds < 10)
-		{
-			TestGame.RunFrames(1);
-			System.Threading.Thread.Sleep(5);
-		}
+		TestGame.Until(() => AssetBundleManager.GetInstance().getCurrentChapterPrologue() != null && Object.FindObjectsOfType<DogAI>().All(d => d.GetCurGlobalAction() != null), 10);
 	}
 
 	[Fact]
@@ -48,24 +43,19 @@ public class BreedingTests
 		Assert.All(dogs, d => Assert.False(d.gameObject.activeSelf));
 		Assert.True(nest.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
 		string State(DogAI d) { lock (TestGame.Server.World) return (string)TestGame.Server.World.FindPet(d.dogData.userBirdId, out _)["state"]; }
-		void Until(Func<bool> done) // the requests go over HTTP
-		{
-			var clock = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 20) { TestGame.RunFrames(1); System.Threading.Thread.Sleep(5); }
-		}
-		Until(() => dogs.All(d => State(d) == "is_breeding" && d.dogData.breedTime > 0)); // the game has its answer
+		TestGame.Until(() => dogs.All(d => State(d) == "is_breeding" && d.dogData.breedTime > 0)); // the game has its answer
 		Assert.All(dogs, d => Assert.Equal("is_breeding", State(d)));
 
 		// sped up for a feather: the breed completes, its "ok" opens the roulette, a tap spins it and one more stops it on the puppy's card
 		Player.Do("click questsBtn");
 		Player.Do("click breedTabBtn");
 		Player.Do("click breedSpeedupButton");
-		Until(() => GameObject.Find("okBtn") != null);
+		TestGame.Until(() => GameObject.Find("okBtn") != null);
 		Player.Do("click okBtn");
 		Player.Do("click tapArea");
 		Player.Do("click tapArea");
 		bool CardShown() => Object.FindObjectsOfType<UILabel>().Any(l => l.name == "dogName" && l.text == "Poodle");
-		Until(() => dogs.All(d => State(d) == "" && d.gameObject.activeSelf) && CardShown());
+		TestGame.Until(() => dogs.All(d => State(d) == "" && d.gameObject.activeSelf) && CardShown());
 		Assert.All(dogs, d => Assert.Equal("", State(d)));
 		Assert.All(dogs, d => Assert.True(d.gameObject.activeSelf));
 		Assert.True(CardShown());

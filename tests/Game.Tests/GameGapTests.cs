@@ -14,17 +14,6 @@ public class GameGapTests
 		return Object.FindObjectsOfType<UILabel>().Where(l => l.name == name).Select(l => l.text);
 	}
 
-	// runs frames in real time (the server's answers take some) until the condition holds, ten seconds at most
-	static void Until(System.Func<bool> condition)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!condition() && clock.Elapsed.TotalSeconds < 10)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(2);
-		}
-	}
-
 	// a player with experience (level 3) whose tutorial stands at its first step comes back
 	static void ReturnAtLevelThree()
 	{
@@ -32,7 +21,7 @@ public class GameGapTests
 		lock (TestGame.Server.World) { Kept.Exp = 300; Kept.Level = TestGame.Server.World.LevelFor(Kept.Exp); }
 		TestGame.StartHome(newPlayer: false);
 		Assert.Equal(3, DataManager.GetInstanse().userData.level);
-		Until(() => GameScene.instance.dailyRewardDialog.IsOpen); // the tutorial counts as passed now: the daily reward comes
+		TestGame.Until(() => GameScene.instance.dailyRewardDialog.IsOpen); // the tutorial counts as passed now: the daily reward comes
 		Player.Do("click collectBtn");
 	}
 
@@ -53,7 +42,7 @@ public class GameGapTests
 	public void SkippingTheTutorialEndsItSoTheMenuOffersDecorationAndTheNextStartTheDailyReward()
 	{
 		TestGame.StartHome();
-		Until(() => InputController.instance.isTutorialMode);
+		TestGame.Until(() => InputController.instance.isTutorialMode);
 		Player.Do("click LeftMultimediaButton");
 		Assert.Null(GameObject.Find("decorBtn"));
 		Player.Do("click LeftMultimediaButton"); // closes the menu
@@ -65,7 +54,7 @@ public class GameGapTests
 		Assert.False(InputController.instance.isTutorialMode);
 		Assert.NotNull(GameObject.Find("decorBtn"));
 		TestGame.StartHome(newPlayer: false);
-		Until(() => GameScene.instance.dailyRewardDialog.IsOpen);
+		TestGame.Until(() => GameScene.instance.dailyRewardDialog.IsOpen);
 		Assert.True(GameScene.instance.dailyRewardDialog.IsOpen);
 	}
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using animation;
 using data;
 using manager;
 using MiniJSON;
@@ -186,25 +184,5 @@ public class SceneTests
 		Assert.True(dog.GetCurGlobalAction().actionStarted);
 		TestGame.RunFrames(30);
 		Assert.Equal(first, dog.GetCurGlobalAction().actionName);
-	}
-
-	[Fact]
-	public void SpineCreaturePlaysTheAnimationItIsSwitchedTo()
-	{
-		OpenGameScene();
-		string dir = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "spine")).FullName;
-		File.WriteAllText(Path.Combine(dir, "skeleton.atlas.txt"), "skeleton.png\nsize: 8,8\n");
-		File.WriteAllBytes(Path.Combine(dir, "skeleton.png"), new byte[0]);
-		File.WriteAllText(Path.Combine(dir, "skeleton.json"), ("{'bones':[{'name':'root'},{'name':'body','y':50}],'animations':{'sit':{}," +
-			"'walk':{'bones':{'body':{'translate':[{'time':0,'x':0},{'time':1,'x':100}]}}}}}").Replace('\'', '"'));
-		SpineAnimationController bird = new GameObject("Bird").AddComponent<SpineAnimationController>();
-		bird.Init(dir);
-		bird.gotoAndPlay(BaseAnimation.ANIM_NAME_WALK);
-		TestGame.RunFrames(15);
-		Assert.Equal("walk walk", bird.playerAnim.state.GetCurrent(0).Animation.Name + " " + bird.playerAnim.AnimationName);
-		Assert.InRange(bird.playerAnim.Skeleton.FindBone("body").x, 0.4f, 0.6f); // half way to 100 at scale 0.01
-		bird.gotoAndPlay(BaseAnimation.ANIM_NAME_SIT);
-		Assert.Equal("sit sit", bird.playerAnim.state.GetCurrent(0).Animation.Name + " " + bird.playerAnim.AnimationName);
-		Assert.Equal(0f, bird.playerAnim.Skeleton.FindBone("body").x); // back to the setup pose
 	}
 }

@@ -115,8 +115,7 @@ public class ServerAndServiceTests
 		EngineLoop.PrefabContent["Prefabs/Toast"] = toast => EngineLoop.AddFilled(toast, typeof(ToastLabel));
 		try
 		{
-			// a video network offered by the ad list, under the game's default daily limit (the data set allows none)
-			user.configData.videoAdsLimit = 10;
+			// a video network offered by the ad list, under the served daily limit
 			AdvertManager.GetInstance().Init((IList)Json.Deserialize("[{\"ad_id\":\"1\",\"name\":\"vungle\"}]"));
 			Frames(330); // its 10 s wait for a cached ad runs out
 			Assert.False(AdvertManager.GetInstance().AdExists());

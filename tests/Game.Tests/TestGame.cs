@@ -16,7 +16,7 @@ public static class TestGame
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-game-tests", Environment.ProcessId.ToString());
 		EngineLoop.Reset();
-		EngineLoop.SceneContent.Clear(); // the start's scene content, set only by the test of the start
+		EngineLoop.SceneContent.Clear(); // StartHome registers the start's scene content anew
 		EngineLoop.PrefabContent.Clear();
 		GlobalScene.ClearGameData();
 		DataManager.ClearInstance();
@@ -55,13 +55,19 @@ public static class TestGame
 		}
 		SceneContent.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameScene", 60);
+		RunFrames(2);
+	}
+
+	// runs frames in real time (the server's answers take some) until the condition holds, for the given seconds at most
+	public static void Until(Func<bool> condition, double seconds = 20)
+	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GameScene" && clock.Elapsed.TotalSeconds < 60)
+		while (!condition() && clock.Elapsed.TotalSeconds < seconds)
 		{
 			EngineLoop.RunFrame();
 			System.Threading.Thread.Sleep(2);
 		}
-		RunFrames(2);
 	}
 
 	public static void RunFrames(int count)
