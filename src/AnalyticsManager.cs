@@ -613,7 +613,7 @@ public class AnalyticsManager
         {
             new Parameter("item_id", itemData.itemId),
             new Parameter("user_item_id", itemData.userItemId),
-            new Parameter("currencyType", cost)
+            new Parameter("currencyType", price)
         };
 
         Parameter[] parameters = InitBaseParamsAndMerge(EVENT_ITEM_SELL, cost, secondParrams);
@@ -640,7 +640,7 @@ public class AnalyticsManager
 		Parameter[] secondParrams = new Parameter[]
 		{
 			new Parameter("item_id", itemData.itemId),
-			new Parameter("currencyType", cost)
+			new Parameter("currencyType", price)
 		};
 
 		Parameter[] parameters = InitBaseParamsAndMerge(EVENT_ITEM_BUY, cost, secondParrams);

@@ -197,8 +197,10 @@ public class BirdListDialog : Dialog
 	{
 		currentGiftsCount = birdList.Count;
 		for (int i = 0; i < birdList.Count; i++) {
-			// eggs are held without a DogAI and are not listed
-			if (birdList [i].GetComponent<DogAI> () != null) CreateBirdListItem (birdList [i].GetComponent<DogAI> ());
+			// Eggs are held without a DogAI and are not listed.
+			if (birdList [i].GetComponent<DogAI> () != null) {
+				CreateBirdListItem (birdList [i].GetComponent<DogAI> ());
+			}
 		}
 	}
 

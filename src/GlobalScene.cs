@@ -54,14 +54,19 @@ public class GlobalScene : MonoBehaviour
             }
         }
 
-        if (temporaryRunnable != null) lock (temporaryRunnable) {
-            for (int i = 0; i < temporaryRunnable.Count; i++)
+        if (temporaryRunnable != null) {
+            // Requests' threads queue their replies while the main thread moves them, so both
+            // hold the list's lock.
+            lock (temporaryRunnable)
             {
-                // Callbacks queued by RunOnMainThread are moved into the run list here, so ones
-                // queued while this frame's run list executes wait until the next frame.
-                RunnableList.Add(temporaryRunnable[i]);
+                for (int i = 0; i < temporaryRunnable.Count; i++)
+                {
+                    // Callbacks queued by RunOnMainThread are moved into the run list here, so ones
+                    // queued while this frame's run list executes wait until the next frame.
+                    RunnableList.Add(temporaryRunnable[i]);
+                }
+                temporaryRunnable.Clear();
             }
-            temporaryRunnable.Clear();
         }
 
         if (RunnableList != null) {
@@ -160,10 +165,14 @@ public class GlobalScene : MonoBehaviour
     public void RunOnMainThread(Runnable run) {
         // The same delegate queued twice before the next frame runs only once. A delegate already
         // moved into the run list can be queued again.
-        // requests' threads queue their replies here while the main thread moves them (Update)
-        lock (temporaryRunnable) if (!(temporaryRunnable.Contains(run)))
+        // Requests' threads queue their replies here while the main thread moves them (Update),
+        // so both hold the list's lock.
+        lock (temporaryRunnable)
         {
-            temporaryRunnable.Add(run);
+            if (!(temporaryRunnable.Contains(run)))
+            {
+                temporaryRunnable.Add(run);
+            }
         }
     }
 

@@ -155,7 +155,7 @@ namespace data
                     
 
                 }
-                // the room's theme is its model's
+                // The room's theme is its model's.
                 themeId = themeDataList["model"].themeId;
                 exp = int.Parse(cageJson["exp"].ToString());
                 level = int.Parse(cageJson["level"].ToString());

@@ -1673,8 +1673,11 @@ namespace manager
 
                     lock (requestQueue)
                     {
-                        // a request added since the loop above found the queue empty is not waited past
-                        if (requestQueue.Count == 0) Monitor.Wait(requestQueue);
+                        // A request added since the loop above found the queue empty is not waited past.
+                        if (requestQueue.Count == 0)
+                        {
+                            Monitor.Wait(requestQueue);
+                        }
                     }
                 }
             }
