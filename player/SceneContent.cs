@@ -104,12 +104,17 @@ public static class SceneContent
 			root.GetComponent<InputController>().uiCamera = ui.GetComponent<Camera>();
 			var scene = root.GetComponent<GameScene>();
 			Dress(scene);
+			scene.expPopupBg.transform.localScale = new Vector3(0f, 0f, 1f); // the exp popup starts closed
 			// set at run time (when a dog is opened; by Start from the main camera), not in the scene
 			foreach (Component blank in new Component[] { scene.OpenedBirdController, scene.lookAtCam, scene.ignoreCamera,
 				((BirdDialog)dialogs[LayoutManager.BIRD_DIALOG]).birdController, ((DogInfoNewDialog)dialogs[LayoutManager.DOG_INFO_NEW_DIALOG]).birdController,
 				((FriendsBirdDialog)dialogs[LayoutManager.FRIENDS_BIRD_DIALOG]).birdController })
 				UnityEngine.Object.DestroyImmediate(blank.gameObject);
-			// inactive until shown: the carousel (by its dialog) and the tutorial bubble (by the tutorial)
+			// inactive until shown: the carousel (by its dialog), the tutorial bubble (by the tutorial) and the news badge (by unread news)
+			UnityEngine.Object.DestroyImmediate(scene.newsInfoBg.gameObject);
+			var badge = new GameObject("newsInfoBg");
+			badge.SetActive(false);
+			scene.newsInfoBg = badge.AddComponent<UISprite>();
 			UnityEngine.Object.DestroyImmediate(scene.carousel.gameObject);
 			var carousel = new GameObject("carousel");
 			carousel.SetActive(false);
@@ -120,7 +125,12 @@ public static class SceneContent
 			var bubble = (TutorialBubble)Layout(ui, LayoutManager.TUTORIAL_BUBBLE, typeof(TutorialBubble));
 			scene.tutorialBubble = bubble.transform.parent.gameObject;
 			scene.tutorialBubble.SetActive(false);
+			// the character holds the tweening script its drop calls back; made after the bubble, so the bubble's drop ends the step before the character's hides it
+			UnityEngine.Object.DestroyImmediate(bubble.character);
+			bubble.character = new GameObject("character");
+			bubble.character.transform.SetParent(bubble.transform, false);
 			bubble.character.AddComponent<UISprite>();
+			bubble.character.AddComponent<TutorialBubbleTweening>();
 			bubble.bubble.AddComponent<UISprite>();
 			dialogs[LayoutManager.MENU_DIALOG].gameObject.AddComponent<BoxCollider>();
 			// the old tutorial's six pages on its page strip
@@ -289,7 +299,6 @@ public static class SceneContent
 		On(scene.rightWallBtn, scene.SetRightWall);
 		On(scene.cameraRotateLeftBtn, scene.RotateCameraLeft);
 		On(scene.cameraRotateRightBtn, scene.RotateCameraRight);
-		On(scene.cleanToggle, scene.StartClean);
 		On(scene.cageNameLabel, scene.RenameCage);
 		var rename = (Rename)dialogs[LayoutManager.PROFILE_RENAME_CONTAINER];
 		On(Button(rename, "renameBtn"), rename.RenameUser);
@@ -337,7 +346,12 @@ public static class SceneContent
 		var tutorial = (OldTutorialDialog)dialogs[LayoutManager.TUTORIAL_DIALOG];
 		On(Button(tutorial, "moveRightBtn"), tutorial.MoveRight);
 		On(Button(tutorial, "moveLeftBtn"), tutorial.MoveLeft);
-		On(scene.tutorialBubble.GetComponentsInChildren<TutorialBubble>(true)[0].moreButton, () => EventManager.TriggerEvent(TutorialManager.ANYWHERE_TOUCH_EVENT));
+		BirdListItem pet = ((BirdListDialog)dialogs[LayoutManager.BIRD_LIST_DIALOG]).birdListItemPrefab.GetComponent<BirdListItem>();
+		On(pet.editName, pet.RenameBird);
+		On(pet.adultSellBtn, pet.confirmBirdSellDialog);
+		On(pet.teenSellBtn, pet.confirmBirdSellDialog);
+		On(pet.adultMoveBtn, pet.Move);
+		On(pet.teenMoveBtn, pet.Move);
 		var eggs = (EggTypesDialog)dialogs[LayoutManager.EGG_TYPES_DIALOG];
 		foreach (var egg in new (Component, EventDelegate.Callback)[] { (eggs.egg1, eggs.Egg1Handler), (eggs.egg2, eggs.Egg2Handler), (eggs.egg3, eggs.Egg3Handler), (eggs.egg4, eggs.Egg4Handler), (eggs.egg5, eggs.Egg5Handler) })
 			On(egg.Item1, egg.Item2);

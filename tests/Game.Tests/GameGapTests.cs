@@ -59,6 +59,26 @@ public class GameGapTests
 	}
 
 	[Fact]
+	public void ANewPlayersTutorialShowsEachStepAfterTheLastOnesActionAndEnds()
+	{
+		TestGame.StartHome();
+		TutorialBubble bubble = null;
+		TestGame.Until(() => (bubble = GameScene.instance.tutorialBubbleScript) != null && bubble.IsOpen && TutorialManager.instance.tutorialObject != null);
+		int closed = 0;
+		bubble.onHide += () => closed++;
+		Assert.StartsWith("Oh hello there!", bubble.emptyLabel.text);
+
+		Player.Do("tap " + TutorialManager.instance.tutorialObject.name); // a dog
+		TestGame.Until(() => bubble.IsOpen && TutorialManager.instance.tutorialObject != null);
+		Assert.Equal((1, "Your dogs eat from this bowl when they get hungry. Tap it!"), (closed, bubble.emptyLabel.text));
+		Player.Do("tap " + TutorialManager.instance.tutorialObject.name); // the bowl
+
+		Assert.Equal(2, closed);
+		Assert.True(PreferenceManager.getInstance().IsTutorialPassed());
+		Assert.True(InputController.instance.AllowWorldTouch());
+	}
+
+	[Fact]
 	public void TheThemeTabListsTheThemesAndBuyingOneSendsItAndTakesItsPrice()
 	{
 		TestGame.StartHome();
