@@ -291,8 +291,9 @@ public static class SceneContent
 			if (t.GetComponent<UIToggle>() != null && t.GetComponent<UIButton>() == null) t.gameObject.AddComponent<UIButton>();
 	}
 
-	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one:
-	// each the public method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled takes its own)
+	// the targets the scene and its prefabs give buttons and toggles that the code leaves without one: each the public
+	// method matching the button by name and screen that nothing else calls (a tab whose siblings' methods are uncalled
+	// takes its own, and the roulette's tap area the carousel's press and release)
 	static void Targets(GameScene scene, Dictionary<string, Component> dialogs)
 	{
 		On(scene.leftWallBtn, scene.SetLeftWall);

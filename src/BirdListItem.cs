@@ -536,6 +536,7 @@ public class BirdListItem : MonoBehaviour
 		ActionManager.getInstanse ().DoAction (ActionManager.Actions.ACTION_SELL_BIRD, birdController.dogData);
         gameScene.RemoveBirdById(birdController.dogData.userBirdId);
         DialogManager.GetInstance().HideLoadingScreen();
+        gameScene.birdListDialog.RemoveBirdListItem(birdController);
         gameScene.birdListDialog.SetNoBirdsLabel();
         gameScene.birdListDialog.SetGenderCount();
         teenSellBtn.GetComponent<BoxCollider>().enabled = false;

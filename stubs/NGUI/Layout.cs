@@ -113,6 +113,7 @@ public class UITable : MonoBehaviour
 }
 
 // a panel dragged over its content; ResetPosition puts it back where it started
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted }

@@ -26,7 +26,7 @@ public class GameGapTests
 	}
 
 	[Fact]
-	public void ThePetListListsTheRoomsDogsAndCountsThemByGender()
+	public void ThePetListListsTheRoomsDogsCountsThemByGenderAndSellsOneFromItsRow()
 	{
 		TestGame.StartHome();
 
@@ -36,6 +36,10 @@ public class GameGapTests
 		Assert.Equal(new[] { "Bella", "Rex" }, Labels("name").OrderBy(n => n));
 		Assert.Equal(new[] { "1" }, Labels("maleCountLabel"));
 		Assert.Equal(new[] { "1" }, Labels("femaleCountLabel"));
+		Player.Do("click adultSellBtn");
+		TestGame.Until(() => Labels("name").Count() == 1);
+		Assert.Single(Kept.First.Pets);
+		Assert.Equal(1, int.Parse(Labels("maleCountLabel").Single()) + int.Parse(Labels("femaleCountLabel").Single()));
 	}
 
 	[Fact]
