@@ -353,7 +353,8 @@ namespace GameServer
 				["uid"] = u.Id.ToString(), ["first_name"] = u.Name, ["last_name"] = "", ["pic_url"] = "", ["picture"] = u.Avatar,
 				["fb_id"] = u.Fb, ["google_plus_id"] = u.Google, ["registration_date"] = u.Registered,
 				["level"] = u.Level, ["experience"] = u.Exp, ["money"] = u.Money, ["feather"] = u.Feather, ["food"] = u.Food, ["bone"] = u.Bone,
-				["first_time"] = u.FirstTime ? 1 : 0, ["open_chest"] = 0, ["has_gift_box"] = 0, ["has_easter_basket"] = 0,
+				["first_time"] = u.FirstTime ? 1 : 0, ["open_chest"] = 0, ["has_easter_basket"] = 0,
+				["has_gift_box"] = u.Cages.SelectMany(c => Each(c.Items)).Concat(Each(u.InvItems)).Any(i => S(i, "type") == "gift_box") ? 1 : 0,
 				["inventory"] = 1, ["app_review_state"] = u.Review, ["last_claimed_reward_day"] = DailyDay(u),
 				["current_chapter_id"] = u.Chapter, ["server_time"] = now,
 				["daily_rewards"] = NewUser["daily_rewards"],
@@ -376,7 +377,7 @@ namespace GameServer
 					["user_offer_id"] = o["user_offer_id"], ["name"] = o["name"], ["description"] = o["description"], ["reward"] = o["reward"],
 					["end_date"] = N(o, "until") - now,
 				}).ToList(),
-				["food_contract"] = u.FoodContract,
+				["food_contract"] = Oven(u),
 			};
 			Clan clan;
 			if (Clans.TryGetValue(u.ClanId, out clan)) info["clan"] = ClanRecord(clan);
@@ -389,6 +390,13 @@ namespace GameServer
 				["friend_requests"] = Each(FriendRequests).Where(r => N(r, "from") == u.Id || N(r, "to") == u.Id).Select(r => RequestRecord(r, u)).ToList(),
 				["clan_levels"] = NewUser["clan_levels"],
 			};
+		}
+
+		// The oven's record with the time its orders have left (until: when the last one ends).
+		public J Oven(User u)
+		{
+			u.FoodContract["remaining_time"] = Math.Max(0, N(u.FoodContract, "until") - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			return u.FoodContract;
 		}
 
 		// A wait for helping friends that is over starts the helped list anew.
