@@ -142,6 +142,12 @@ public static class SceneContent
 				field.SetValue(dialog, null);
 			}
 			((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).isCageDialog = true;
+			// the friends dialog's tabs stand hidden until it shows one, a friend row's remove button until "Remove neighbors"
+			var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
+			foreach (Component tab in new Component[] { friends.profileTabScript, friends.friendsTabScript, friends.communityTabScript, friends.requestPanelScript, friends.giftPanelScript })
+				tab.gameObject.SetActive(false);
+			foreach (GameObject row in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab })
+				row.GetComponent<FriendItem>().removeBtn.SetActive(false);
 			Targets(scene, dialogs);
 		};
 		// the prefabs the game loads from Resources, with the scripts it asks of them
@@ -309,6 +315,7 @@ public static class SceneContent
 		On(friends.communityToggle, () => friends.CommunityTabSelected());
 		On(friends.requestToggle, friends.RequestTabSelected);
 		On(friends.giftToggle, friends.GiftTabSelected);
+		On(Button(friends.communityTabScript, "searchBtn"), friends.communityTabScript.SearchUser);
 		foreach (FriendItem item in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
 		{
 			On(item.sendGiftBtn, item.SendGift);

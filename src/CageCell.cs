@@ -378,6 +378,13 @@ public class CageCell : MonoBehaviour {
                 Util.ShowToastMassage(StringsConstants.SUCCESSFULLY_BOUGHT, Color.white, UtilConstants.TOAST_TIME);
                 // Coin-goal spending counts only coin rooms; feather purchases report zero.
                 GoalManager.getInstance().SpendCoin(cagesConfig.type.Equals(CageLevelData.TYPE_COIN) ? price : 0);
+                // The server charges a room it sells: only the local balance changes here.
+                if (cagesConfig.type.Equals(CageLevelData.TYPE_COIN)) {
+                    DataManager.GetInstanse().userData.coin -= price;
+                } else {
+                    DataManager.GetInstanse().userData.feather -= price;
+                }
+                gameScene.UpdateSceneUIView();
                 gameScene.setCage(null, DataManager.GetInstanse().userData.cages[index].userCageId);
                 AnalyticsManager.instance.LogEventBuyNewRoom(index + 1, price);
             }

@@ -3221,7 +3221,6 @@ public class GameScene : GlobalScene
 		AssetBundleManager.GetInstance().loadedObjectRefs.Clear();
 		AssetBundleManager.GetInstance().loadedObjectAnims.Clear();
 		AssetBundleManager.GetInstance().loadedObjectClips.Clear();
-		AssetBundleManager.GetInstance().loadedObjectTrahes.Clear();
 		AssetBundleManager.GetInstance().loadedObjectMaterials.Clear();
 	
 		allMaterials.Clear();

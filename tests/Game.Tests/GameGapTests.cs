@@ -94,6 +94,29 @@ public class GameGapTests
 	}
 
 	[Fact]
+	public void BuyingASecondRoomTakesItsPriceAndSwitchingBackBringsTheFirstRoomsDirtAgain()
+	{
+		ReturnAtLevelThree();
+		int coins = DataManager.GetInstanse().userData.coin;
+
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click cagesBtn");
+		Player.Do("click cageCellPrefab(Clone) 2"); // the Garden, 500 coins at level 3
+		Player.Do("click okButton");
+		TestGame.Until(() => GameScene.instance.cageNameLabel.text == "Room 2");
+		Assert.Equal((coins - 500).ToString(), GameScene.instance.coinsLabel.text);
+		Assert.Empty(Object.FindObjectsOfType<DirtItem>());
+
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click cagesBtn");
+		Player.Do("click cageCellPrefab(Clone) 1");
+		TestGame.Until(() => GameScene.instance.cageNameLabel.text == "Room 1");
+
+		Assert.Equal("Room 1", GameScene.instance.cageNameLabel.text);
+		Assert.Equal(5, Object.FindObjectsOfType<DirtItem>().Length);
+	}
+
+	[Fact]
 	public void BuyingTheTwoHundredCoinChestTakesItsPriceOnTheCoinsLabel()
 	{
 		TestGame.StartHome();
