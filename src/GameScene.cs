@@ -3916,6 +3916,7 @@ public class GameScene : GlobalScene
 	public void SkipTutorial()
 	{
 		// ends the tutorial at its current step, as the end of its last step does
+		if (TutorialManager.instance == null || PreferenceManager.getInstance().IsTutorialPassed()) return;
 		TutorialManager.instance.tutorialSteps[TutorialManager.instance.currentStepIndex].gameObject.SetActive(false);
 		TutorialManager.instance.tutorialArrow.SetActive(false);
 		tutorialBubbleScript.Hide();

@@ -52,6 +52,7 @@ public class GameGapTests
 		Player.Do("click LeftMultimediaButton"); // closes the menu
 
 		Player.Do("click tutorialSkipBtn");
+		Player.Do("click tutorialSkipBtn"); // the tutorial has ended: nothing more to skip
 		Player.Do("click LeftMultimediaButton");
 
 		Assert.True(PreferenceManager.getInstance().IsTutorialPassed());
@@ -60,6 +61,13 @@ public class GameGapTests
 		TestGame.StartHome(newPlayer: false);
 		TestGame.Until(() => GameScene.instance.dailyRewardDialog.IsOpen);
 		Assert.True(GameScene.instance.dailyRewardDialog.IsOpen);
+		Player.Do("click collectBtn");
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Player.Do("click tutorialSkipBtn"); } // no tutorial runs
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("Exception", log.ToString());
 	}
 
 	[Fact]
