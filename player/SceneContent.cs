@@ -140,6 +140,7 @@ public static class SceneContent
 			// the room menu is always on screen
 			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
 			Dress(roomMenu);
+			roomMenu.roomBigContainer.SetActive(false); // it starts collapsed, as its mode's first value (small) says
 			roomMenu.gameObject.SetActive(true);
 			// a popup that has not started holds no scene: hidden, it leaves the dialog queue alone
 			((Dialog)dialogs[LayoutManager.FRIEND_INFO_DIALOG]).gameScene = null;
@@ -159,6 +160,7 @@ public static class SceneContent
 			foreach (GameObject row in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab })
 				row.GetComponent<FriendItem>().removeBtn.SetActive(false);
 			Targets(scene, dialogs);
+			Containers(scene, roomMenu, dialogs);
 		};
 		// the prefabs the game loads from Resources, with the scripts it asks of them
 		EngineLoop.PrefabContent["Prefabs/TutorialArrow"] = arrow => { arrow.AddComponent<UISprite>(); arrow.AddComponent<UIPanel>(); };
@@ -363,6 +365,149 @@ public static class SceneContent
 		var eggs = (EggTypesDialog)dialogs[LayoutManager.EGG_TYPES_DIALOG];
 		foreach (var egg in new (Component, EventDelegate.Callback)[] { (eggs.egg1, eggs.Egg1Handler), (eggs.egg2, eggs.Egg2Handler), (eggs.egg3, eggs.Egg3Handler), (eggs.egg4, eggs.Egg4Handler), (eggs.egg5, eggs.Egg5Handler) })
 			On(egg.Item1, egg.Item2);
+	}
+
+	// the widgets a container holds stand inside it, as in the game's scenes and prefabs, so hiding the container hides them
+	static void Containers(GameScene scene, RoomMenuDialog roomMenu, Dictionary<string, Component> dialogs)
+	{
+		Inside(scene, "cameraRotateButtonsContainer", "cameraRotateLeftBtn", "cameraRotateRightBtn");
+		Inside(scene, "ovenButtonClockContainer", "ovenButtonTimer");
+		Inside(scene, "ovenButtonUpgradeClockContainer", "ovenButtonUpgradeTimer");
+		Inside(scene, "foodReadyIcon", "foodReadyExclamationSign");
+		Inside(scene, "questsBtn", "questsBtnLabel");
+		Inside(scene, "ovenButton", "ovenButtonLabel");
+		Inside(scene, "goalButton", "goalsBtnLabel", "goalButtonNewText");
+		Inside(roomMenu, "roomSmallContainer", "roomExpandButton", "roomCollectBtn", "collectVal");
+		Inside(roomMenu, "roomBigContainer", "roomCollapseButton", "roomCollectBtnBig", "collectValBig", "roomUbgradeBtn", "upgradeVal", "roomLevelContainer");
+		Inside(roomMenu, "roomUbgradeBtn", "roomUbgradeBtnArrow");
+		Inside(roomMenu, "roomLevelContainer", "roomLVLabel", "roomLevelValLabel");
+		Component pet = ((BirdListDialog)dialogs[LayoutManager.BIRD_LIST_DIALOG]).birdListItemPrefab.GetComponent<BirdListItem>();
+		Inside(pet, "adultBirdContainer", "adultSellBtn", "adultMoveBtn");
+		Inside(pet, "teenBirdContainer", "teenSellBtn", "teenMoveBtn");
+		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
+		foreach (Component row in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
+		{
+			Inside(row, "mainContainer", "friendsContainer", "inviteContainer", "acceptContainer", "waitingContainer");
+			Inside(row, "friendsContainer", "sendGiftBtn", "sendGiftLabel", "giftIcon", "visitBtnNew", "visitLabel", "removeBtn");
+			Inside(row, "removeBtn", "removeLabel");
+			Inside(row, "inviteContainer", "inviteBtn", "inviteLabel");
+			Inside(row, "acceptContainer", "acceptBtn", "acceptLbl", "hasSentYouRequestLbl");
+			Inside(row, "waitingContainer", "youHaveSentFriendRequestLbl", "waitingForResponseLbl");
+			Inside(row, "FindInCommunityContainer", "findInCommunityBtn", "findInCommunityLabel");
+			Inside(row, "inviteFriendContainer", "fbInviteButton", "fbInviteConnectLabel", "fbInviteGetFreeLabel", "fbGemCountLabel");
+		}
+		Inside(friends, "requestNotification", "requestNotificationSign");
+		Inside(friends, "giftCountContainer", "giftCount");
+		Inside(friends.friendsTabScript, "addFriendContainer", "addFriendLabel", "addFriendBtn", "addFriendBtnLabel");
+		Inside(friends.requestPanelScript, "noRequestsContainer", "noRequestsLabel");
+		Inside(friends.giftPanelScript, "noGiftsContainer", "noGiftsLabel");
+		Component nest = dialogs[LayoutManager.NEST_DIALOG];
+		Inside(nest, "EmptyNestContainer", "breedBtn", "breedLabel", "emptyBreedRoomLabel", "emptyNestLabel", "NextBreedStoryContainer");
+		Inside(nest, "breedBtn", "breedBtnLabel");
+		Inside(nest, "NextBreedStoryContainer", "nextBreedStoryLabel");
+		Inside(nest, "EmptyBasketContainer", "basketBtn", "emptyNursery");
+		Inside(nest, "FullNestContainerWithTimer", "firstBreedDogTexture", "secondBreedDogTexture", "questionIcon", "breedProgressBar", "breedProgressTimerLabel",
+			"speedUpBreedBtn", "breedSpeedUpLabel", "breedFreeSpeedUpLabel", "breedSpeedUpPriceLabel");
+		Inside(nest, "FullNestClaimableContainer", "claimableFirstDog", "claimableSecondDog", "SucceseedDogTexture", "successedLabel", "claimBreedBtn", "moveToNurseryLabel");
+		Inside(nest, "FullBasketContainerWithTimer", "inProgressDogTexture", "inProgressLabel", "basketProgressBar", "basketProgressTimerLabel",
+			"speedUpBasketBtn", "basketSpeedUpLabel", "basketFreeSpeedUpLabel", "basketSpeedUpPriceLabel");
+		Inside(nest, "FullBasketClaimableContainer", "basketBirdTexture", "readyLabel", "claimBasketBtn", "placeLabel");
+		var story = (QuestStoryDialog)dialogs[LayoutManager.QUEST_STORY_DIALOG];
+		Inside(story, "questContainer", "questTabBubble", "bubbleToptext", "startBtn", "questFreeStartContainer", "questPaidStartContainer", "claimBtn",
+			"questReadyLabel", "returnContainer", "returnIntext", "returnTimeText", "returnTimeTextRight", "returnTimeTextRightBg", "successChanceSlider", "sliderValue",
+			"successChanceText", "successGridView", "selectedQuestDogsGrid", "questShadow", "nextQuestOpenBtn");
+		Inside(story, "startBtn", "startText");
+		Inside(story, "questFreeStartContainer", "freeStartLabel");
+		Inside(story, "questPaidStartContainer", "questStartValue");
+		Inside(story, "claimBtn", "questClaimButtonText");
+		Inside(story, "nextQuestOpenBtn", "nextQuestBtnLabel");
+		Inside(story, "dailyQquestContainer", "dailyQuestTabBubble", "bubbleTopDailytext", "dailyStartBtn", "dailyQuestStartValue", "dailyClaimBtn", "dailyQuestReadyLabel",
+			"returnContainerDaily", "returnIntextDaily", "returnTimeTextDaily", "returnTimeTextDailyRight", "returnTimeTextDailyRightBg", "dailySuccessChanceSlider",
+			"dailySliderValue", "dailySuccessChanceText", "dailySuccessGridView", "selectedDailyQuestDogsGrid", "dailyQuestShadow");
+		Inside(story, "dailyStartBtn", "dailyStartText");
+		Inside(story, "dailyClaimBtn", "dailyQuestClaimButtonText");
+		Inside(story, "breedContainer", "breedTabBubble", "bubbleTopBreedText", "breedStartBtn", "breedClaimBtn", "youWillSpinLabel", "breedSpeedupButton", "breedHintButton",
+			"selectedBreedLeft", "selectedBreedRight", "selectedBreedItemsGrid", "breedresultContainer", "breedFirstGeneImage", "breedSecondGeneImage", "breedFinalGeneImage",
+			"breedResultText", "breedPointsText", "breedGeneText", "breedGeneImage", "breedMoreText", "nextBreedLabel", "nextBreedLabelBg", "breedProgressTimerLabel", "breedProgressTimerLabelBg");
+		Inside(story, "breedStartBtn", "breedStartText");
+		Inside(story, "breedClaimBtn", "breedClaimButtonText");
+		Inside(story, "breedSpeedupButton", "breedSpeedupLabel", "breedSpeedupPriceLabel", "speedUpLabel", "freeSpeedUpLabel", "speedupPriceBg");
+		Inside(story, "breedHintContainer", "breedHintTitleLabel", "closeBreedHintButton");
+		Inside(story, "nextQuestContainer", "nextQuestLabel", "nextQuestCloseBtn", "nextQuestGridView");
+		Inside(story, "dailyQuestRemainingTimeContainer", "dailyQuestRemainingTimeTitle", "dailyQuestRemainingTimeText", "dailyQuestRemainingTime");
+		Inside(story, "questTabNewIcon", "questTabNewIconLabel");
+		Inside(story, "dailyQuestTabNewIcon", "dailyQuestTabNewIconLabel");
+		Inside(story, "breedTabNewIcon", "breedTabNewIconLabel");
+		foreach (Component slot in new Component[] { story.selectedBreedLeft, story.selectedBreedRight, story.selectedDogPrefab.GetComponent<QuestStorySelectedItem>() })
+		{
+			Inside(slot, "EmptyContainer", "emptyGeneImage", "emptyContainerLevel", "emptyContainerLevelNum", "emptySpecieLabel", "emptyLevel", "emptyDesc", "starEmptyGrid");
+			Inside(slot, "EmptyBreedContainer", "emptyBreedGeneImage", "emptyBreedLabel", "emptyBreedDesc");
+			Inside(slot, "FullContainer", "fullContainerBg", "fullGeneImage", "fullSpecieLabel", "fullContainerLevel", "fullContainerLevelValue", "title", "dogTexture", "starGrid", "removeBtn", "requirementsContainer");
+			Inside(slot, "requirementsContainer", "requirementLevelGreen", "requirementLevelRed", "requirementDogGreen", "requirementDogRed", "requirementStarGreen", "requirementStarRed");
+			Inside(slot, "requirementLevelGreen", "requirementLevelTextGreen");
+			Inside(slot, "requirementLevelRed", "requirementLevelTextRed");
+		}
+		var shop = (ShopDialog)dialogs[LayoutManager.SHOP_DIALOG];
+		Inside(shop, "themebuttonsContainer", "themeFloorBtn", "themeWallBtn", "themeRoofBtn", "themeModelBtn");
+		Inside(shop, "inventoryButtonsContainer", "inventoryFloorBtn", "inventoryWallBtn", "inventoryRoofBtn", "inventoryModelBtn");
+		Inside(shop, "DecorButtonsContainer", "decorFloorBtn", "decorWallBtn", "decorCarpetBtn", "decorSofaBtn", "decorArmchairBtn", "decorLampBtn", "decorBedBtn",
+			"decorShelfBtn", "decorPictureBtn", "decorTableBtn", "decorMiscBtn");
+		Inside(shop, "DogButtonsContainer", "dogAllBtn", "dogSportingBtn", "dogHerdingBtn", "dogHoundBtn", "dogTerriersBtn", "dogWorkingBtn", "dogToyBtn", "dogNonSportingBtn");
+		Component flinger = shop.flingerItemPrefab.GetComponent<FlingerItem>();
+		Inside(flinger, "cardsLimitContainer", "cardsLimitLabel");
+		Inside(flinger, "salesContainer", "salesLabel");
+		Inside(flinger, "unlockLayout", "unlockLabel");
+		Inside(flinger, "CardLeftToUnlockContainer", "CradLeftToUnlock");
+		Component chest = dialogs[LayoutManager.GOALS_REWARD_DIALOG_NEW];
+		Inside(chest, "chestContainerBg", "chestImageBig", "chestCount", "goToChestButton");
+		Inside(chest, "goToChestButton", "openChestBtnLabel");
+		var goals = (GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG];
+		Inside(goals, "emptyContainer", "emptyLabel");
+		Component goal = goals.goalItemPrefab.GetComponent<GoalItem>();
+		Inside(goal, "ClaimBtn", "claimLabel");
+		Inside(goal, "GoToItemBtn", "showLabel");
+		Inside(goal, "newIcon", "newLabel");
+		Inside(goal, "cageInfoContainer", "cageInfo");
+		Component dogInfo = dialogs[LayoutManager.DOG_INFO_NEW_DIALOG];
+		Inside(dogInfo, "cardsRequiredContainer", "requiredCardsLabel");
+		Inside(dogInfo, "growBtn", "growText", "growValue");
+		Inside(dogInfo, "cardBtn", "cardValue");
+		Component oven = dialogs[LayoutManager.FOOD_DELIVERY_DIALOG];
+		Inside(oven, "orderBtn", "orderLabel", "orderCoinSprite", "orderValueLabel");
+		Inside(oven, "upgradeBtn", "upgradeBtnSprite", "upgradeBtnIcon");
+		Inside(oven, "upgradePriceContainer", "upgradePrice", "upgradePriceCoin");
+		Component cell = ((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).cageCellPrefab.GetComponent<CageCell>();
+		Inside(cell, "collectBtn", "roomCollectLabel");
+		Inside(cell, "texturesContainer", "floorTexture", "wallTexture");
+		Inside(cell, "AddRoomContainer", "addRoomLabel", "cageBuyPrice");
+		Inside(cell, "GoContainer", "goLabel");
+		Inside(cell, "MoveContainer", "moveLabel");
+		Component tip = dialogs[LayoutManager.BREEDING_TIP_POPUP_DIALOG];
+		Inside(tip, "BreedingTipContainer", "breedingTipBg", "breedingTipTitle", "orLabel");
+		Inside(tip, "BredContainer", "breedingTipCollectedBg", "bredTitle");
+		Inside(dialogs[LayoutManager.ITEM_CONFIRM], "itemPriceContainer", "itemPrice", "coinImg");
+		foreach (Component card in new[] { ((PackDialog)dialogs[LayoutManager.PACK_DIALOG]).rewardItemPrefab, ((CardDialog)dialogs[LayoutManager.CARD_DIALOG]).rewardItemPrefab }.Select(p => p.GetComponent<PackRewardItem>()))
+		{
+			Inside(card, "buttonsContainer", "nurtureBtn", "moveToInventoryBtn");
+			Inside(card, "nurtureBtn", "nurtureLabel");
+			Inside(card, "moveToInventoryBtn", "moveToInventoryBtnLabel");
+			Inside(card, "alreadyHaveDogContainer", "alreadyaveDogLabel");
+			Inside(card, "newDogCardContainer", "newLabel");
+			Inside(card, "CardContainer", "dogName", "dogSpecie", "dogGeneImage", "starGrid");
+			Inside(card, "SimpleRewardContainer", "rewardCountImage", "rewardCount");
+		}
+		Component menu = dialogs[LayoutManager.MENU_DIALOG];
+		Inside(menu, "cagesBtn", "roomLabel");
+		Inside(menu, "friendsBtn", "friendsLabel");
+		Inside(menu, "breedBtn", "breedLabel");
+		Inside(menu, "inventoryBtn", "inventoryLabel");
+	}
+
+	// puts the widgets that the named fields of a screen hold under the one its container field holds
+	static void Inside(Component screen, string container, params string[] fields)
+	{
+		Func<string, Transform> held = name => { object o = screen.GetType().GetField(name).GetValue(screen); return o is GameObject g ? g.transform : ((Component)o).transform; };
+		foreach (string field in fields) held(field).SetParent(held(container), false);
 	}
 
 	// a clickable widget calls the target (a toggle's click goes through its button, as NGUI's does)

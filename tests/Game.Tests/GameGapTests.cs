@@ -36,6 +36,7 @@ public class GameGapTests
 		Assert.Equal(new[] { "Bella", "Rex" }, Labels("name").OrderBy(n => n));
 		Assert.Equal(new[] { "1" }, Labels("maleCountLabel"));
 		Assert.Equal(new[] { "1" }, Labels("femaleCountLabel"));
+		Assert.Null(GameObject.Find("teenSellBtn")); // an adult's row hides the teen container with its buttons
 		Player.Do("click adultSellBtn");
 		TestGame.Until(() => Labels("name").Count() == 1);
 		Assert.Single(Kept.First.Pets);
@@ -106,6 +107,7 @@ public class GameGapTests
 		ReturnAtLevelThree();
 		int coins = DataManager.GetInstanse().userData.coin;
 
+		Player.Do("click roomExpandButton"); // the upgrade button is in the expanded room panel
 		Player.Do("click roomUbgradeBtn");
 		Player.Do("click okButton");
 		EngineLoop.SendToAll("OnApplicationPause", true); // the player leaves: the room is synced
