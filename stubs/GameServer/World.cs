@@ -392,11 +392,19 @@ namespace GameServer
 			};
 		}
 
-		// The oven's record with the time its orders have left (until: when the last one ends).
+		// The oven's record with the time its orders have left (until: when the last one ends), the
+		// upgrade's (upgrade_until: when it ends) and the food made by now: each second of orders since
+		// the last count (at) makes the contract's food over its duration, rounded once the orders end.
 		public J Oven(User u)
 		{
-			u.FoodContract["remaining_time"] = Math.Max(0, N(u.FoodContract, "until") - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-			return u.FoodContract;
+			J o = u.FoodContract, c = ((J)Config["food_contracts"])[S(o, "food_contract_id")] as J;
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), until = N(o, "until");
+			o["amount"] = System.Convert.ToDouble(o["amount"]) + (double)N(c, "food") * Math.Max(0, Math.Min(now, until) - N(o, "at")) / (N(c, "duration") * 60);
+			if (until <= now) o["amount"] = Math.Round((double)o["amount"]);
+			o["at"] = now;
+			o["remaining_time"] = Math.Max(0, until - now);
+			o["upgrade_remaining_time"] = Math.Max(0, N(o, "upgrade_until") - now);
+			return o;
 		}
 
 		// A wait for helping friends that is over starts the helped list anew.
