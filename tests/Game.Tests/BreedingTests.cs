@@ -59,6 +59,17 @@ public class BreedingTests
 		Assert.All(dogs, d => Assert.Equal("", State(d)));
 		Assert.All(dogs, d => Assert.True(d.gameObject.activeSelf));
 		Assert.True(CardShown());
+
+		// a second breed once the nest's minute of cool-down is over: the dogs walk to the nest again (a walk a head action stopped never ends)
+		Player.Do("click closeBtn");
+		TestGame.RunFrames(1800);
+		Player.Do("click questsBtn");
+		Player.Do("click breedTabBtn");
+		Player.Do("click gene1");
+		Player.Do("click gene3");
+		Player.Do("click breedStartBtn");
+		TestGame.Until(() => dogs.All(d => State(d) == "is_breeding"), 60);
+		Assert.All(dogs, d => Assert.Equal("is_breeding", State(d)));
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's animation: an Animator keeps its parameters and layer weights, and plays the states of its controller, whose layers, states and clips (length, looping, events) a served bundle's listing describes.
+// Stand-in for the Unity engine's animation: an Animator keeps its parameters and layer weights until it is disabled, and plays the states of its controller, whose layers, states and clips (length, looping, events) a served bundle's listing describes.
 // Each frame a playing clip's time moves on and the events it passes are called on the object's scripts; nothing is drawn, and the root does not move.
 using System;
 using System.Collections.Generic;
@@ -140,6 +140,8 @@ namespace UnityEngine
 		public int layerCount { get { return Layers != null ? Layers.Count : Math.Max(1, S.layers.Count); } }
 		public float GetLayerWeight(int layerIndex) { return S.weights.TryGetValue(layerIndex, out float w) ? w : (layerIndex == 0 ? 1f : 0f); }
 		public void SetLayerWeight(int layerIndex, float weight) { S.weights[layerIndex] = weight; }
+		// disabled, it goes back to its default states, layer weights and parameters, as the engine's does
+		void OnDisable() { S.floats.Clear(); S.weights.Clear(); S.playing.Clear(); }
 
 		// a state is known by the hash of its name or of "Layer.Name"; a placeholder controller holds none
 		public bool HasState(int layerIndex, int stateID) { return StateOf(layerIndex, stateID) != null; }
