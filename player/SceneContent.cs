@@ -507,7 +507,8 @@ public static class SceneContent
 	static void Inside(Component screen, string container, params string[] fields)
 	{
 		Func<string, Transform> held = name => { object o = screen.GetType().GetField(name).GetValue(screen); return o is GameObject g ? g.transform : ((Component)o).transform; };
-		foreach (string field in fields) held(field).SetParent(held(container), false);
+		Transform inside = held(container);
+		foreach (string field in fields) held(field).SetParent(inside, false);
 	}
 
 	// a clickable widget calls the target (a toggle's click goes through its button, as NGUI's does)

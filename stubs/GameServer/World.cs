@@ -392,12 +392,19 @@ namespace GameServer
 			};
 		}
 
+		public J Contract(string id)
+		{
+			object c;
+			((J)Config["food_contracts"]).TryGetValue(id, out c);
+			return c as J;
+		}
+
 		// The oven's record with the time its orders have left (until: when the last one ends), the
 		// upgrade's (upgrade_until: when it ends) and the food made by now: each second of orders since
 		// the last count (at) makes the contract's food over its duration, rounded once the orders end.
 		public J Oven(User u)
 		{
-			J o = u.FoodContract, c = ((J)Config["food_contracts"])[S(o, "food_contract_id")] as J;
+			J o = u.FoodContract, c = Contract(S(o, "food_contract_id"));
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), until = N(o, "until");
 			o["amount"] = System.Convert.ToDouble(o["amount"]) + (double)N(c, "food") * Math.Max(0, Math.Min(now, until) - N(o, "at")) / (N(c, "duration") * 60);
 			if (until <= now) o["amount"] = Math.Round((double)o["amount"]);
