@@ -111,15 +111,9 @@ public static class SceneContent
 				((FriendsBirdDialog)dialogs[LayoutManager.FRIENDS_BIRD_DIALOG]).birdController })
 				UnityEngine.Object.DestroyImmediate(blank.gameObject);
 			// inactive until shown: the carousel (by its dialog), the tutorial bubble (by the tutorial) and the news badge (by unread news)
-			UnityEngine.Object.DestroyImmediate(scene.newsInfoBg.gameObject);
-			var badge = new GameObject("newsInfoBg");
-			badge.SetActive(false);
-			scene.newsInfoBg = badge.AddComponent<UISprite>();
-			UnityEngine.Object.DestroyImmediate(scene.carousel.gameObject);
-			var carousel = new GameObject("carousel");
-			carousel.SetActive(false);
-			scene.carousel = (CreateCarousel)EngineLoop.AddFilled(carousel, typeof(CreateCarousel));
-			new GameObject("GoldenFrame").transform.SetParent(carousel.transform, false); // the frame over the card in front
+			scene.newsInfoBg = Hidden(scene.newsInfoBg);
+			scene.carousel = Hidden(scene.carousel);
+			new GameObject("GoldenFrame").transform.SetParent(scene.carousel.transform, false); // the frame over the card in front
 			scene.carousel.curveEditor.customCurve = new AnimationCurve(); // the spin's ease-in curve (a blank one)
 			UnityEngine.Object.DestroyImmediate(scene.tutorialBubble);
 			var bubble = (TutorialBubble)Layout(ui, LayoutManager.TUTORIAL_BUBBLE, typeof(TutorialBubble));
@@ -141,6 +135,12 @@ public static class SceneContent
 			var roomMenu = (RoomMenuDialog)Layout(ui, LayoutManager.ROOM_MENU_DIALOG, typeof(RoomMenuDialog));
 			Dress(roomMenu);
 			roomMenu.roomBigContainer.SetActive(false); // it starts collapsed, as its mode's first value (small) says
+			// inactive until their state: a visit's loading screen, decoration mode's buttons (its mode shows and hides them), the hatching's skip
+			scene.loadingBlackDialog = Hidden(scene.loadingBlackDialog);
+			scene.exitDecorModeBtn = Hidden(scene.exitDecorModeBtn);
+			scene.homeLabel = Hidden(scene.homeLabel);
+			scene.hatchSkipBtn = Hidden(scene.hatchSkipBtn);
+			scene.wallButtonsContainer = Hidden(scene.wallButtonsContainer.transform).gameObject;
 			roomMenu.gameObject.SetActive(true);
 			// a popup that has not started holds no scene: hidden, it leaves the dialog queue alone
 			((Dialog)dialogs[LayoutManager.FRIEND_INFO_DIALOG]).gameScene = null;
@@ -343,6 +343,7 @@ public static class SceneContent
 		GoalItem goal = ((GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG]).goalItemPrefab.GetComponent<GoalItem>();
 		On(goal.ClaimBtn, goal.InitClaim);
 		var shop = (ShopDialog)dialogs[LayoutManager.SHOP_DIALOG];
+		On(Button(shop.shopContentPanel.transform, "backBtn"), shop.BackToMenuPanel); // the category view's Back, with its backLabel
 		foreach (var tab in new (Component, EventDelegate.Callback)[] {
 			(shop.themeFloorBtn, shop.SetFloorCategory), (shop.themeWallBtn, shop.SetWallCategory), (shop.themeRoofBtn, shop.SetRoofCategory), (shop.themeModelBtn, shop.SetModelCategory),
 			(shop.inventoryBirdsBtn, shop.SetInventoryBirds), (shop.inventoryItemsBtn, shop.SetInventoryItems), (shop.inventoryFloorBtn, shop.SetInventoryFloor),
@@ -377,6 +378,9 @@ public static class SceneContent
 		Inside(scene, "questsBtn", "questsBtnLabel");
 		Inside(scene, "ovenButton", "ovenButtonLabel");
 		Inside(scene, "goalButton", "goalsBtnLabel", "goalButtonNewText");
+		Inside(scene, "exitDecorModeBtn", "exitLabel");
+		Inside(scene, "wallButtonsContainer", "frontWallBtn", "leftWallBtn", "rightWallBtn", "backWallBtn");
+		Inside(scene, "hatchSkipBtn", "skipLabel");
 		Inside(roomMenu, "roomSmallContainer", "roomExpandButton", "roomCollectBtn", "collectVal");
 		Inside(roomMenu, "roomBigContainer", "roomCollapseButton", "roomCollectBtnBig", "collectValBig", "roomUbgradeBtn", "upgradeVal", "roomLevelContainer");
 		Inside(roomMenu, "roomUbgradeBtn", "roomUbgradeBtnArrow");
@@ -453,11 +457,30 @@ public static class SceneContent
 		Inside(shop, "DecorButtonsContainer", "decorFloorBtn", "decorWallBtn", "decorCarpetBtn", "decorSofaBtn", "decorArmchairBtn", "decorLampBtn", "decorBedBtn",
 			"decorShelfBtn", "decorPictureBtn", "decorTableBtn", "decorMiscBtn");
 		Inside(shop, "DogButtonsContainer", "dogAllBtn", "dogSportingBtn", "dogHerdingBtn", "dogHoundBtn", "dogTerriersBtn", "dogWorkingBtn", "dogToyBtn", "dogNonSportingBtn");
+		// the shop opens on its category buttons; a category shows its title, strip and list, and Back returns to the categories
+		Inside(shop, "shopMenuPanel", "newButton", "featuredLabel", "featuredIcon", "birdButton", "dogsLabel", "decorButton", "decorLabel", "accessoriesButton", "accessoriesLabel",
+			"themeButton", "roomLabel", "inventory", "inventoryLabel", "searchBtn", "searchLabel", "cashBtn", "chestsLabel");
+		Inside(shop, "shopContentPanel", "curCategoryLabel", "curCategoryBg", "themebuttonsContainer", "inventoryButtonsContainer", "DecorButtonsContainer", "DogButtonsContainer",
+			"WrapContentGO", "backLabel");
+		shop.shopContentPanel.SetActive(false);
 		Component flinger = shop.flingerItemPrefab.GetComponent<FlingerItem>();
 		Inside(flinger, "cardsLimitContainer", "cardsLimitLabel");
 		Inside(flinger, "salesContainer", "salesLabel");
 		Inside(flinger, "unlockLayout", "unlockLabel");
 		Inside(flinger, "CardLeftToUnlockContainer", "CradLeftToUnlock");
+		// a cell shows its card's or its chest's widgets only for a dog card or a chest
+		Inside(flinger, "cardContainer", "CardButtonsGrid", "cardName", "rarity", "dogSpecie", "geneImage", "starGrid", "cardNewIcon", "cardNewLabel", "cardUnlockedLabel",
+			"UnlockBtnLimitTxt", "cardUseLabel", "cardUseValueBg", "cardUseValue", "CardLeftToUnlockContainer");
+		Inside(flinger, "CardButtonsGrid", "cardUnlockButton", "cardBuyButton", "cardNurtureButton", "heartBtn");
+		Inside(flinger, "cardUnlockButton", "cardUnlockLabel");
+		Inside(flinger, "cardBuyButton", "cardBuyLabel", "cardBuyPrice");
+		Inside(flinger, "cardNurtureButton", "cardNurtureLabel");
+		Inside(flinger, "chestContainer", "chestNameLabel", "chestLabel", "chestTimer", "chestCountLabel", "chestOpenButton", "chestOpenButtonWithCount", "chestBuyButton");
+		Inside(flinger, "chestOpenButton", "chestOpenLabel");
+		Inside(flinger, "chestOpenButtonWithCount", "chestOpenWithCountLabel", "chestOpenCountLabel");
+		Inside(flinger, "chestBuyButton", "chestBuyLabel", "chestBuyPriceLabel", "chestBuyCurrencySprite");
+		((FlingerItem)flinger).cardContainer.SetActive(false);
+		((FlingerItem)flinger).chestContainer.SetActive(false);
 		Component chest = dialogs[LayoutManager.GOALS_REWARD_DIALOG_NEW];
 		Inside(chest, "chestContainerBg", "chestImageBig", "chestCount", "goToChestButton");
 		Inside(chest, "goToChestButton", "openChestBtnLabel");
@@ -486,7 +509,7 @@ public static class SceneContent
 		Inside(tip, "BreedingTipContainer", "breedingTipBg", "breedingTipTitle", "orLabel");
 		Inside(tip, "BredContainer", "breedingTipCollectedBg", "bredTitle");
 		Inside(dialogs[LayoutManager.ITEM_CONFIRM], "itemPriceContainer", "itemPrice", "coinImg");
-		foreach (Component card in new[] { ((PackDialog)dialogs[LayoutManager.PACK_DIALOG]).rewardItemPrefab, ((CardDialog)dialogs[LayoutManager.CARD_DIALOG]).rewardItemPrefab }.Select(p => p.GetComponent<PackRewardItem>()))
+		foreach (PackRewardItem card in new[] { ((PackDialog)dialogs[LayoutManager.PACK_DIALOG]).rewardItemPrefab, ((CardDialog)dialogs[LayoutManager.CARD_DIALOG]).rewardItemPrefab }.Select(p => p.GetComponent<PackRewardItem>()))
 		{
 			Inside(card, "buttonsContainer", "nurtureBtn", "moveToInventoryBtn");
 			Inside(card, "nurtureBtn", "nurtureLabel");
@@ -495,6 +518,7 @@ public static class SceneContent
 			Inside(card, "newDogCardContainer", "newLabel");
 			Inside(card, "CardContainer", "dogName", "dogSpecie", "dogGeneImage", "starGrid");
 			Inside(card, "SimpleRewardContainer", "rewardCountImage", "rewardCount");
+			foreach (GameObject shown in new[] { card.buttonsContainer, card.alreadyHaveDogContainer, card.newDogCardContainer }) shown.SetActive(false); // shown for a dog's card
 		}
 		Component menu = dialogs[LayoutManager.MENU_DIALOG];
 		Inside(menu, "cagesBtn", "roomLabel");
@@ -509,6 +533,15 @@ public static class SceneContent
 		Func<string, Transform> held = name => { object o = screen.GetType().GetField(name).GetValue(screen); return o is GameObject g ? g.transform : ((Component)o).transform; };
 		Transform inside = held(container);
 		foreach (string field in fields) held(field).SetParent(inside, false);
+	}
+
+	// a scene's widget made anew, inactive (the scene builder wakes the blanks it made)
+	static T Hidden<T>(T blank) where T : Component
+	{
+		var hidden = new GameObject(blank.name);
+		hidden.SetActive(false);
+		UnityEngine.Object.DestroyImmediate(blank.gameObject);
+		return (T)(typeof(T) == typeof(Transform) ? hidden.transform : EngineLoop.AddFilled(hidden, typeof(T)));
 	}
 
 	// a clickable widget calls the target (a toggle's click goes through its button, as NGUI's does)
