@@ -463,7 +463,7 @@ public static class SceneContent
 		Inside(shop, "shopContentPanel", "curCategoryLabel", "curCategoryBg", "themebuttonsContainer", "inventoryButtonsContainer", "DecorButtonsContainer", "DogButtonsContainer",
 			"WrapContentGO", "backLabel");
 		shop.shopContentPanel.SetActive(false);
-		Component flinger = shop.flingerItemPrefab.GetComponent<FlingerItem>();
+		FlingerItem flinger = shop.flingerItemPrefab.GetComponent<FlingerItem>();
 		Inside(flinger, "cardsLimitContainer", "cardsLimitLabel");
 		Inside(flinger, "salesContainer", "salesLabel");
 		Inside(flinger, "unlockLayout", "unlockLabel");
@@ -479,8 +479,8 @@ public static class SceneContent
 		Inside(flinger, "chestOpenButton", "chestOpenLabel");
 		Inside(flinger, "chestOpenButtonWithCount", "chestOpenWithCountLabel", "chestOpenCountLabel");
 		Inside(flinger, "chestBuyButton", "chestBuyLabel", "chestBuyPriceLabel", "chestBuyCurrencySprite");
-		((FlingerItem)flinger).cardContainer.SetActive(false);
-		((FlingerItem)flinger).chestContainer.SetActive(false);
+		flinger.cardContainer.SetActive(false);
+		flinger.chestContainer.SetActive(false);
 		Component chest = dialogs[LayoutManager.GOALS_REWARD_DIALOG_NEW];
 		Inside(chest, "chestContainerBg", "chestImageBig", "chestCount", "goToChestButton");
 		Inside(chest, "goToChestButton", "openChestBtnLabel");

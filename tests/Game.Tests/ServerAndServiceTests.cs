@@ -73,7 +73,7 @@ public class ServerAndServiceTests
 		Player.Do("click LeftMultimediaButton");
 		Player.Do("click shopBtn");
 		Player.Do("click decorButton");
-		Assert.Null(GameObject.Find("cardBuyButton")); //TMP // a dog card's widgets stay hidden in an item's cell
+		Assert.Null(GameObject.Find("cardBuyButton")); // a dog card's widgets stay hidden in an item's cell
 		Player.Do("click buyBtn"); // the sofa's cell opens its buy dialog
 		Player.Do("click buyBtn 1"); // the dialog's: the sofa is placed in the room to confirm
 		Player.Do("click confirmBtn");
