@@ -453,24 +453,33 @@ public static class SceneContent
 		}
 		var shop = (ShopDialog)dialogs[LayoutManager.SHOP_DIALOG];
 		Inside(shop, "themebuttonsContainer", "themeFloorBtn", "themeWallBtn", "themeRoofBtn", "themeModelBtn");
-		Inside(shop, "inventoryButtonsContainer", "inventoryFloorBtn", "inventoryWallBtn", "inventoryRoofBtn", "inventoryModelBtn");
+		Inside(shop, "inventoryButtonsContainer", "inventoryBirdsBtn", "inventoryItemsBtn", "inventoryFloorBtn", "inventoryWallBtn", "inventoryRoofBtn", "inventoryModelBtn");
 		Inside(shop, "DecorButtonsContainer", "decorFloorBtn", "decorWallBtn", "decorCarpetBtn", "decorSofaBtn", "decorArmchairBtn", "decorLampBtn", "decorBedBtn",
 			"decorShelfBtn", "decorPictureBtn", "decorTableBtn", "decorMiscBtn");
 		Inside(shop, "DogButtonsContainer", "dogAllBtn", "dogSportingBtn", "dogHerdingBtn", "dogHoundBtn", "dogTerriersBtn", "dogWorkingBtn", "dogToyBtn", "dogNonSportingBtn");
 		// the shop opens on its category buttons; a category shows its title, strip and list, and Back returns to the categories
 		Inside(shop, "shopMenuPanel", "newButton", "featuredLabel", "featuredIcon", "birdButton", "dogsLabel", "decorButton", "decorLabel", "accessoriesButton", "accessoriesLabel",
-			"themeButton", "roomLabel", "inventory", "inventoryLabel", "searchBtn", "searchLabel", "cashBtn", "chestsLabel");
+			"themeButton", "roomLabel", "inventory", "inventoryLabel", "searchBtn", "searchButtonLabel", "cashBtn", "chestsLabel");
+		Inside(shop, "featuredIcon", "featuredIconLabel");
+		Inside(shop, "searchContainer", "searchInput", "searchLabel", "searchItemBtn", "clearSearchBtn");
+		Inside(shop, "emptyItemBg", "emptyItemsLabel", "goToShopBtn");
+		Inside(shop, "goToShopBtn", "goToShopLabel");
+		Inside(shop, "capacityBg", "capacity");
 		Inside(shop, "shopContentPanel", "curCategoryLabel", "curCategoryBg", "themebuttonsContainer", "inventoryButtonsContainer", "DecorButtonsContainer", "DogButtonsContainer",
-			"WrapContentGO", "backLabel");
+			"WrapContentGO", "backLabel", "birdToggle", "itemToggle", "searchContainer", "emptyItemBg", "capacityBg");
 		shop.shopContentPanel.SetActive(false);
+		shop.clearSearchBtn.gameObject.SetActive(false); // shown while the search input holds text
 		FlingerItem flinger = shop.flingerItemPrefab.GetComponent<FlingerItem>();
 		Inside(flinger, "cardsLimitContainer", "cardsLimitLabel");
 		Inside(flinger, "salesContainer", "salesLabel");
 		Inside(flinger, "unlockLayout", "unlockLabel");
 		Inside(flinger, "CardLeftToUnlockContainer", "CradLeftToUnlock");
 		// a cell shows its card's or its chest's widgets only for a dog card or a chest
-		Inside(flinger, "cardContainer", "CardButtonsGrid", "cardName", "rarity", "dogSpecie", "geneImage", "starGrid", "cardNewIcon", "cardNewLabel", "cardUnlockedLabel",
-			"UnlockBtnLimitTxt", "cardUseLabel", "cardUseValueBg", "cardUseValue", "CardLeftToUnlockContainer");
+		Inside(flinger, "cardContainer", "CardButtonsGrid", "cardName", "rarity", "dogSpecie", "geneImage", "starGrid", "cardNewIcon", "cardUnlockedLabel",
+			"UnlockBtnLimitTxt", "cardUseValueBg", "CardLeftToUnlockContainer");
+		Inside(flinger, "cardUseValueBg", "cardUseLabel", "cardUseValue");
+		Inside(flinger, "newIcon", "newLabel");
+		Inside(flinger, "cardNewIcon", "cardNewLabel");
 		Inside(flinger, "CardButtonsGrid", "cardUnlockButton", "cardBuyButton", "cardNurtureButton", "heartBtn");
 		Inside(flinger, "cardUnlockButton", "cardUnlockLabel");
 		Inside(flinger, "cardBuyButton", "cardBuyLabel", "cardBuyPrice");
@@ -481,6 +490,8 @@ public static class SceneContent
 		Inside(flinger, "chestBuyButton", "chestBuyLabel", "chestBuyPriceLabel", "chestBuyCurrencySprite");
 		flinger.cardContainer.SetActive(false);
 		flinger.chestContainer.SetActive(false);
+		flinger.useLabel.gameObject.SetActive(false); // the game only ever shows it
+		flinger.newIcon.gameObject.SetActive(false); // shown for a new entry (a chest's cell never sets it)
 		Component chest = dialogs[LayoutManager.GOALS_REWARD_DIALOG_NEW];
 		Inside(chest, "chestContainerBg", "chestImageBig", "chestCount", "goToChestButton");
 		Inside(chest, "goToChestButton", "openChestBtnLabel");
