@@ -44,16 +44,16 @@ public class TouchTests
 		Assert.True(GameScene.instance.dogInfoNewDialog.IsOpen);
 		Assert.Equal(dog.dogData.name, GameScene.instance.dogInfoNewDialog.title.text);
 
-		ItemController bowl = Bowl();
-		Vector3 from = bowl.transform.position;
-		Player.Do("hold " + bowl.name);
+		ItemController item = InSightSoon(() => DataManager.GetInstanse().itemObjects.Select(i => i.GetComponent<ItemController>())); // the bowl or the nest, whichever no dog stands in front of
+		Vector3 from = item.transform.position;
+		Player.Do("hold " + item.name);
 		Assert.True(GameModeManager.instance.IsDecorMode());
 		Player.Do("frames 30"); // the camera settles
-		Player.Do("drag " + bowl.name + " -80 0");
-		Assert.True(Vector3.Distance(bowl.transform.position, from) > 0.1f);
+		Player.Do("drag " + item.name + " -80 0");
+		Assert.True(Vector3.Distance(item.transform.position, from) > 0.1f);
 		Player.Do("click exitDecorModeBtn");
-		var kept = TestGame.Server.World.Users.Values.Single().First.Items.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(i => i["user_item_id"].ToString() == bowl.itemData.userItemId);
-		Assert.StartsWith("x:" + bowl.transform.position.x, (string)kept["position"]);
+		var kept = TestGame.Server.World.Users.Values.Single().First.Items.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(i => i["user_item_id"].ToString() == item.itemData.userItemId);
+		Assert.StartsWith("x:" + item.transform.position.x, (string)kept["position"]);
 	}
 
 	[Fact]
