@@ -141,6 +141,9 @@ public static class SceneContent
 			scene.homeLabel = Hidden(scene.homeLabel);
 			scene.hatchSkipBtn = Hidden(scene.hatchSkipBtn);
 			scene.wallButtonsContainer = Hidden(scene.wallButtonsContainer.transform).gameObject;
+			// the quests button's script shows its timer, "Done" or "!"; the menu button's shows its badge while gifts or friend requests wait
+			EngineLoop.AddFilled(scene.questsBtn.gameObject, typeof(QuestButton));
+			EngineLoop.AddFilled(scene.LeftMultimediaButton.gameObject, typeof(MenuButtonsNotifications));
 			roomMenu.gameObject.SetActive(true);
 			// a popup that has not started holds no scene: hidden, it leaves the dialog queue alone
 			((Dialog)dialogs[LayoutManager.FRIEND_INFO_DIALOG]).gameScene = null;
@@ -376,6 +379,11 @@ public static class SceneContent
 		Inside(scene, "ovenButtonUpgradeClockContainer", "ovenButtonUpgradeTimer");
 		Inside(scene, "foodReadyIcon", "foodReadyExclamationSign");
 		Inside(scene, "questsBtn", "questsBtnLabel");
+		var questButton = scene.questsBtn.GetComponent<QuestButton>();
+		Inside(questButton, "questTimerView", "questTimer");
+		scene.questToDoLabel.transform.SetParent(questButton.questNewView.transform, false);
+		scene.questDoneLabel.transform.SetParent(questButton.questDoneView.transform, false);
+		Inside(scene.LeftMultimediaButton.GetComponent<MenuButtonsNotifications>(), "notification", "notificationSign");
 		Inside(scene, "ovenButton", "ovenButtonLabel");
 		Inside(scene, "goalButton", "goalsBtnLabel", "goalButtonNewText");
 		Inside(scene, "exitDecorModeBtn", "exitLabel");
@@ -510,8 +518,9 @@ public static class SceneContent
 		Inside(oven, "orderBtn", "orderLabel", "orderCoinSprite", "orderValueLabel");
 		Inside(oven, "upgradeBtn", "upgradeBtnSprite", "upgradeBtnIcon");
 		Inside(oven, "upgradePriceContainer", "upgradePrice", "upgradePriceCoin");
-		Component cell = ((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).cageCellPrefab.GetComponent<CageCell>();
+		CageCell cell = ((CagesDialog)dialogs[LayoutManager.CAGES_DIALOG]).cageCellPrefab.GetComponent<CageCell>();
 		Inside(cell, "collectBtn", "roomCollectLabel");
+		cell.collectBtn.gameObject.SetActive(false); // shown for a room with coins waiting
 		Inside(cell, "texturesContainer", "floorTexture", "wallTexture");
 		Inside(cell, "AddRoomContainer", "addRoomLabel", "cageBuyPrice");
 		Inside(cell, "GoContainer", "goLabel");
