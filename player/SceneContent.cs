@@ -141,6 +141,13 @@ public static class SceneContent
 			scene.homeLabel = Hidden(scene.homeLabel);
 			scene.hatchSkipBtn = Hidden(scene.hatchSkipBtn);
 			scene.wallButtonsContainer = Hidden(scene.wallButtonsContainer.transform).gameObject;
+			// and the badges: the shop's "!" (a shop update at the featured level), the goals' "New!" (new goals), the oven's done mark (an upgrade
+			// ended), unread chat; the loading screen while a request runs
+			scene.shopInfoSprite = Hidden(scene.shopInfoSprite);
+			scene.goalNotification = Hidden(scene.goalNotification);
+			scene.ovenDoneView = Hidden(scene.ovenDoneView);
+			scene.notificationImage = Hidden(scene.notificationImage);
+			scene.loadingDialogDynamic = Hidden(scene.loadingDialogDynamic);
 			// the quests button's script shows its timer, "Done" or "!"; the menu button's shows its badge while gifts or friend requests wait
 			EngineLoop.AddFilled(scene.questsBtn.gameObject, typeof(QuestButton));
 			EngineLoop.AddFilled(scene.LeftMultimediaButton.gameObject, typeof(MenuButtonsNotifications));
@@ -174,7 +181,7 @@ public static class SceneContent
 		foreach (KeyValuePair<string, Type> prefab in new Dictionary<string, Type> {
 			{ "Prefabs/Nest Bubble", typeof(NestBubble) }, { "Prefabs/Dog Bubble", typeof(DogBubbleScript) }, { "Prefabs/AdIcon", typeof(AdIconScript) } })
 			EngineLoop.PrefabContent[prefab.Key] = g => EngineLoop.AddFilled(g, prefab.Value);
-		EngineLoop.PrefabContent["Prefabs/Dynamic Tutorial Item"] = g => EngineLoop.AddFilled(g, typeof(DynamicTutorialItem));
+		EngineLoop.PrefabContent["Prefabs/Dynamic Tutorial Item"] = g => ((DynamicTutorialItem)EngineLoop.AddFilled(g, typeof(DynamicTutorialItem))).finishBtn.gameObject.SetActive(false); // Finish on the last card only
 		// the mini-game scenes, each named after its root script (nothing in the game opens one; the start's "scene NAME" does)
 		foreach (Type game in new[] { typeof(TrainingGames), typeof(RunningGame), typeof(BallGameScene), typeof(LaserPlayingScene), typeof(CheckpointGames) })
 			EngineLoop.Scenes[game.Name] = game;
@@ -385,7 +392,9 @@ public static class SceneContent
 		scene.questDoneLabel.transform.SetParent(questButton.questDoneView.transform, false);
 		Inside(scene.LeftMultimediaButton.GetComponent<MenuButtonsNotifications>(), "notification", "notificationSign");
 		Inside(scene, "ovenButton", "ovenButtonLabel");
-		Inside(scene, "goalButton", "goalsBtnLabel", "goalButtonNewText");
+		Inside(scene, "goalButton", "goalsBtnLabel", "goalNotification");
+		Inside(scene, "goalNotification", "goalButtonNewText");
+		Inside(scene, "shopInfoSprite", "shopInfoSpriteLabel");
 		Inside(scene, "exitDecorModeBtn", "exitLabel");
 		Inside(scene, "wallButtonsContainer", "frontWallBtn", "leftWallBtn", "rightWallBtn", "backWallBtn");
 		Inside(scene, "hatchSkipBtn", "skipLabel");
@@ -397,8 +406,10 @@ public static class SceneContent
 		Inside(pet, "adultBirdContainer", "adultSellBtn", "adultMoveBtn");
 		Inside(pet, "teenBirdContainer", "teenSellBtn", "teenMoveBtn");
 		var friends = (FriendsDialog)dialogs[LayoutManager.FRIENDS_DIALOG];
-		foreach (Component row in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
+		foreach (FriendItem row in new[] { friends.friendsTabScript.friendItemPrefab, friends.communityTabScript.friendItemPrefab }.Select(p => p.GetComponent<FriendItem>()))
 		{
+			Inside(row, "visitedFlag", "visited");
+			row.visitedFlag.SetActive(false); // shown for a friend visited within the last 12 hours
 			Inside(row, "mainContainer", "friendsContainer", "inviteContainer", "acceptContainer", "waitingContainer");
 			Inside(row, "friendsContainer", "sendGiftBtn", "sendGiftLabel", "giftIcon", "visitBtnNew", "visitLabel", "removeBtn");
 			Inside(row, "removeBtn", "removeLabel");
@@ -413,6 +424,20 @@ public static class SceneContent
 		Inside(friends.friendsTabScript, "addFriendContainer", "addFriendLabel", "addFriendBtn", "addFriendBtnLabel");
 		Inside(friends.requestPanelScript, "noRequestsContainer", "noRequestsLabel");
 		Inside(friends.giftPanelScript, "noGiftsContainer", "noGiftsLabel");
+		// the Google sign-out button stands in for the sign-in one after a sign-in
+		var settings = (SettingsDialog)dialogs[LayoutManager.SETTINGS_DIALOG];
+		Inside(settings, "gplusSignInBtn", "googleBtnLabel");
+		Inside(settings, "gplusSignOutBtn", "googleBtnSignOutLabel");
+		Inside(friends.profileTabScript, "gplusSignInBtn", "googleBtnLabel");
+		Inside(friends.profileTabScript, "gplusSignOutBtn", "googleSignOutBtnLabel");
+		settings.gplusSignOutBtn.SetActive(false);
+		friends.profileTabScript.gplusSignOutBtn.SetActive(false);
+		// a gift's message button for a gift with a message, "Expired" for an expired gift
+		foreach (GiftItem gift in new[] { friends.giftPanelScript.giftItemPrefab, ((GiftDialog)dialogs[LayoutManager.GIFT_DIALOG]).giftItemPrefab }.Select(p => p.GetComponent<GiftItem>()))
+		{
+			gift.messageBtn.gameObject.SetActive(false);
+			gift.expireLbl.gameObject.SetActive(false);
+		}
 		Component nest = dialogs[LayoutManager.NEST_DIALOG];
 		Inside(nest, "EmptyNestContainer", "breedBtn", "breedLabel", "emptyBreedRoomLabel", "emptyNestLabel", "NextBreedStoryContainer");
 		Inside(nest, "breedBtn", "breedBtnLabel");
@@ -469,6 +494,11 @@ public static class SceneContent
 		Inside(shop, "shopMenuPanel", "newButton", "featuredLabel", "featuredIcon", "birdButton", "dogsLabel", "decorButton", "decorLabel", "accessoriesButton", "accessoriesLabel",
 			"themeButton", "roomLabel", "inventory", "inventoryLabel", "searchBtn", "searchButtonLabel", "cashBtn", "chestsLabel");
 		Inside(shop, "featuredIcon", "featuredIconLabel");
+		shop.featuredIcon.gameObject.SetActive(false); // shown with the home's shop "!"
+		Inside(shop, "shopPanelCoinButton", "shopPanelCoinLabel");
+		Inside(shop, "shopPanelFeatherButton", "shopPanelFeatherLabel");
+		Inside(shop, "shopPanelBoneButton", "shopPanelBoneLabel");
+		shop.shopPanelBoneButton.gameObject.SetActive(false); // shown for a dog category
 		Inside(shop, "searchContainer", "searchInput", "searchLabel", "searchItemBtn", "clearSearchBtn");
 		Inside(shop, "emptyItemBg", "emptyItemsLabel", "goToShopBtn");
 		Inside(shop, "goToShopBtn", "goToShopLabel");
@@ -510,6 +540,15 @@ public static class SceneContent
 		Inside(goal, "GoToItemBtn", "showLabel");
 		Inside(goal, "newIcon", "newLabel");
 		Inside(goal, "cageInfoContainer", "cageInfo");
+		// a reward shows its card's widgets for a card, the others' for the rest, and a count badge above one
+		foreach (QuestReward reward in new[] { goals.goalItemPrefab.GetComponent<GoalItem>().rewardItemPrefab, ((QuestStoryDialog)dialogs[LayoutManager.QUEST_STORY_DIALOG]).successRewardPrefab }.Select(p => p.GetComponent<QuestReward>()))
+		{
+			Inside(reward, "DefaultContainer", "rewardImage", "ItemRewardTexture", "rewardLabel", "defaultCountBg");
+			Inside(reward, "defaultCountBg", "defaultCountLabel");
+			Inside(reward, "CardContainer", "CardBgDynamic", "CardBgInner", "CardRewardTexture", "rarity", "geneImage", "starGrid", "cardCountBg");
+			Inside(reward, "cardCountBg", "cardCountLabel");
+			foreach (GameObject shown in new[] { reward.DefaultContainer, reward.CardContainer, reward.defaultCountBg.gameObject, reward.cardCountBg.gameObject }) shown.SetActive(false);
+		}
 		Component dogInfo = dialogs[LayoutManager.DOG_INFO_NEW_DIALOG];
 		Inside(dogInfo, "cardsRequiredContainer", "requiredCardsLabel");
 		Inside(dogInfo, "growBtn", "growText", "growValue");
@@ -525,6 +564,10 @@ public static class SceneContent
 		Inside(cell, "AddRoomContainer", "addRoomLabel", "cageBuyPrice");
 		Inside(cell, "GoContainer", "goLabel");
 		Inside(cell, "MoveContainer", "moveLabel");
+		// Add Room for a room to buy, Go for another owned room, Move while moving, set-default in the edit view, the mark on the current room
+		foreach (GameObject shown in new[] { cell.AddRoomContainer, cell.GoContainer, cell.MoveContainer, cell.setDefaultBtn.gameObject, cell.defaultBtnBg.gameObject, cell.curRuumBg.gameObject })
+			shown.SetActive(false);
+		((CarouselDialog)dialogs[LayoutManager.CAROUSEL_DIALOG]).tapToClaimLabel.gameObject.SetActive(false); // "Tap to stop" once the wheel spins
 		Component tip = dialogs[LayoutManager.BREEDING_TIP_POPUP_DIALOG];
 		Inside(tip, "BreedingTipContainer", "breedingTipBg", "breedingTipTitle", "orLabel");
 		Inside(tip, "BredContainer", "breedingTipCollectedBg", "bredTitle");

@@ -494,6 +494,7 @@ public class FriendItem : MonoBehaviour {
 		} else {
 			friendData.VisitedFlag = false;
 		}
+		if (friendData.VisitedFlag) Visited(); else NotVisited();
 	}
 	
 	public void NotVisited() {

@@ -3238,6 +3238,7 @@ public class GameScene : GlobalScene
 		for (int i = 0; i < dogs.Count; i++)
 		{
 			dog = dogs[i].GetComponent<DogAI>();
+			dogs[i].SetActive(false); // gone at the frame's end, it would still update this frame in the view mode set below
 			Destroy(dogs[i]);
 		}
 
