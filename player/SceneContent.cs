@@ -535,13 +535,13 @@ public static class SceneContent
 		Inside(chest, "goToChestButton", "openChestBtnLabel");
 		var goals = (GoalsDialog)dialogs[LayoutManager.GOALS_DIALOG];
 		Inside(goals, "emptyContainer", "emptyLabel");
-		Component goal = goals.goalItemPrefab.GetComponent<GoalItem>();
+		GoalItem goal = goals.goalItemPrefab.GetComponent<GoalItem>();
 		Inside(goal, "ClaimBtn", "claimLabel");
 		Inside(goal, "GoToItemBtn", "showLabel");
 		Inside(goal, "newIcon", "newLabel");
 		Inside(goal, "cageInfoContainer", "cageInfo");
 		// a reward shows its card's widgets for a card, the others' for the rest, and a count badge above one
-		foreach (QuestReward reward in new[] { goals.goalItemPrefab.GetComponent<GoalItem>().rewardItemPrefab, ((QuestStoryDialog)dialogs[LayoutManager.QUEST_STORY_DIALOG]).successRewardPrefab }.Select(p => p.GetComponent<QuestReward>()))
+		foreach (QuestReward reward in new[] { goal.rewardItemPrefab, story.successRewardPrefab }.Select(p => p.GetComponent<QuestReward>()))
 		{
 			Inside(reward, "DefaultContainer", "rewardImage", "ItemRewardTexture", "rewardLabel", "defaultCountBg");
 			Inside(reward, "defaultCountBg", "defaultCountLabel");
