@@ -23,6 +23,8 @@ public class AchievementDbAdapter {
 	private static readonly string ACHIEVEMENT_DATA_SEPARATOR = "@@@";
 	//All user achievements
 	private IDictionary<Int64, data.AchievementData> achievmentsToWrite = null;
+	//Guards achievmentsToWrite and dataChanged between the timer thread and callers
+	private readonly object cacheLock = new object();
 
 	/// <summary>
 	/// Lazily creates the single instance. The check-then-assign has no lock, so it is meant to be
@@ -57,6 +59,7 @@ public class AchievementDbAdapter {
 	/// achievmentsToWrite is null, so dataChanged must not be set before then.
 	/// </summary>
 	private void SaveFile(object state) {
+		lock(cacheLock) {
 		if(dataChanged && !isSaving) {
 			isSaving = true;
 			IList<string> lines = new List<string>();
@@ -72,6 +75,7 @@ public class AchievementDbAdapter {
 			dataChanged = false;
 			isSaving = false;
 		}
+		}
 	}
 
 	/// <summary>
@@ -79,12 +83,14 @@ public class AchievementDbAdapter {
 	/// here. Needs the cache already loaded by one of the Get methods.
 	/// </summary>
 	public Int64 CreateOrUpdateAchievement(data.AchievementData data) {
+		lock(cacheLock) {
 		if(achievmentsToWrite.ContainsKey(data.id)) {
 			achievmentsToWrite[data.id] = data;
 		} else {
 			achievmentsToWrite.Add(data.id, data);
 		}
 		dataChanged = true;
+		}
 		return data.id;
 	}
 
@@ -93,8 +99,10 @@ public class AchievementDbAdapter {
 	/// dirty.
 	/// </summary>
 	public bool DeleteGoal(Int64 id) {
+		lock(cacheLock) {
 		achievmentsToWrite.Remove(id);
 		dataChanged = true;
+		}
 		return true;
 	}
 
