@@ -153,8 +153,10 @@ public class AdDialogScript : MonoBehaviour {
             // Stretches the image to fill the screen. For example, a 10x5 unit view and a 1000x500
             // texture give a scale of 1 on both axes.
             imageRenderer.gameObject.transform.localScale = new Vector3(size.x * AdConstants.PIXEL_TO_UNIT / texture.width, size.y * AdConstants.PIXEL_TO_UNIT / texture.height, 1);
-            uiRoot.SetActive(false);
-            disableColliders();
+            if (IsOpen) {
+                uiRoot.SetActive(false);
+                disableColliders();
+            }
             BoxCollider b;
             b = imageRenderer.gameObject.AddComponent<BoxCollider>();
             // The tappable area is the screen minus two close-button widths per axis, divided by
