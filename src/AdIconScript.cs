@@ -85,10 +85,12 @@ public class AdIconScript : MonoBehaviour {
         // Callbacks queued during a frame are moved over first and run here on the main thread.
         // Queuing the same delegate twice in one frame runs it only once.
         if (temporaryRunnable != null) {
-            for (int i = 0; i < temporaryRunnable.Count; i++) {
-                RunnableList.Add(temporaryRunnable[i]);
+            lock (temporaryRunnable) {
+                for (int i = 0; i < temporaryRunnable.Count; i++) {
+                    RunnableList.Add(temporaryRunnable[i]);
+                }
+                temporaryRunnable.Clear();
             }
-            temporaryRunnable.Clear();
         }
         if (RunnableList != null) {
             for (int i = 0; i < RunnableList.Count; i++) {
@@ -99,8 +101,10 @@ public class AdIconScript : MonoBehaviour {
     }
     
     public void RunOnMainThread (Runnable run) {
-        if (!temporaryRunnable.Contains(run)) {
-            temporaryRunnable.Add(run);
+        lock (temporaryRunnable) {
+            if (!temporaryRunnable.Contains(run)) {
+                temporaryRunnable.Add(run);
+            }
         }
     }
 }
