@@ -103,6 +103,8 @@ public class AdvertManager
     }
     public void TimerComplete()
     {
+        if (curAdIndex >= Adverts.Count)
+            return;
         AdCached(Adverts[curAdIndex]);
     }
     public void AdCached(Advert ad)
@@ -148,12 +150,19 @@ public class AdvertManager
         {        
             Adverts.Clear();
             NoAdsAvailable();
+            if (RewardAction != null)
+            {
+                RewardAction();
+            }
             return;
         }
         ad.curCount++;
         manager.PreferenceManager.getInstance().SetAdCountByName(ad.adData.adName, ad.curCount);
         if (ad.curCount >= ad.adData.viewCount)
         {
+            int removedIndex = Adverts.IndexOf(ad);
+            if (removedIndex >= 0 && removedIndex < curAdIndex)
+                curAdIndex--;
             Adverts.Remove(ad);
         }
         AnalyticsManager.instance.LogVideoAdComplete(ad);
