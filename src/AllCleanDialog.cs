@@ -48,6 +48,7 @@ public class AllCleanDialog : Dialog {
 				CreateRewardItem (rewardDataList[i],i);
 			}
 		}
+		this.uiGrid = gridView.GetComponent <UITable>();
 		this.uiGrid.Reposition ();
 	}
 
@@ -70,6 +71,7 @@ public class AllCleanDialog : Dialog {
 			Debug.Log(ex.StackTrace);
 			throw ex;
 		}
+		this.uiGrid = gridView.GetComponent <UITable>();
 		this.uiGrid.Reposition ();
 	}
 
