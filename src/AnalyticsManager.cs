@@ -305,7 +305,7 @@ public class AnalyticsManager
 		// Falls back to the ad fields alone when there is no user yet.
 		if(DataManager.GetInstanse().userData != null) 
 		{
-			Parameter[] mergedWithBaseParams = InitBaseParamsAndMerge(EVENT_SCENE_NAME, 0, secondParams);
+			Parameter[] mergedWithBaseParams = InitBaseParamsAndMerge(eventName, 0, secondParams);
 			FirebaseAnalytics.LogEvent(eventName, mergedWithBaseParams);
 		}
 		else
@@ -329,7 +329,7 @@ public class AnalyticsManager
 		// Same fallback as for other ad events: without a user, only the ad fields are sent.
 		if(DataManager.GetInstanse().userData != null) 
 		{
-			Parameter[] mergedWithBaseParams = InitBaseParamsAndMerge(EVENT_SCENE_NAME, 0, secondParams);
+			Parameter[] mergedWithBaseParams = InitBaseParamsAndMerge(EVENT_VIDEO_AD_COMPLETE, 0, secondParams);
 			FirebaseAnalytics.LogEvent(EVENT_VIDEO_AD_COMPLETE, mergedWithBaseParams);
 		}
 		else
@@ -375,6 +375,7 @@ public class AnalyticsManager
     /// </summary>
     public void LogSpeedUpEvent(string eventName, int diamondSpent, long time)
     {
+        userData = DataManager.GetInstanse().userData;
         Parameter[] secondParrams = new Parameter[]
         {
             new Parameter("amount", diamondSpent),
