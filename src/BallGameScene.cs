@@ -30,6 +30,7 @@ public class BallGameScene : MonoBehaviour {
 		if (canPut) {
 			canPut = false;
 			ball.GetComponent<Rigidbody> ().AddForce (Vector3.up *1.5f+Vector3.forward*2, ForceMode.Impulse);
+			StopAllCoroutines();
 			StartCoroutine(StopBall());
 			}
 	
