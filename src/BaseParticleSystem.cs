@@ -25,8 +25,13 @@ public class BaseParticleSystem : MonoBehaviour
         {
             ParticleEvent particleEvent = timerList[i];
             // Events with no callback or a target of 0 or less are dropped without being called.
-            if (particleEvent.targetTime > 0 && particleEvent.comlete != null)
+            if (particleEvent.time > 0 && particleEvent.comlete != null)
             {
+                if (particleEvent.isLoopable && particle.time < particleEvent.lastParticleTime)
+                {
+                    particleEvent.targetTime -= particle.duration;
+                }
+                particleEvent.lastParticleTime = particle.time;
                 float time = particleEvent.targetTime - particle.time;
                 if (time <= 0)
                 {
@@ -102,6 +107,7 @@ public class BaseParticleSystem : MonoBehaviour
     {
         public float time;
         public float targetTime;
+        public float lastParticleTime;
         public bool isLoopable;
         public Action comlete;
 
