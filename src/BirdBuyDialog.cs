@@ -284,13 +284,9 @@ public class BirdBuyDialog : Dialog
         // nursery-occupied toast is shown and nothing is sent.
         if (QuestsBreedManager.GetInstance().nest.CheckBucketFullness())
         { 
-            // Gender and name sent to the server are rolled here, independently of the sex, name
-            // and behaviour picked in the dialog. Range(0, 2) yields 0 or 1, and 0 selects the
-            // female name list.
-            int gender = UnityEngine.Random.Range(0, 2);
-            string[] arrayTouse = gender == 0 ? UtilConstants.FEMALE_PARROT_NAMES : UtilConstants.MALE_PARROT_NAMES;
-            int randomName = UnityEngine.Random.Range(0, arrayTouse.Length);
-            string Name = arrayTouse[randomName];
+            // Gender and name sent to the server are the ones picked in the dialog.
+            int gender = currentGender;
+            string Name = inputValue.text;
             // The dialog is hidden and the loading screen shown before the request, so the player
             // cannot press buy twice while it is pending.
             Hide();
@@ -310,8 +306,8 @@ public class BirdBuyDialog : Dialog
                 }));
             };
 
-            // Collects behaviour keys so one can be drawn uniformly; with no behaviours loaded the
-            // default of 1 is kept.
+            // Collects behaviour keys; with no behaviours loaded the default of 1 is kept,
+            // otherwise the behaviour picked in the dialog is sent.
             var e = ShopDataManager.GetInstance().behaviours.GetEnumerator();
             var b = new List<int>();
             while (e.MoveNext()) {
@@ -320,7 +316,7 @@ public class BirdBuyDialog : Dialog
 
             int behavior = 1;
             if (b.Count > 0) {
-                behavior = b[UnityEngine.Random.Range(0, b.Count)];
+                behavior = behaviorValueNum;
             }
 
             HttpClientManager.getInstance().BuyBirdAsync(DataManager.GetInstanse().userData.id,
