@@ -4,7 +4,7 @@ using UnityEngine;
 using data;
 
 /// <summary>
-/// Lists the boosts unlocked at the next club level, with rows created once on the first init.
+/// Lists the boosts unlocked at the next club level, with rows created on the first init and added for longer lists.
 /// </summary>
 public class BoostInfoDialog : Dialog
 {
@@ -22,7 +22,7 @@ public class BoostInfoDialog : Dialog
 	}
 
 	/// <summary>
-	/// The row count is fixed by the first call; a later, longer list would index past the rows.
+	/// Adds the given number of rows; a later, longer list adds only the missing rows.
 	/// </summary>
 	public void CreateBoostItems(int goalsItemsCount)
 	{
@@ -34,8 +34,8 @@ public class BoostInfoDialog : Dialog
 
 	public void InitBoostInfoDialog(IList<ClubBoostData> boostDataList, int nextClanLevel)
 	{
-		if (firstTime) {
-			CreateBoostItems (boostDataList.Count);
+		if (firstTime || boostDataList.Count > boostsItemList.Count) {
+			CreateBoostItems (boostDataList.Count - boostsItemList.Count);
 		}
 		for (int i = 0; i < boostDataList.Count; i++) 
 		{
