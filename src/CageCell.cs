@@ -399,6 +399,10 @@ public class CageCell : MonoBehaviour {
 
     public void addCageError(string errorMessage) {
         UnityEngine.Debug.Log("Erroooor : " + errorMessage);
+        gameScene.RunOnMainThread(delegate {
+            DialogManager.GetInstance().HideLoadingScreen();
+            DialogManager.GetInstance().ShowSomethingWentWrong();
+        });
     }
 
     public void SwitchCageOnClick()
@@ -438,9 +442,7 @@ public class CageCell : MonoBehaviour {
             int feathersRequired = Util.CalculateSpeedUpFeatherBasedOnRemainingTime(QuestsBreedManager.GetInstance().nest.basketParrot.ageChangeTimeSeconds);
             if (feathers >= feathersRequired) {
 
-                // The basket-claim action runs before the request; the move itself happens in
-                // EggSwitchComplete on success.
-                ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_BASKET_CLAIM, feathersRequired, false);
+                // The basket-claim action and the move both run only once the request succeeds.
 
                 GameScene.instance.cagesSwitchDialogScript.Hide();
                 GameScene.instance.birdDialogScript.Hide();
@@ -449,9 +451,18 @@ public class CageCell : MonoBehaviour {
 
                 DialogManager.GetInstance().ShowLoadingScreen();
                 HttpClientManager.RequestObject requestObject = new HttpClientManager.RequestObject();
-                requestObject.onSuccess += EggSwitchComplete;
-                // Only onSuccess is wired here, so on failure nothing in this cell hides the
-                // loading screen.
+                requestObject.onSuccess += delegate (object jsonObject) {
+                    GameScene.instance.RunOnMainThread(delegate {
+                        ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_BASKET_CLAIM, feathersRequired, false);
+                    });
+                    EggSwitchComplete(jsonObject);
+                };
+                requestObject.onError += delegate (string errorMessage) {
+                    GameScene.instance.RunOnMainThread(delegate {
+                        DialogManager.GetInstance().HideLoadingScreen();
+                        DialogManager.GetInstance().ShowSomethingWentWrong();
+                    });
+                };
                 HttpClientManager.getInstance().ClaimBasketAndChangeParrotCage(CagesDialog.dogData.userBirdId, DataManager.GetInstanse().userData.cages[index].userCageId, requestObject);
             } else {
                 DialogManager.GetInstance().ShowBuyFeatherDialog();
@@ -507,8 +518,16 @@ public class CageCell : MonoBehaviour {
 
             AnalyticsManager.instance.LogCreatureMoveEvent(CagesDialog.dogData, DataManager.GetInstanse().GetUserCurCage().index, index);
 
-            // cageId is set before the request is sent, so local data shows the new room even if
-            // the call fails.
+            // cageId is set before the request is sent and is put back if the call fails.
+            var movedData = CagesDialog.dogData;
+            var oldCageId = movedData.cageId;
+            requestObject.onError += delegate (string errorMessage) {
+                gameScene.RunOnMainThread(delegate {
+                    movedData.cageId = oldCageId;
+                    DialogManager.GetInstance().HideLoadingScreen();
+                    DialogManager.GetInstance().ShowSomethingWentWrong();
+                });
+            };
             CagesDialog.dogData.cageId = Int32.Parse(DataManager.GetInstanse().userData.cages[index].userCageId);
             HttpClientManager.getInstance().ChangeParrotCage(CagesDialog.dogData.userBirdId, DataManager.GetInstanse().userData.cages[index].userCageId, requestObject);
         }
@@ -547,6 +566,7 @@ public class CageCell : MonoBehaviour {
         DialogManager.GetInstance().ShowLoadingScreen();
         HttpClientManager.RequestObject requestObject = new HttpClientManager.RequestObject();
         requestObject.onSuccess += SwitchItemHandle;
+        requestObject.onError += addCageError;
         HttpClientManager.getInstance().ChangeItemCage(ItemPropertiesDialog.userItemId, DataManager.GetInstanse().userData.cages[index].userCageId, requestObject);
         // Logged after the request is sent, not after it succeeds.
         AnalyticsManager.instance.LogItemMoveEvent(item.itemData.itemId, item.itemData.subCategory, DataManager.GetInstanse().GetUserCurCage().index, index);
@@ -587,6 +607,7 @@ public class CageCell : MonoBehaviour {
         requestObject.onSuccess += delegate (object jsonObject) {
             OrderCagesSuccess(jsonObject);
         };
+        requestObject.onError += addCageError;
         HttpClientManager.getInstance().ChangeCagesOrder(curCageId, newCageId, requestObject);
     }
 
