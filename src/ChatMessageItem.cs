@@ -195,8 +195,8 @@ public class ChatMessageItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the add-friend button unless the sender is already a friend or is the user. With an
-    /// empty friends list the loop never runs and the button stays hidden.
+    /// Shows the add-friend button unless the sender is already a friend or is the user, also when
+    /// the friends list is empty.
     /// </summary>
     public void InitFriendButton()
     {
@@ -216,6 +216,10 @@ public class ChatMessageItem : MonoBehaviour
                 }
               
             }
+        }
+        if (!chatItemData.userId.Equals(DataManager.GetInstanse().userData.id))
+        {
+            addFriendBtn.gameObject.SetActive(true);
         }
     }
 
