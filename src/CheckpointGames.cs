@@ -145,7 +145,9 @@ public class CheckpointGames : MonoBehaviour {
 	public void DestroyTool(){
 		Destroy (currontTool);
 		currontTool = null;
-		currentCleanParticle.Stop ();
+		if (currentCleanParticle != null) {
+			currentCleanParticle.Stop ();
+		}
 		currentCleanParticle = null;
 	}
 	/// <summary>
@@ -165,6 +167,7 @@ public class CheckpointGames : MonoBehaviour {
 				// firstPoint's. The ray reaches 5 units.
 				typeCtn+=Mathf.Abs(mouseHit.point.magnitude-firstPoint.magnitude);
 				this.firstPos = mouseHit.point;
+				this.firstPoint = mouseHit.point;
 			}
 
 
@@ -188,6 +191,7 @@ public class CheckpointGames : MonoBehaviour {
 					Application.LoadLevel("GameScene");
 					Destroy(MiniGamesManager.GetInstanse().miniGameDog);
 					MiniGamesManager.GetInstanse().miniGameDog = null;
+					return;
 				}
 			}
 					// Also runs straight after a step completes, creating the next step's tool at
