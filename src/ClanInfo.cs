@@ -353,11 +353,12 @@ public class ClanInfo : MonoBehaviour
     public void ClearMembersView()
     {
         // NGUITools.Destroy detaches the child immediately, so childCount falls. membersItems is
-        // not cleared here, so it can still refer to destroyed rows.
+        // cleared as well, so it never refers to destroyed rows.
         while (membersListGrid.transform.childCount > 0)
         {
             NGUITools.Destroy(membersListGrid.transform.GetChild(0).gameObject);
         }
+        membersItems.Clear();
     }
 
     public void JoinClan()
