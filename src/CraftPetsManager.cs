@@ -133,7 +133,10 @@ public class CraftPetsManager
             }
         }
 
-        diffs.Add(specie, curDif);
+        if (!diffs.ContainsKey(specie))
+        {
+            diffs.Add(specie, curDif);
+        }
     }
 
     public BoneMinMaxParams GetBoneMinMaxParams(BoneData curBoneDefault, Dictionary<string, object> curBoneMin, Dictionary<string, object> curBoneMax)
