@@ -102,13 +102,13 @@ public class CurrencyCollector : MonoBehaviour
                 }
                 else
                 {
-                    walletBudget += CurrencyCollectorFactory.instance.cageUpgrade.coinCap - CurrencyCollectorFactory.instance.GetCurrontBudget();
+                    walletBudget += Mathf.Max(0f, CurrencyCollectorFactory.instance.cageUpgrade.coinCap - CurrencyCollectorFactory.instance.GetCurrontBudget());
                 }
             }
             else
             {
-                // Pet cap reached: the budget is set to exactly maxClaimCoin.
-                walletBudget += (maxClaimCoin - walletBudget);
+                // Pet cap reached: the budget moves toward maxClaimCoin without passing the room coinCap.
+                walletBudget += Mathf.Min(maxClaimCoin - walletBudget, Mathf.Max(0f, CurrencyCollectorFactory.instance.cageUpgrade.coinCap - CurrencyCollectorFactory.instance.GetCurrontBudget()));
             }
         }
         UpdateView(walletBudget, globalData.GetUserItemId());
