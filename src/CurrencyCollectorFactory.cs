@@ -66,7 +66,7 @@ public class CurrencyCollectorFactory : MonoBehaviour
         }
         curTime += Time.deltaTime;
 
-        if (cageUpgrade != null)
+        if (cageUpgrade != null && GameScene.instance.roomMenuDialogScript != null)
         {
             string collectValue = GetCurrontBudget() + " / " + util.Util.KiloFormat(cageUpgrade.coinCap);
             GameScene.instance.roomMenuDialogScript.InitCollectorValue(collectValue);
@@ -122,7 +122,8 @@ public class CurrencyCollectorFactory : MonoBehaviour
         AnalyticsManager.instance.LogEventRoomCoinClaim(DataManager.GetInstanse().GetUserCurCage().index, budget);
         budget = 0;
         string collectValue = budget + " / " + util.Util.KiloFormat(cageUpgrade.coinCap);
-        GameScene.instance.roomMenuDialogScript.InitCollectorValue(collectValue);
+        if (GameScene.instance.roomMenuDialogScript != null)
+            GameScene.instance.roomMenuDialogScript.InitCollectorValue(collectValue);
     }
 
     public int GetCurrontBudget()
