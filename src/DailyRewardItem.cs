@@ -129,11 +129,10 @@ public class DailyRewardItem : MonoBehaviour
         }
         else if (dailyRewardData.type.Equals(RewardManager.TYPE_CREATURE))
         {
-            // Creature rewards enable the texture but start no load, so it keeps whatever texture
-            // it already had.
-            rewardTexture.gameObject.SetActive(true);
-            rewardImage.gameObject.SetActive(false);
-
+            // Creature rewards show the dog card sprite.
+            rewardTexture.gameObject.SetActive(false);
+            rewardImage.gameObject.SetActive(true);
+            rewardImage.spriteName = CREATURE_IMAGE;
             rewardName.text = dailyRewardData.valueObject.count + DOG_CARD;
         }
         else if (dailyRewardData.type.Equals(RewardManager.TYPE_BONE))
