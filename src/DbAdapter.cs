@@ -193,19 +193,16 @@ public class DbAdapter {
 	}
 
 	/// <summary>
-	/// Saves right away. While dataChanged is still set, for example after a DeleteGoal that has
-	/// not been saved yet, this call is ignored entirely and the goal is not stored.
+	/// Saves right away, together with any earlier change that has not been saved yet.
 	/// </summary>
 	public void CreateOrUpdateGoal(data.GoalData data) {
-		if(!dataChanged) {
-			if(goalsToWrite.ContainsKey(data.Id)) {
+		if(goalsToWrite.ContainsKey(data.Id)) {
 			goalsToWrite[data.Id] = data;
-			} else {
-				goalsToWrite.Add(data.Id, data);
-			}
-			dataChanged = true;
-			SaveFile();
+		} else {
+			goalsToWrite.Add(data.Id, data);
 		}
+		dataChanged = true;
+		SaveFile();
 	}
 
 	/// <summary>
@@ -332,11 +329,13 @@ public class DbAdapter {
     }
 
     /// <summary>
-    /// Deletes the folder and recreates it through Start, but the cached goals stay in memory and
-    /// are written out again on the next save.
+    /// Deletes the folder, empties the cached goals and recreates the folder through Start.
     /// </summary>
     public void ClearGoals() {
 		Directory.Delete(util.UtilConstants.GOAL_DATA_PATH, true);
+		if(goalsToWrite != null) {
+			goalsToWrite.Clear();
+		}
         Start();
 	}
 }
