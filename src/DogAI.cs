@@ -1424,9 +1424,12 @@ public class DogAI : Egg {
             locomotion.ClipEndEvent(layerIndex);
         }
         else {
-            // Outside a transition, the clip end goes to the layer's top-level action; on the Tail
-            // layer with no current action this would be null.
-            GetCurGlobalAction(layerIndex).ClipEndEvent();
+            // Outside a transition, the clip end goes to the layer's top-level action; a layer with
+            // no current action, such as the Tail layer, ignores it.
+            GlobalAction curGlobalAction = GetCurGlobalAction(layerIndex);
+            if (curGlobalAction != null) {
+                curGlobalAction.ClipEndEvent();
+            }
         }
     }
 
