@@ -46,6 +46,8 @@ public class DogBubble : Dialog {
 			if (dogScale > 1) {
 				dogScale = 1;
 			}
+			transform.position = new Vector3(worldPoint.x, worldPoint.y, transform.position.z);
+			transform.localScale = new Vector3(dogScale, dogScale, 1);
         }
     }
 
