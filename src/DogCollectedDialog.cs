@@ -55,9 +55,9 @@ public class DogCollectedDialog : Dialog
 
     public void Init(data.BirdData birdData)
     {        
-        // The gene label gets the title and the name label gets the gene name.
-        this.geneLabel.text = birdData.title.ToUpper();
-        this.dogNameLabel.text = birdData.geneName;
+        // The gene label gets the gene name and the name label gets the title.
+        this.geneLabel.text = birdData.geneName;
+        this.dogNameLabel.text = birdData.title.ToUpper();
 
         SetProgress();
         SetGeneImage(birdData);
