@@ -137,8 +137,8 @@ public class DogFocus : MonoBehaviour
 		chest = anim.GetBoneTransform(HumanBodyBones.Chest);
 
 		// Stored divided by scale so defalutHeadDif can multiply by the live scale later.
-		defaultHeadPosition = head.position / dogScale;
 		defaultChestPosition = chest.position / dogScale;
+		defaultHeadPosition = defaultChestPosition + Quaternion.Euler(new Vector3(0f, -chestAngle, 0f)) * (head.position - chest.position) / dogScale;
 
 		// Starts the focus point straight ahead of the head at rest.
 		transform.position = defaultFocusPosition;
