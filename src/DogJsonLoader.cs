@@ -79,9 +79,11 @@ public class DogJsonLoader {
 			downloadDataList.Remove (data);
 			WWW www = new WWW (data.Url);
 			yield return www;
-			// The response text is cached without checking for an error, and the file then counts
-			// as present on later calls.
-			SaveAtCache (www.text, data.name);
+			// The response text is cached only when the download succeeded with content, so a
+			// failed download is retried on a later call.
+			if (string.IsNullOrEmpty (www.error) && !string.IsNullOrEmpty (www.text)) {
+				SaveAtCache (www.text, data.name);
+			}
 
 			if (data.downloadJsonCompleted != null) {
 				// A throwing callback is logged so the loop survives and later downloads still
