@@ -64,8 +64,8 @@ public class DogMove : MonoBehaviour {
 
 			Vector3 vect = (this.targetPosition - this.transform.position);
 			// Heading relative to the dog's facing, in degrees. Facing +z with the target on +x
-			// gives 90. It is not wrapped into ±180.
-			float targetAngle = (Mathf.Atan2(vect.x, vect.z) * 180 / 3.1415927f) - charYAngle;
+			// gives 90. It is wrapped into ±180.
+			float targetAngle = Mathf.DeltaAngle(charYAngle, Mathf.Atan2(vect.x, vect.z) * 180 / 3.1415927f);
 			
 			this.locomotion.DoWalk (MAX_SPEED, targetAngle, false);
 		}

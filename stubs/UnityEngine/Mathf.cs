@@ -43,6 +43,11 @@ namespace UnityEngine
 			if (d > 180f) d -= 360f;
 			return a + d * Clamp01(t);
 		}
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = Repeat(target - current, 360f);
+			return d > 180f ? d - 360f : d;
+		}
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 	}
 }
