@@ -66,8 +66,13 @@ public class EatCustomAction : AnimAction
                 ActionComplete(false);
                 return;
             }
-            // This second lookup is not checked for null before GoToPoint uses it.
+            // This second lookup is checked for null before GoToPoint uses it.
             eatPoint = GetFreePoint(feeder);
+            if (eatPoint == null)
+            {
+                ActionComplete(false);
+                return;
+            }
         }
         GoToPoint(eatPoint);
     }
