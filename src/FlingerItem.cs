@@ -66,6 +66,7 @@ public class FlingerItem : MonoBehaviour
 
     private bool downloadImage = false;
     private string downloadImageUrl;
+    private string downloadImagePath;
     private string picPath;
 
     public UIButton petInfoBtn;
@@ -189,6 +190,7 @@ public class FlingerItem : MonoBehaviour
 	{
         downloadImage = true;
         downloadImageUrl = flingerItemData.Url;
+        downloadImagePath = flingerItemData.Path;
 		if (image != null && chestimage != null){
 			image.mainTexture = null;
 			chestimage.mainTexture= null;
@@ -449,11 +451,11 @@ public class FlingerItem : MonoBehaviour
                 
             }
 
-            // When not on sale the container is only hidden here and not shown again in this
-            // branch.
+            // The container is shown only while the item is on sale.
             if (itemData.UnderSale)
             {
                 salesLabel.text = itemData.SalePercent.ToString() + "%";
+                salesContainer.SetActive(true);
             }
             else
             {
@@ -517,8 +519,8 @@ public class FlingerItem : MonoBehaviour
                 priceImg.alpha = .5f;
                 price.alpha = .5f;
             }
-            // The indexer throws if the user has counts but none for this ItemId.
-            if (itemLimit != null && DataManager.GetInstanse().userData.userItemsCount.Count > 0)
+            // Shown only when the user has a count for this ItemId.
+            if (itemLimit != null && DataManager.GetInstanse().userData.userItemsCount.ContainsKey(itemData.ItemId))
             {
                 cardsLimitContainer.SetActive(true);
                 cardsLimitLabel.text = DataManager.GetInstanse().userData.userItemsCount[itemData.ItemId] + "/" + itemLimit.maxCount;
@@ -669,6 +671,7 @@ public class FlingerItem : MonoBehaviour
 
             if (birdData.UnderSale) {
                 salesLabel.text = birdData.SalePercent.ToString() + "%";
+                salesContainer.SetActive(true);
             } else {
                 salesContainer.SetActive(false);
             }
@@ -954,6 +957,7 @@ public class FlingerItem : MonoBehaviour
 
     public void LockedChest(ChestData chesdata){
 		chestBtn.gameObject.SetActive(false);
+        chestBuyButton.gameObject.SetActive(false);
         chestOpenButton.gameObject.SetActive(false);
         chestOpenButtonWithCount.gameObject.SetActive(false);
 		chestTimer.text = util.Util.convertTimeInSecondsToString(chesdata.remainingTimeTillUnlock);
@@ -1141,7 +1145,7 @@ public class FlingerItem : MonoBehaviour
         // request.
         if (downloadImage == true)
 		{
-            manager.AssetManager.GetInstance().LoadImage(flingerItemData.Url, flingerItemData.Path, new manager.AssetManager.DownloadCompleted(ImgDownloadComplete));
+            manager.AssetManager.GetInstance().LoadImage(downloadImageUrl, downloadImagePath, new manager.AssetManager.DownloadCompleted(ImgDownloadComplete));
             downloadImage = false;
 		}
 	}
