@@ -95,18 +95,18 @@ public class FoodDelivery : MonoBehaviour {
     public FoodContractData GetNextContractData()
     {
         List<FoodContractData> foodContracts = DataManager.GetInstanse().userData.configData.foodContracts;
-        int nextIndex = 0;
+        int nextIndex = -1;
         for (var i = 0; i < foodContracts.Count; i++)
         {
             // Contracts are looked up by id + 1, not by list position. When no such id exists,
-            // nextIndex stays 0 and foodContracts[0] is returned.
+            // nextIndex stays -1 and the current contract is returned.
             if (foodContracts[i].id == userFoodContractData.contractId + 1)
             {
                 nextIndex = i;
                 break;
             }
         }
-        return foodContracts[nextIndex];
+        return nextIndex < 0 ? currentContractData : foodContracts[nextIndex];
     }
 
     public void InitUserFoodContract()
@@ -241,6 +241,10 @@ public class FoodDelivery : MonoBehaviour {
 
     public void AgreeToNewContract()
     {
+        if (userFoodContractData != null && userFoodContractData.upgradeRemainingTime > 0)
+        {
+            return;
+        }
         // userCanOrder stays false until a success handler runs. A request that never succeeds
         // leaves it false.
         if(GetUpdatePrice() <= DataManager.GetInstanse().userData.coin) 
@@ -340,11 +344,11 @@ public class FoodDelivery : MonoBehaviour {
             int index = 0;
             List<FoodContractData> foodContracts = DataManager.GetInstanse().userData.configData.foodContracts;
 
-            // Worked example: remaining 25, duration 10 and costs of length 4 give 24 / 10 % 4 =
+            // Worked example: remaining 25, duration 10 and costs of length 4 give 24 / 10 =
             // 2, so the price read is costs[3]. The price steps up each time another full duration
             // is queued.
             contractIndex = System.Math.Abs(userFoodContractData.foodProduceRemainingTime - 1)
-                / currentContractData.duration % currentContractData.costs.Count;
+                / currentContractData.duration;
 
             // Clamps to the last cost so that a queue longer than the cost list keeps charging the
             // top price instead of reading past the end.
@@ -362,7 +366,7 @@ public class FoodDelivery : MonoBehaviour {
         else
         {
             // The first order, with no time left in the queue, always uses costs[0].
-            return currentContractData.costs[0];
+            return GetCurrentContract().costs[0];
         }
     }
 
@@ -394,9 +398,8 @@ public class FoodDelivery : MonoBehaviour {
     public void ClaimFoodForUpgrade()
     {
         FoodContractData nextContractData = GetNextContractData();
-        // GetNextContractData returns foodContracts[0] when there is no next id. Unless the
-        // current contract is that first entry, the upgrade goes ahead with the first contract as
-        // the target.
+        // GetNextContractData returns the current contract when there is no next id, so no
+        // upgrade happens on the highest contract.
         if (! nextContractData.Equals(currentContractData))
         {
             if (nextContractData.unlockLevel <= DataManager.GetInstanse().userData.level)

@@ -128,6 +128,24 @@ public class GameGapTests
 	}
 
 	[Fact]
+	public void TheSecondOvenIsTheTopOneAndTappingUpgradeOnItKeepsIt()
+	{
+		ReturnAtLevelThree();
+		string Oven() { lock (TestGame.Server.World) return Kept.FoodContract["food_contract_id"].ToString(); }
+		Player.Do("click ovenButton");
+		Player.Do("click upgradeBtn");
+		TestGame.Until(() => Oven() == "2");
+		lock (TestGame.Server.World) Kept.FoodContract["upgrade_until"] = 0; // its upgrade time is over
+		TestGame.StartHome(newPlayer: false);
+
+		Player.Do("click ovenButton");
+		Player.Do("click upgradeBtn");
+		TestGame.RunFrames(60);
+
+		Assert.Equal("2", Oven());
+	}
+
+	[Fact]
 	public void BuyingASecondRoomTakesItsPriceAndSwitchingBackBringsTheFirstRoomsDirtAgain()
 	{
 		ReturnAtLevelThree();
