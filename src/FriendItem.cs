@@ -463,8 +463,7 @@ public class FriendItem : MonoBehaviour {
 
 	/// <summary>
 	/// Stored value is "day-hour" as written by VisitUser; the friend counts as visited when
-	/// today's day is larger or when less than 12 hours separate the hours, otherwise the entry is
-	/// cleared.
+	/// fewer than 12 hours have passed since that day and hour, otherwise the entry is cleared.
 	/// </summary>
 	public void SetVisitedDate() {
 		string nextVisitTimeS = PreferenceManager.getInstance().GetVisitedFriend(friendData.Id);
@@ -481,11 +480,11 @@ public class FriendItem : MonoBehaviour {
 					lastVisitHour = int.Parse(dd[1]);
 				}
 			}
-			// Today.Day is day of month while VisitUser stores DayOfYear, so the two are compared
-			// on different scales.
-			int todayDay = DateTime.Today.Day;
+			// Today.DayOfYear matches the DayOfYear that VisitUser stores.
+			int todayDay = DateTime.Today.DayOfYear;
 			int todayHour = DateTime.Now.Hour;
-			if (todayDay > lastVisitDay || (Mathf.Abs(todayHour - lastVisitHour) < hoursForNextVisit)){
+			int hoursSinceVisit = (todayDay - lastVisitDay) * 24 + todayHour - lastVisitHour;
+			if (hoursSinceVisit >= 0 && hoursSinceVisit < hoursForNextVisit){
 				friendData.VisitedFlag = true;
 			} else {
 				PreferenceManager.getInstance().SetVisitedFriend(friendData.Id, string.Empty);
