@@ -176,9 +176,9 @@ public class FriendsDialog : Dialog
         {
             profileTabOpened = true;
             profileToggle.value = true;
-            // The first time, the profile slot points at the request panel object, so later
+            // The first time, the profile slot points at the profile tab object, so later
             // profile selections reuse that object.
-            profileTab = requestPanelScript.gameObject;
+            profileTab = profileTabScript.gameObject;
             profileTab.SetActive(true);
             if (currentTab != null)
             {

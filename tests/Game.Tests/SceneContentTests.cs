@@ -13,9 +13,11 @@ public class SceneContentTests
 		Player.Do("click friendsBtn"); // a player without a name is asked for one first
 		GameScene.instance.renameUserScript.input.value = "Ann";
 		Player.Do("click renameBtn");
+		FriendsDialog friends = GameScene.instance.friendsDialogScript;
+		Assert.Equal((true, false), (friends.profileTabScript.gameObject.activeSelf, friends.requestPanelScript.gameObject.activeSelf)); // it opens on the profile
 		Player.Do("click communityToggle");
 
-		Assert.True(GameScene.instance.friendsDialogScript.IsOpen);
+		Assert.True(friends.IsOpen);
 		Assert.Contains(Object.FindObjectsOfType<FriendItem>(), f => f.userName.text == "Bob");
 	}
 }
