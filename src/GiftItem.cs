@@ -149,6 +149,7 @@ public class GiftItem : MonoBehaviour {
 		timeLbl.gameObject.SetActive(false);
 		instantClaimBtn.gameObject.SetActive(false);
 		fromLbl.transform.position = new Vector2(fromLbl.transform.position.x, transform.position.y);
+		claimfeather = 0;
         // Stops the countdown once claimable; without it the timer would keep calling WaitView.
         if (timer != null)
         {
