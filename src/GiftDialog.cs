@@ -85,7 +85,7 @@ public class GiftDialog : Dialog {
             // per row gives 100.
             difY = (int)backDefaultSize.y - 3 * itemHeight;
 
-            giftsList = listData;
+            giftsList = listData ?? new List<GiftData>();
 
             CreateGifsList();
 

@@ -62,7 +62,7 @@ public class GiftPanelScript : MonoBehaviour
 
         uiGrid = gridView.GetComponent<UIGrid>();
 
-        giftsList = listData;
+        giftsList = listData ?? new List<GiftData>();
 
         CreateGifsList();
 
