@@ -22,7 +22,8 @@ public class GoalBtnScript : MonoBehaviour {
 		
 		blackPixelObj = new GameObject ("BlackPixel");
 		var pixelRenderer = blackPixelObj.AddComponent<SpriteRenderer>();
-		pixelRenderer.sprite = Sprite.Create (blackPixel, new Rect (0, 0, Screen.width * 2, Screen.height * 2), new Vector2 (0.5f, 0.5f));
+		pixelRenderer.sprite = Sprite.Create (blackPixel, new Rect (0, 0, blackPixel.width, blackPixel.height), new Vector2 (0.5f, 0.5f));
+		blackPixelObj.transform.localScale = new Vector3 (Screen.width * 2f / blackPixel.width, Screen.height * 2f / blackPixel.height, 1f);
 		
 		pixelRenderer.color = Color.black;
 		pixelRenderer.color = new Color(pixelRenderer.color.r, pixelRenderer.color.g, pixelRenderer.color.b, 0.8f);
