@@ -90,10 +90,14 @@ public class GoalCompleteDialog : Dialog {
         if (downloadImage) {
             if (curGoalData.ImgUrl.Equals("item")) {
                 ShopItemData item = ShopDataManager.GetInstance().GetItemById(curGoalData.Value.ToString());
-                AssetManager.GetInstance().LoadImage(item.Url, item.Path, ImgDownloadComplete);
+                if (item != null) {
+                    AssetManager.GetInstance().LoadImage(item.Url, item.Path, ImgDownloadComplete);
+                }
             } else if (curGoalData.ImgUrl.Equals("creature")) {
                 ShopBirdData bird = ShopDataManager.GetInstance().GetBirdById(curGoalData.Value.ToString());
-                AssetManager.GetInstance().LoadImage(bird.Url, bird.Path, ImgDownloadComplete);
+                if (bird != null) {
+                    AssetManager.GetInstance().LoadImage(bird.Url, bird.Path, ImgDownloadComplete);
+                }
             } else {
                 AssetManager.GetInstance().LoadImage(Util.getLoadUrlByType("goal", curGoalData.ImgUrl), Util.getLoadPathByType("goal"), ImgDownloadComplete);
             }

@@ -52,12 +52,18 @@ public class GoalItem : MonoBehaviour
             if (goalData.ImgUrl.Equals("item"))
             {
                 ShopItemData itemData = ShopDataManager.GetInstance().GetItemById(goalData.Value.ToString());
-                AssetManager.GetInstance().LoadImage(itemData.Url, itemData.Path, ImgDownloadComplete);
+                if (itemData != null)
+                {
+                    AssetManager.GetInstance().LoadImage(itemData.Url, itemData.Path, ImgDownloadComplete);
+                }
             }
             else if (goalData.ImgUrl.Equals("creature"))
             {
                 ShopBirdData birdData = ShopDataManager.GetInstance().GetBirdById(goalData.Value.ToString());
-                AssetManager.GetInstance().LoadImage(birdData.Url, birdData.Path, ImgDownloadComplete);
+                if (birdData != null)
+                {
+                    AssetManager.GetInstance().LoadImage(birdData.Url, birdData.Path, ImgDownloadComplete);
+                }
             }
             else
             {
