@@ -39,7 +39,7 @@ public class IgnoreCamera : MonoBehaviour
 
 				if (CheckObject ()) {
 						foreach (GameObject obj in hiddenObjects) {
-								if (obj != null) {		
+								if (obj != null && obj.GetComponent<Renderer> () != null) {		
 										obj.GetComponent<Renderer> ().enabled = false;	
 										obj.GetComponent<Collider> ().enabled = false;
 								}
@@ -118,7 +118,7 @@ public class IgnoreCamera : MonoBehaviour
 		void OnDestroy ()
 		{
 				foreach (GameObject obj in hiddenObjects) {
-						if (obj != null) {
+						if (obj != null && obj.GetComponent<Renderer> () != null) {
 								obj.GetComponent<Renderer> ().enabled = true;
 								obj.GetComponent<Collider> ().enabled = true;
 						}
