@@ -299,6 +299,15 @@ public class ItemConfirmDialog : SemiDialog
                     });
                 };
 
+                requestObject.onError += delegate (string errorMessage)
+                {
+                    GameScene.instance.RunOnMainThread(delegate ()
+                    {
+                        DialogManager.GetInstance().HideLoadingScreen();
+                        DialogManager.GetInstance().ShowSomethingWentWrong();
+                    });
+                };
+
                 AnalyticsManager.instance.LogItemBuyEvent(itemData);
 
                 // Placement is sent as a comma-separated key:value string built from the item's
@@ -383,10 +392,10 @@ public class ItemConfirmDialog : SemiDialog
             });
         };
 
-        // The loading screen stays up here; only a generic error dialog is shown.
         requestObject.onError += delegate (string errorMessage) {
             GameScene.instance.RunOnMainThread(delegate ()
             {
+                DialogManager.GetInstance().HideLoadingScreen();
                 DialogManager.GetInstance().ShowSomethingWentWrong();
             });
         };
