@@ -24,9 +24,8 @@ public class JumpOnSofaAction : JumpCustomAction {
 
     protected override void JumpActionEnded() {
         dog.BanCarving();
-        // The turn target is the dog's local left direction, given as a vector and not as a world
-        // position.
-        dog.PlayAction(dog.GetActionByType<TurnStandAction>(), new ActionParameters().Append(ActionParametersKeys.targetPoint, (-dog.transform.right)));
+        // The turn target is a world position one unit to the dog's local left.
+        dog.PlayAction(dog.GetActionByType<TurnStandAction>(), new ActionParameters().Append(ActionParametersKeys.targetPoint, (dog.transform.position - dog.transform.right)));
     }
     protected override JumpableItem GetItem() {
         return gameScene.GetRandomSofa(dog);
