@@ -53,9 +53,9 @@ public class JumpableItem : ItemController
          Transform point = transform.GetChild(i);
          if (point.name.ToLower().Contains("match") && point.childCount != 0)
          {
-            // The jump position is the point's local position plus its first child's local offset,
-            // both relative to this item.
-            interactionPoints.Add(new DecorInteractionPoint(point.localPosition, this, point.localRotation, point.localPosition + point.GetChild(0).localPosition));
+            // The jump position is the point's first child's position, expressed relative to this
+            // item.
+            interactionPoints.Add(new DecorInteractionPoint(point.localPosition, this, point.localRotation, transform.InverseTransformPoint(point.GetChild(0).position)));
          }
       }
    }
