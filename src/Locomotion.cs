@@ -213,6 +213,12 @@ public class Locomotion
 
 	public void GetAnimSpeed()
 	{
+		if (dogAI.dogData == null)
+		{
+			animSpeed = 1;
+			return;
+		}
+
 		if (dogAI.dogData.animSpeed.Equals("slow"))
 		{
 			animSpeed = 0.8f;
