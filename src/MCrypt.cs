@@ -64,7 +64,7 @@ public class MCrypt
     {
         char paddingChar = ' ';
         int size = 16;
-        int x = source.Length % size;
+        int x = System.Text.Encoding.UTF8.GetByteCount(source) % size;
         int padding = size - x;
 
         for (int i = 0; i < padding; i++)
