@@ -129,6 +129,10 @@ public class Nest : WallItem
                    basketBubble.ShowReadyBasket(basketBubblePos);
                }
            }
+           else
+           {
+               basketBubble.HideBubble();
+           }
        }
        else
        {
