@@ -28,6 +28,7 @@ public class NestBubble : MonoBehaviour
             // pos is a world point and is converted to a screen-space point for the UI.
             bubblePos = Util.ConvertPositionFrom3DTo2D(pos);
             transform.localScale = Vector3.one;
+            BasketReadyContainer.gameObject.SetActive(false);
             setBubblePosition(bubblePos);
         }
         else
@@ -83,8 +84,7 @@ public class NestBubble : MonoBehaviour
     public void ShowReadyBasket(Vector3 pos)
     {
         ShowBubble(pos);
-        // The basket marker is never turned off here, so it stays visible on later ShowBubble
-        // calls until something else hides it.
+        // The basket marker is turned on after ShowBubble, which turns it off for every other bubble.
         BasketReadyContainer.gameObject.SetActive(true);
     }
 
