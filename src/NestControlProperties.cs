@@ -65,7 +65,7 @@ public class NestControlProperties : SemiDialog
 
     /// <summary>
     /// Set when a basket speed-up was requested before its resources were ready; Update retries it
-    /// until it completes or the room is found full.
+    /// until it completes, the room is found full or feathers are short.
     /// </summary>
     private bool mustSpeedUp = false;
 
@@ -203,6 +203,7 @@ public class NestControlProperties : SemiDialog
 
         // Any nest data with a cooldown left replaces the breed button with a countdown; with
         // several, the last one in iteration order wins.
+        SetNextBreedTimerLabel(0);
         foreach (var item in QuestsBreedManager.GetInstance().nestsDatas)
         {
             if (item.Value.remainingCoolDownTime > 0)
@@ -480,8 +481,8 @@ public class NestControlProperties : SemiDialog
         {
             int speedUpPrice = Util.CalculateSpeedUpFeatherBasedOnRemainingTime(breedingNest.basketParrot.ageChangeTimeSeconds);
 
-            // When feathers are short, mustSpeedUp stays set, so Update retries every frame after
-            // the buy dialog, completing once the balance covers the price.
+            // When feathers are short, the pending request is cleared and the buy dialog is shown;
+            // the player can tap speed-up again once the balance covers the price.
             if (DataManager.GetInstanse().userData.feather >= speedUpPrice)
             {
                 AnalyticsManager.instance.LogSpeedUpEvent(AnalyticsManager.EVENT_NURSERY_SPEED_UP,
@@ -492,6 +493,7 @@ public class NestControlProperties : SemiDialog
             }
             else
             {
+                mustSpeedUp = false;
                 DialogManager.GetInstance().ShowBuyFeatherDialog();
             }
         }
