@@ -193,8 +193,8 @@ public class PetLevelUpFood : MonoBehaviour
 
     public float GetSlideBarValue()
     {
-        // Divides by the required food, so this throws when petNextLevelFoodData is null, which
-        // happens at the max level.
+        // At the max level there is no next level's food data, and the bar is full.
+        if (this.petNextLevelFoodData == null) return 1f;
         float slideBarValue = (float)this.dogData.currentLevelFood / (float)this.petNextLevelFoodData.GetRequiredFood(this.dogData.rarityID, this.dogData.level);
         return slideBarValue;
     }

@@ -73,4 +73,21 @@ public class TouchTests
 		Assert.True(dropped.min.x >= other.max.x || dropped.max.x <= other.min.x || dropped.min.z >= other.max.z || dropped.max.z <= other.min.z);
 		Assert.Equal(bowl.transform.position.x, bowl.itemData.x);
 	}
+
+	[Fact]
+	public void FeedingADogFromItsCardUpToTheTopLevelTakesTheFoodOfEachBite()
+	{
+		StartHomeAfterTutorial();
+		DogAI dog = DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>()).First(d => d != null);
+		dog.dogData.rarityID = 2; // its top level is 10, the last level with food data
+		dog.dogData.level = "9";
+		PetLevelUpFood food = dog.GetComponent<PetLevelUpFood>();
+		food.InitFoodForUpdate();
+		food.InitEatingStep();
+		DataManager.GetInstanse().userData.food = 500;
+		GameScene.instance.dogInfoNewDialog.Show(dog);
+		for (int i = 0; i < 3; i++) Player.Do("click growBtn");
+
+		Assert.Equal(("10", 500 - 150), (dog.dogData.level, DataManager.GetInstanse().userData.food)); // 100 food at the rarity's 1.5
+	}
 }
