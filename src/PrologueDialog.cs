@@ -91,6 +91,9 @@ public class PrologueDialog : Dialog
 
 	public void Init () {
 		LoadProloguePrefab ();
+		if (prefabsContainer.transform.childCount == 0) {
+			return;
+		}
 
 		// Slide count is the child count of the loaded prologue's root; each slide is looked up by
 		// global name, so a duplicate name elsewhere in the scene could be picked up instead.
