@@ -78,7 +78,7 @@ public class ChestRewardItem : MonoBehaviour {
             CardData cardData = ShopDataManager.GetInstance().GetCardById(data.valueObject.id);
             this.rewardTexture.gameObject.SetActive(true);
             this.rewardImage.gameObject.SetActive(false);
-            this.rewardLabel.text = cardData.cardName + " " + data.valueObject.count.ToString();
+            this.rewardLabel.text = (cardData != null ? cardData.cardName + " " : string.Empty) + data.valueObject.count.ToString();
             AssetManager.GetInstance().LoadImage(Util.getLoadUrlByType("dog", data.valueObject.id.ToString()), Util.getLoadPathByType("dog"), ImgDownloadComplete);
         }
 	}

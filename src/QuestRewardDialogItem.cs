@@ -81,7 +81,7 @@ public class QuestRewardDialogItem : MonoBehaviour {
 			rewardImage.gameObject.SetActive(false);
 			// The label joins card name and count, e.g. a card named "Scout" with count 2 reads
 			// "Scout 2".
-			rewardLabel.text = cardData.cardName + " " + data.valueObject.count.ToString();
+			rewardLabel.text = (cardData != null ? cardData.cardName + " " : string.Empty) + data.valueObject.count.ToString();
 			// Card images here load right away with the card id, not from Update.
 			AssetManager.GetInstance().LoadImage(Util.getLoadUrlByType("dog", data.valueObject.id.ToString() ),
 												Util.getLoadPathByType("dog"), 
