@@ -278,9 +278,13 @@ public class QuestStoryItem : MonoBehaviour
             return;
         }
 
-        // The this != null check covers the Unity object already being destroyed when the download
+        // The this == null check covers the Unity object already being destroyed when the download
         // ends.
-        if (dogImage == null && this != null)
+        if (this == null)
+        {
+            return;
+        }
+        if (dogImage == null)
         {
             dogImage = GetComponent<UITexture>();
             if (dogImage == null)
