@@ -37,14 +37,15 @@ public class RateDialog : Dialog {
     }
 
     /// <summary>
-    /// The dialog hides before the request starts; nothing here handles onError, so the loading
-    /// screen stays up if the request fails.
+    /// The dialog hides before the request starts; onError hides the loading screen if the
+    /// request fails.
     /// </summary>
     public void RateApp() {
         Hide();
         manager.DialogManager.GetInstance().ShowLoadingScreen();
         manager.HttpClientManager.RequestObject obj = new manager.HttpClientManager.RequestObject();
         obj.onSuccess += RateComplete;
+        obj.onError += error => HideLoadingOnMainThread();
         manager.HttpClientManager.getInstance().CheckReviewState(util.UtilConstants.APP_RATED, obj);
     }
 
@@ -82,7 +83,16 @@ public class RateDialog : Dialog {
         manager.DialogManager.GetInstance().ShowLoadingScreen();
         manager.HttpClientManager.RequestObject obj = new manager.HttpClientManager.RequestObject();
         obj.onSuccess += NeverAskComplete;
+        obj.onError += error => HideLoadingOnMainThread();
         manager.HttpClientManager.getInstance().CheckReviewState(util.UtilConstants.NEVER_SHOW_RATE, obj);
+    }
+
+    private void HideLoadingOnMainThread() {
+        gameScene.RunOnMainThread(new GlobalScene.Runnable(
+            () => {
+                manager.DialogManager.GetInstance().HideLoadingScreen();
+            })
+        );
     }
 
     /// <summary>
