@@ -535,6 +535,7 @@ public class ShopDialog : Dialog {
 		// old search would stay under WrapContentGO next to the new ones.
 		EventDelegate.Add (searchItemBtn.onClick, delegate {
 			ClearShopView ();
+			Destroy (WrapContentGO.GetComponent<UIWrapContent> ());
 			manager.ShopDataManager.GetInstance ().searchRusults.Clear ();
 			manager.ShopDataManager.GetInstance ().searchRusults = manager.ShopDataManager.GetInstance ().getSearchListByname(searchInput.value);
 			InitShopView (manager.ShopDataManager.GetInstance ().searchRusults);
@@ -543,6 +544,7 @@ public class ShopDialog : Dialog {
 
 		EventDelegate.Add (clearSearchBtn.onClick, delegate {
 			ClearShopView ();
+			Destroy (WrapContentGO.GetComponent<UIWrapContent> ());
 			manager.ShopDataManager.GetInstance ().searchRusults.Clear ();
 			// Searching by the empty string fills the list back in with whatever
 			// getSearchListByname returns for no filter. The label and the input are then cleared,
@@ -1892,14 +1894,14 @@ public class ShopDialog : Dialog {
 	}
 	
 	/// <summary>
-	/// Returns the live cell whose data equals dataList[itemIndex]. Every cell must hold
-	/// ShopBirdData, or the cast throws. When no cell matches, the last cell is returned, and
+	/// Returns the live cell whose data equals dataList[itemIndex]. Cells may hold any data
+	/// type. When no cell matches, the last cell is returned, and
 	/// moveToSpecifiedFlinger stays false so the caller tries again. An empty flingerItemList
 	/// throws here.
 	/// </summary>
 	public FlingerItem GetFlingerItemById(int itemIndex){
 		for(int i = 0; i < flingerItemList.Count; i++){
-			if(((ShopBirdData)flingerItemList[i].flingerItemData).Equals(dataList[itemIndex])){
+			if(object.Equals(flingerItemList[i].flingerItemData, dataList[itemIndex])){
 				moveToSpecifiedFlinger = true;
 				return flingerItemList[i];
 			}
