@@ -49,7 +49,7 @@ public class SpecialRewardIIem : MonoBehaviour
             rewardImage.gameObject.SetActive(false);
             rewardTexture.gameObject.SetActive(true);
 
-            url = util.Util.getLoadUrlByType("dog", rewardData.CreatureId);
+            url = util.Util.getLoadUrlByType("dog_big", rewardData.CreatureId);
             path = util.UtilConstants.SHOP_BIRD_PATH;
 
             AssetManager.GetInstance().LoadImage(url, path, ImgDownloadComplete);
