@@ -60,15 +60,16 @@ public class TrainingGames : MonoBehaviour {
     }
 
     /// <summary>
-    /// The count is reset to 0 whenever it is still under the limit, so it never reaches
-    /// GAME_MAX_COUNT here.
+    /// The next round is shown while the count is under the limit; the count is reset to 0
+    /// once it reaches GAME_MAX_COUNT.
     /// </summary>
     public void CheckGameOver() {
         gameCount ++;
         if (gameCount < GAME_MAX_COUNT) {
-            gameCount = 0;
             ShowGuesturesContainer();
-        } 
+        } else {
+            gameCount = 0;
+        }
     }
 
     public void ShowGuesturesContainer() {
