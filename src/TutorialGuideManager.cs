@@ -20,8 +20,7 @@ public class TutorialGuideManager : MonoBehaviour
     private int charsPerSecond = 60;
 
     /// <summary>
-    /// getInstance creates this with new, which gives an object with no GameObject and no assigned
-    /// fields; the usable copy is the one placed in the scene.
+    /// getInstance looks up the copy placed in the scene, which is the usable one.
     /// </summary>
     private TutorialGuideManager()
     {
@@ -31,7 +30,7 @@ public class TutorialGuideManager : MonoBehaviour
     {
         if (instanse == null)
         {
-            instanse = new TutorialGuideManager();
+            instanse = FindObjectOfType<TutorialGuideManager>();
         }
 
         return instanse;
@@ -39,8 +38,7 @@ public class TutorialGuideManager : MonoBehaviour
 
     /// <summary>
     /// The guide tween's finish starts the bubble, and the bubble's finish starts the text.
-    /// Handlers are added on every call, so the bubble list piles up and the guide list is cleared
-    /// only on close.
+    /// Each call replaces the handlers, and both lists are cleared on close.
     /// </summary>
     public void ShowGuide(string text, string guideImageName)
     {
@@ -50,8 +48,8 @@ public class TutorialGuideManager : MonoBehaviour
         tutorialGuideCOntainer.GetComponent<TweenPosition>().delay = 0;
         tutorialGuideCOntainer.GetComponent<TweenPosition>().Play();
 
-        EventDelegate.Add(tutorialGuideCOntainer.GetComponent<TweenPosition>().onFinished, delegate { ShowBubble(); });
-        EventDelegate.Add(tutorialBubbleCOntainer.GetComponent<TweenScale>().onFinished,
+        EventDelegate.Set(tutorialGuideCOntainer.GetComponent<TweenPosition>().onFinished, delegate { ShowBubble(); });
+        EventDelegate.Set(tutorialBubbleCOntainer.GetComponent<TweenScale>().onFinished,
             delegate { ShowBubbleText(text); });
     }
 
@@ -61,13 +59,16 @@ public class TutorialGuideManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A TypewriterEffect is added on each call; after the first, GetComponent returns the earliest
-    /// one, so the speed is set on that copy.
+    /// A TypewriterEffect is added only if the label has none, and its speed is set.
     /// </summary>
     public void ShowBubbleText(string bubbleText)
     {
-        tutorialBubbleText.gameObject.AddComponent<TypewriterEffect>();
-        tutorialBubbleText.gameObject.GetComponent<TypewriterEffect>().charsPerSecond = charsPerSecond;
+        TypewriterEffect typewriter = tutorialBubbleText.gameObject.GetComponent<TypewriterEffect>();
+        if (typewriter == null)
+        {
+            typewriter = tutorialBubbleText.gameObject.AddComponent<TypewriterEffect>();
+        }
+        typewriter.charsPerSecond = charsPerSecond;
         tutorialBubbleText.text = bubbleText;
     }
 
@@ -79,6 +80,7 @@ public class TutorialGuideManager : MonoBehaviour
     {
         gameScene.isTutorialGuideOpen = false;
         tutorialGuideCOntainer.GetComponent<TweenPosition>().onFinished.Clear();
+        tutorialBubbleCOntainer.GetComponent<TweenScale>().onFinished.Clear();
         tutorialBubbleCOntainer.GetComponent<TweenScale>().delay = 0;
         tutorialGuideCOntainer.GetComponent<TweenPosition>().delay = 0.3f;
         tutorialBubbleCOntainer.GetComponent<TweenScale>().PlayReverse();

@@ -29,6 +29,14 @@ public class EventDelegate
 		return added;
 	}
 
+	// makes the callback the list's only one
+	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return null;
+		list.Clear();
+		return Add(list, callback);
+	}
+
 	// runs each listed callback in order; a callback may change the list while it runs
 	public static void Execute(List<EventDelegate> list)
 	{

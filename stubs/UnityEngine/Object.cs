@@ -59,6 +59,7 @@ namespace UnityEngine
 			if (g) g.transform.root.gameObject.keepOnLoad = true;
 		}
 
+		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
