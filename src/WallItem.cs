@@ -427,9 +427,9 @@ public class WallItem : ItemController
 
     public void CheckMaxValue()
     {
-        // Wall indexes 2 and 4 run along z and 1 and 3 along x; the position is clamped one item
+        // Wall indexes 2 and 4 (folded to 0) run along z and 1 and 3 along x; the position is clamped one item
         // width from each end, and the wall touched becomes collisionWall.
-        if (wallIndex == 2 || wallIndex == 4)
+        if (wallIndex == 2 || wallIndex == 4 || wallIndex == 0)
         {
             if (itemPosition.z > maxZ - itemWidth)
             {
@@ -450,7 +450,7 @@ public class WallItem : ItemController
             {
                 itemPosition.x = maxX;
             }
-            else if (wallIndex == 4)
+            else if (wallIndex == 4 || wallIndex == 0)
             {
                 itemPosition.x = minX;
             }
@@ -489,7 +489,7 @@ public class WallItem : ItemController
         itemBlocked = false;
         if (abw.wallPosIndex == 0)
         {
-            if (wallIndex == 1 || wallIndex == 4)
+            if (wallIndex == 1 || wallIndex == 4 || wallIndex == 0)
             {
                 itemBlocked = true;
             }
@@ -510,7 +510,7 @@ public class WallItem : ItemController
         }
         else if (abw.wallPosIndex == 3)
         {
-            if (wallIndex == 3 || wallIndex == 4)
+            if (wallIndex == 3 || wallIndex == 4 || wallIndex == 0)
             {
                 itemBlocked = true;
             }
