@@ -76,7 +76,7 @@ public class WatchableItem : item.ItemController {
 	}
 
     public Vector3 GetWatchTarget () {
-		return transform.TransformPoint (watchTarget.position);
+		return watchTarget.position;
 	}
 
     public virtual bool IsWatchableItemOn () {
