@@ -124,7 +124,7 @@ namespace animation
         public void flipY(bool isFlip)
         {
             Vector3 temp = base.transform.localScale;
-            temp.y *= -1;
+            temp.y = isFlip ? -Mathf.Abs(temp.y) : Mathf.Abs(temp.y);
             base.transform.localScale = temp;
         }
 
@@ -209,10 +209,10 @@ namespace animation
 		    float mixDuration = 0.3f;
 		    // Each unordered pair is visited once and the mix set in both directions; with 4
 		    // animations that is 6 pairs and 12 mixes.
-		    for (int i = 0; i < animations.Items.Length - 1; i++)
+		    for (int i = 0; i < animations.Count - 1; i++)
 		    {
 			    var animation1 = animations.Items[i];
-			    for (int j = i + 1; j < animations.Items.Length; j++)
+			    for (int j = i + 1; j < animations.Count; j++)
 			    {
 				    var animation2 = animations.Items[j];
 				    playerAnim.skeletonDataAsset.GetAnimationStateData().SetMix(animation1.Name, animation2.Name, mixDuration);

@@ -8,6 +8,7 @@ namespace Spine
 	public class ExposedList<T> : IEnumerable<T>
 	{
 		public T[] Items = new T[0];
+		public int Count { get { return Items.Length; } }
 
 		public void Add(T item)
 		{
