@@ -93,7 +93,7 @@ public class AchievementData
     }
 
     /// <summary>
-    /// Fields are read by position 0..13. The separator must not occur inside any text field, or
+    /// Fields are read by position 0..14. The separator must not occur inside any text field, or
     /// the positions shift. Short or non-numeric input throws.
     /// </summary>
     public AchievementData(string achievementStr, string separator)
@@ -103,16 +103,17 @@ public class AchievementData
         title = arr [1];
         description = arr [2];
         currontCount = int.Parse (arr [3]);
-        type = int.Parse (arr [4]);
-        achievementReward = new Reward((IDictionary)MiniJSON.Json.Deserialize(arr[5]));
-        imgUrl = arr [6];
-        position = int.Parse (arr [7]);
-        minLevel = int.Parse ( arr [8]);
-        cage = int.Parse ( arr [9]);
-        hint = arr [10];
-        released = int.Parse (arr [11]) == 0 ? true : false;
-        statistics = arr [12];
-        status = int.Parse ( arr [13] );
+        maxCount = int.Parse (arr [4]);
+        type = int.Parse (arr [5]);
+        achievementReward = new Reward((IDictionary)MiniJSON.Json.Deserialize(arr[6]));
+        imgUrl = arr [7];
+        position = int.Parse (arr [8]);
+        minLevel = int.Parse ( arr [9]);
+        cage = int.Parse ( arr [10]);
+        hint = arr [11];
+        released = int.Parse (arr [12]) == 1 ? true : false;
+        statistics = arr [13];
+        status = int.Parse ( arr [14] );
     }
 
     /// <summary>
