@@ -336,6 +336,10 @@ namespace data
             this.Description = curData.Description;
             this.Type = curData.Type;
             this.GoalReward = curData.GoalReward;
+            this.rewardasJson = curData.rewardasJson;
+            this.ImgUrl = curData.ImgUrl;
+            this.AchievementId = curData.AchievementId;
+            this.dependingGoalIds = curData.dependingGoalIds;
             this.MaxLevel = curData.MaxLevel;
             this.Position = curData.Position;
             this.MinLevel = curData.MinLevel;
