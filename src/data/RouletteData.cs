@@ -9,7 +9,7 @@ namespace data
     /// Roulette tier with separate rarity odds for low, middle and high levels, each keyed by
     /// rarity id.
     /// </summary>
-    public class RouletteData: UnityEngine.MonoBehaviour
+    public class RouletteData
     {
         public int id;
         public int point;
