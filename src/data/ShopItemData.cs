@@ -44,9 +44,10 @@ namespace data
             IsSpecial = Util.OptInt(shopJson, "special") == 1 ? true : false;
             IsStandalone = Util.OptInt(shopJson, "standalone") == 1 ? true : false;
             IsAnimated = Util.OptInt(shopJson, "is_animate") == 1 ? true : false;
-            // Both flags test the same "backwall" value, so they are always equal.
+            // Wall items test the "backwall" position; carpets are the "carpet" subcategory, as the
+            // shop files them.
             IsWallItem = Util.OptString(shopJson, "position_type", string.Empty).Equals("backwall");
-            IsDecorCarpet = Util.OptString(shopJson, "position_type", string.Empty).Equals("backwall");
+            IsDecorCarpet = SubCategory.Equals("carpet");
             IsFeed = Type.Equals("food") ? true : false;
             IsTypeNest = Type.Equals("nest") ? true : false;
             // Backgrounds load from the background URL and path; every other type uses the item
