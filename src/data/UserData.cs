@@ -174,10 +174,7 @@ namespace data
                 IDictionary dailyRewardsDic = (IDictionary)userInfo["daily_rewards"];
                 DailyRewardData dailyRewardData = null;
                 IDictionary dailyRewardElement = null;
-                // A non-ordinary entry reuses the object built for the previous ordinary entry,
-                // changes its type and day, and adds it again under the new key. The result
-                // depends on the enumeration order of the incoming dictionary. If the first entry
-                // is not ordinary, dailyRewardData is still null and the whole parse stops here.
+                // Each entry gets its own object, and a non-ordinary entry is marked as roulette.
                 foreach (DictionaryEntry de in dailyRewardsDic)
                 {
 					dailyRewardElement = (IDictionary)de.Value;
@@ -189,6 +186,7 @@ namespace data
 					}
 					 else 
 					{
+						dailyRewardData = new DailyRewardData(dailyRewardElement);
 						dailyRewardData.rewardType = DailyRewardData.ROULETTE;
 					}
 					dailyRewardData.day = de.Key.ToString();
