@@ -53,6 +53,7 @@ namespace item
             for (int i = 0; i < birdsInside.Count; i++)
             {
                 DOTween.Kill(birdsInside[i].transform);
+                birdsInside[i].SetActive(true);
                 for (int j = 0; j < birdHouseEyes.Count; j++)
                 {
                     birdHouseEyes[j].GetComponent<BirdHouseItemEyes>().timer.pause();
