@@ -296,8 +296,8 @@ public class LoadingScene : GlobalScene {
 
     /// <summary>
     /// Order matters: the bird and item bundles from the inventory response are appended to the
-    /// lists before the first bundle download starts at curIndex (zero). The download list must not
-    /// be empty, or indexing it throws.
+    /// lists before the first bundle download starts at curIndex (zero). If the download list is
+    /// empty, the load completes at once.
     /// </summary>
     public void GetInventorySuccess(object jsonObject) {
         RunOnMainThread(() => {
@@ -315,7 +315,12 @@ public class LoadingScene : GlobalScene {
             progressBar.changeStep(false);
             // Only the first bundle is started here; DownloadAssetBundlesCompleted chains the rest
             // and sets isInitilized after the last one.
-            AssetBundleManager.GetInstance().Download(downloadBundleNames[curIndex], downloaBundleVersion[curIndex], downloadBundleTypes[curIndex], DownloadAssetBundlesCompleted, GetProgress);
+            if (curIndex < downloadBundleNames.Count) {
+                AssetBundleManager.GetInstance().Download(downloadBundleNames[curIndex], downloaBundleVersion[curIndex], downloadBundleTypes[curIndex], DownloadAssetBundlesCompleted, GetProgress);
+            } else {
+                isInitilized = true;
+                progressBar.changeStep(true);
+            }
 
             IList<object> itemResultList = (List<object>)jsonMap["items"];
             for (int i = 0; i < itemResultList.Count; i++) {

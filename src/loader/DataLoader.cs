@@ -61,12 +61,15 @@ namespace loader
 		}
 
         /// <summary>
-        /// Deletes child directories depth-first and the folder itself afterwards. Directory.Delete
-        /// without the recursive flag throws if any file is still inside.
+        /// Deletes the files and child directories depth-first, then the folder itself.
         /// </summary>
         public static void ClearDir(string path)
         {
             if (Directory.Exists(path)) {
+                String[] childFiles = Directory.GetFiles(path);
+                for(int i=0; i < childFiles.Length; i++) {
+                    File.Delete(childFiles[i]);
+                }
                 String[] childDirs = Directory.GetDirectories(path);
                 for(int i=0; i < childDirs.Length; i++) {
                     ClearDir(childDirs[i]);
@@ -157,9 +160,16 @@ namespace loader
 				manager.HttpClientManager.getInstance ().SendLog (e);
 			}
 			// Starts the chain at curIndex; each completion callback starts the next one. If
-			// nothing was queued, indexing the empty list throws here.
-			manager.AssetBundleManager.GetInstance ().Download (downloadBundleNames [curIndex], downloaBundleVersion [curIndex],
-				downloadBundleTypes [curIndex], DownloadAssetBundlesCompleted);
+			// nothing was queued, the load completes at once.
+			if (curIndex < downloadBundleNames.Count) {
+				manager.AssetBundleManager.GetInstance ().Download (downloadBundleNames [curIndex], downloaBundleVersion [curIndex],
+					downloadBundleTypes [curIndex], DownloadAssetBundlesCompleted);
+			} else {
+				isInitilized = true;
+				if (onSuccess != null) {
+					onSuccess.Invoke ();
+				}
+			}
 		}
 
         public void processBirdResources (IDictionary jsonObject)
