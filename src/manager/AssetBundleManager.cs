@@ -322,10 +322,12 @@ namespace manager
 					}
 					yield return www;
 					if (www != null) {
-						// Throwing here ends the coroutine, so no later queued bundle is processed
-						// until Download() is started again.
-						if (!string.IsNullOrEmpty (www.error))
-							throw new Exception ("WWW download: " + url + ", " + www.error);
+						// A failed download is logged and skipped, so later queued bundles are
+						// still processed.
+						if (!string.IsNullOrEmpty (www.error)) {
+							Debug.LogError ("WWW download: " + url + ", " + www.error);
+							continue;
+						}
 		
 						AssetBundle assetBundle = www.assetBundle;
 		
