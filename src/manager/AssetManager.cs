@@ -164,6 +164,7 @@ namespace manager
 							downloadedBytes = www.bytes;
 						}
 
+						Directory.CreateDirectory (data.path);
 						BinaryWriter bw = new BinaryWriter (File.Open (path, FileMode.Create));
 						bw.Write (downloadedBytes);
 						bw.Close ();
@@ -217,6 +218,7 @@ namespace manager
 		 * */
 		public void LoadImage (string imgUrl, string path, DownloadCompleted ImgDownloadComplete = null)
 		{
+			path = path.Replace (" ", "%20");
 			if (!Directory.Exists (path)) {
 				Directory.CreateDirectory (path);
 			}
