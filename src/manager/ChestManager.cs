@@ -11,6 +11,7 @@ namespace manager
 	{
 		private static ChestManager instance;
 		private Timer remainingTimer;
+		private ShopDataManager shopDataHandlerTarget;
 
 		public static string DIALOG_MODE = Dialog.MODE_TYPE_QUEUE_LAST;
 
@@ -42,11 +43,11 @@ namespace manager
 		}
 
 		/// <summary>
-		/// Starts from 0 and only accepts smaller values, so any non-negative remaining time is
-		/// never chosen; the result is 0 unless some entry is below 0 and not -1.
+		/// Returns the smallest remaining time among free chests that have one (not -1), or 0
+		/// when none do.
 		/// </summary>
 		public int GetSmallestCurrentTimeFromFreeChests(){
-			int time = 0;
+			int time = int.MaxValue;
 			if (userCurrentChest.Count > 0) {
 				for (int i = 0; i < userCurrentChest.Count; i++) {
 					if (userCurrentChest [i].remainingTime != -1 && userCurrentChest [i].remainingTime < time) {
@@ -54,7 +55,7 @@ namespace manager
 					}
 				}
 			}
-			return time;
+			return time == int.MaxValue ? 0 : time;
 		}
 
 		/// <summary>
@@ -87,10 +88,10 @@ namespace manager
 							}
 						} 
 						else {
-							// A chest whose countdown ran out becomes owned once; the id check
-							// stops a second add on later ticks, and remainingTime -1 marks it as
-							// finished.
-							if (!CheckUserChestById (chest)) {
+							// A chest whose countdown ran out becomes owned once; the containment
+							// check stops a second add of the same entry, and remainingTime -1
+							// marks it as finished.
+							if (!userChests.Contains (chest)) {
 								userChests.Add (chest);
 								gameScene.SetChestCount (userChests.Count);
 							}
@@ -229,8 +230,10 @@ namespace manager
 				chestsList.Sort (new ChestComparator ());
 				
 				remainingTimer.start ();
-				// Subscribed on every successful load, so repeated refreshes add more handlers
-				// that all run when shop data completes.
+				// Subscribed once per shop data manager; the handler reads the current chestsList
+				// each time shop data completes.
+				if (shopDataHandlerTarget != ShopDataManager.GetInstance ()) {
+				shopDataHandlerTarget = ShopDataManager.GetInstance ();
 				ShopDataManager.GetInstance ().onShopDataLoadComplete += delegate {
 					ShopDataManager.GetInstance ().chestItems = chestsList;
 
@@ -247,6 +250,7 @@ namespace manager
 					}
 					GoalManager.getInstance().GetCurrentGoals(true);
 				};
+				}
 				//Перерисовываем шоп чтобы увидеть появление первого сундука
 				if(gameScene.ShopDialogScript.IsOpen && gameScene.ShopDialogScript.curCategory.Equals(ShopDataManager.CATEGORY_CHEST)){
 					gameScene.ShopDialogScript.ShowShopView(ShopDataManager.CATEGORY_CHEST,string.Empty);
@@ -439,15 +443,17 @@ namespace manager
 				// so the stacks still sum to 7.
 				for (int i =1; i <= max;i ++) {
 					tmpRewardData = rewardData.Clone();
+					// Clone shares asJson, so each stack gets its own copy to change.
+					tmpRewardData.asJson = (IDictionary)MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(rewardData.asJson));
 					tmpRewardData.valueObject.count = rewardData.valueObject.count / max;
 					try{
-						if (((IDictionary)rewardData.asJson["value"]).Contains("id")) {
-							((IDictionary)rewardData.asJson["value"])["count"] = tmpRewardData.valueObject.count;
+						if (((IDictionary)tmpRewardData.asJson["value"]).Contains("id")) {
+							((IDictionary)tmpRewardData.asJson["value"])["count"] = tmpRewardData.valueObject.count;
 						} else {
-							rewardData.asJson["value"] = tmpRewardData.valueObject.count;
+							tmpRewardData.asJson["value"] = tmpRewardData.valueObject.count;
 						}
 					}catch(Exception){
-						rewardData.asJson["value"] = tmpRewardData.valueObject.count;
+						tmpRewardData.asJson["value"] = tmpRewardData.valueObject.count;
 					}
 					if(i == max){
 						tmpRewardData.valueObject.count += residue;
