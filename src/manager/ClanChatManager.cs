@@ -239,11 +239,16 @@ namespace manager
 					lastTimeStamp = chatItemData.timestamp;
 				}
 
-				// Join and experience events update membership and level even when
+				// Join, leave and experience events update membership and level even when
 				// checkMessageType does not list their type for display.
 				if (chatItemData.messageType.Equals(ChatItemData.TYPE_JOIN))
 				{
 					ClanManager.GetInstance().addMemberToClan(new ClanMemberData(chatItemData.extraObject));
+				}
+
+				if (chatItemData.messageType.Equals(ChatItemData.TYPE_LEAVE))
+				{
+					ClanManager.GetInstance().removeMemberFromClan(chatItemData.userId);
 				}
 
 				if (chatItemData.messageType.Equals(ChatItemData.TYPE_ADD_CLUB_EXP))
@@ -279,14 +284,12 @@ namespace manager
 				UpdateClanDataByMessage(tempArray[i]);
 			}
 
-			// The chat view is rebuilt only when this batch holds more kept messages than the
-			// previous batch. For example, going from 0 to 2 rebuilds it, and going from 3 to 1
-			// does not.
+			// The chat view is rebuilt whenever this batch holds at least one kept message.
 			int tempChatItemsCount = GetRecievedMessagesCount();
 			SetNewMessageRecieved(IsNewMessageRecieved(tempArray.Count));
 			SetRecievedMessagesCount(tempArray.Count);
 
-			if (tempChatItemsCount < GetRecievedMessagesCount() && Chat.instance != null)
+			if (tempArray.Count > 0 && Chat.instance != null)
 			{
 				Chat.instance.InitChat();
 			}
