@@ -62,7 +62,7 @@ namespace manager
             // The extension is read by analytics when the dialog is prepared and is put back to
             // "empty" at the end of ShowAlertDialog, so it must be set before that call.
             AnalyticsManager.DIALOG_PARAMETER_EXTENSION = "Something_went_wrong";
-            ShowAlertDialog(null, StringsConstants.JSON_ERROR, StringsConstants.quit, StringsConstants.restart, false, () => { gameScene.QuitApplication(); }, GlobalScene.RestartGame);
+            ShowAlertDialog(null, StringsConstants.JSON_ERROR, StringsConstants.quit, StringsConstants.restart, false, () => { if (gameScene != null) gameScene.QuitApplication(); else Application.Quit(); }, GlobalScene.RestartGame);
         }
 
         /// <summary>

@@ -1383,7 +1383,7 @@ namespace manager
                 DialogManager.GetInstance().ShowOkDialog(null, StringsConstants.NO_NETWORK,
                     StringsConstants.quit, delegate
                     {
-                        gameScene.QuitApplication();
+                        if (gameScene != null) gameScene.QuitApplication(); else Application.Quit();
                     });
             }
         }
