@@ -223,11 +223,10 @@ namespace manager
                 if (data.dialogData != null)
                 {
                     string commaReward = ",";
-                    if (listCount == (dialogQueue.Count - 1))
+                    if (rewardIndex > 0 && data.dialogData.Count > 0)
                     {
-                        commaId = string.Empty;
+                        preferenceStr.Append(commaId);
                     }
-                    preferenceStr.Append(commaId);
                     listCount++;
                     for (int i = 0; i < data.dialogData.Count; i++)
                     {
