@@ -121,7 +121,10 @@ namespace manager
             var data = dict["picture"] as Dictionary<string, object>;
             // The picture field is nested as picture.data.url; a missing level throws here.
             userPicUrl = ((Dictionary<string, object>)data["data"])["url"].ToString();
-            gameScene.StartCoroutine(this.LoadImage());
+            if (gameScene != null)
+            {
+                gameScene.StartCoroutine(this.LoadImage());
+            }
         }
 
         public void GetFBFriends()
@@ -304,9 +307,8 @@ namespace manager
                         try
                         {
                             HttpClientManager.RequestObject requestObject = new HttpClientManager.RequestObject();
-                            // The handler is reused, so the remap response is parsed by the same
-                            // status switch.
-                            requestObject.onSuccess += SignInToFbInBackendHandle;
+                            // The remap response restarts the game with the kept save.
+                            requestObject.onSuccess += UpdateGooglePlusOrFbMapHandle;
                             HttpClientManager.getInstance().UpdateGooglePlusOrFbMap(DataManager.GetInstanse().userData.fbId, "fb", requestObject);
                         }
                         catch (Exception)
@@ -315,9 +317,6 @@ namespace manager
 
                     }, null, false);
 
-
-                    // This runs right after the dialog is shown, before either button is pressed.
-                    DataManager.GetInstanse().clearUserData();
 
                     PreferenceManager.getInstance().SetJustConnected(true);
                 }
@@ -335,7 +334,7 @@ namespace manager
 
         public void UpdateGooglePlusOrFbMapHandle(object jsonObject)
         {
-            GlobalScene.RestartGame();
+            GameScene.instance.RunOnMainThread(() => GlobalScene.RestartGame());
         }
 
         public void SetFbAvatar(UITexture picture)
