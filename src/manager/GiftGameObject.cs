@@ -110,7 +110,10 @@ namespace manager
         public void InitGiftLimits()
         {
             GameScene.instance.friendsDialogScript.friendsTabScript.InitGiftLimitCount(limitCount - DataManager.GetInstanse().userData.giftBlockedFriends.Count, limitCount);
-            remainingTime = DataManager.GetInstanse().userData.remainingTimeForGiftingPhase;
+            if (giftTimer == null || remainingTime <= 0)
+            {
+                remainingTime = DataManager.GetInstanse().userData.remainingTimeForGiftingPhase;
+            }
             if (remainingTime > 0)
             {
                 this.InitGiftTimer();
