@@ -63,7 +63,7 @@ namespace manager
                 // Fetches definitions from the server when the saved version differs from the
                 // config version, or when the local store is empty. Otherwise the stored goals are
                 // used directly. The saved version is written only after a successful response, so
-                // a failed request is retried on the next construction.
+                // a failed request is retried at the next start.
                 if (savedGoalVersion != allGoalsVersion || allGoals == null || allGoals.Count == 0)
                 {
                     var requestObject = new HttpClientManager.RequestObject();
@@ -80,9 +80,8 @@ namespace manager
 
         public static GoalManager getInstance()
         {
-            // A new manager is built on every call until initialization succeeds. Each
-            // construction may start another goal request.
-            if (instance == null || !isInitialized)
+            // A manager is built once and kept, also while its goal request is pending.
+            if (instance == null)
             {
                 instance = new GoalManager();
             }
@@ -106,6 +105,7 @@ namespace manager
         public static void ClearInstance()
         {
             instance = null;
+            isInitialized = false;
         }
 
         public void ShowNewGoalNotification()
@@ -138,12 +138,17 @@ namespace manager
 
             var userLevel = DataManager.GetInstanse().userData.level;
 
-            // Read before claimedGoals is cleared and rebuilt, so the comparison above measures
+            // Read before claimedGoals is pruned and rebuilt, so the comparison above measures
             // goals claimed since the last refresh.
             var claimedGoalsCount = claimedGoals.Count;
 
             curGoals.Clear();
-            claimedGoals.Clear();
+            // Keeps claimed goals that Init holds outside allGoals; the rest are rebuilt below.
+            for (var i = claimedGoals.Count - 1; i >= 0; i--)
+            {
+                if (claimedGoals[i].Status != GoalData.STATUS_CLAIMED || allGoals != null && allGoals.Contains(claimedGoals[i]))
+                    claimedGoals.RemoveAt(i);
+            }
 
             if (allGoals != null && allGoals.Count > 0)
             {
@@ -499,6 +504,7 @@ namespace manager
                         {
                             curGoal.Status = GoalData.STATUS_CLAIMED;
                             DbAdapter.GetInstance().CreateOrUpdateGoal(curGoal);
+                            claimedGoals.Add(curGoal);
                             allGoals.Remove(curGoal);
                             break;
                         }
