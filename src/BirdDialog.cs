@@ -991,6 +991,10 @@ public class BirdDialog : SemiDialog {
     /// RunOnMainThread.
     /// </summary>
     public void initSellBird(object jsonObject) {
+    	if (!((System.Collections.IDictionary)jsonObject)["status"].ToString().Equals("ok")) {
+    		GameScene.instance.RunOnMainThread(delegate { DialogManager.GetInstance().HideLoadingScreen(); });
+    		return;
+    	}
     	GameScene.instance.RunOnMainThread(RemovingBird);
     }
 

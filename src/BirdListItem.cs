@@ -516,6 +516,11 @@ public class BirdListItem : MonoBehaviour
     {
 		// The HTTP success callback may not run on the main thread, so removal is marshalled
 		// there.
+		if (!((System.Collections.IDictionary)jsonObject)["status"].ToString().Equals("ok"))
+		{
+			gameScene.RunOnMainThread (delegate { DialogManager.GetInstance().HideLoadingScreen(); });
+			return;
+		}
 		gameScene.RunOnMainThread (RemovingBird);
     }
 

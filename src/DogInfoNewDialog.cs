@@ -444,6 +444,11 @@ public class DogInfoNewDialog : SemiDialog
     {
         // The server callback may run off Unity's main thread, so scene changes are passed to the
         // main thread.
+        if (!((System.Collections.IDictionary)jsonObject)["status"].ToString().Equals("ok"))
+        {
+            GameScene.instance.RunOnMainThread(delegate { DialogManager.GetInstance().HideLoadingScreen(); });
+            return;
+        }
         GameScene.instance.RunOnMainThread(RemovingBird);
     }
     
@@ -469,7 +474,7 @@ public class DogInfoNewDialog : SemiDialog
         // Stored coins are collected before the sale, so they are not lost with the pet.
         birdController.gameObject.GetComponent<CurrencyCollector>().ClaimWallet();
         DialogManager.GetInstance().HideAlertDialog();
-        // The loading screen stays up until RemovingBird hides it after success.
+        // The loading screen stays up until the server replies; RemovingBird hides it after success.
         DialogManager.GetInstance().ShowLoadingScreen();
         HttpClientManager.RequestObject requestObject = new HttpClientManager.RequestObject();
         requestObject.onSuccess += new HttpClientManager.RequestOnSuccess(initSellBird);

@@ -257,6 +257,12 @@ public class GiftItem : MonoBehaviour {
         {
             gameScene.RunOnMainThread(() =>
             {
+                IDictionary response = (IDictionary)jsonObject;
+                if (!response["status"].ToString().Equals("ok"))
+                {
+                    DialogManager.GetInstance().HideLoadingScreen();
+                    return;
+                }
                 gameScene.giftDialogScript.RemoveGift(curGiftData);
                 DialogManager.GetInstance().HideGiftClaimDialog();
                 ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_COIN, curData.sellPriceCoins);

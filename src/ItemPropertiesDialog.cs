@@ -126,6 +126,11 @@ public class ItemPropertiesDialog : SemiDialog
             {
                 GameScene.instance.RunOnMainThread(delegate ()
                 {
+                    if (!((System.Collections.IDictionary)response)["status"].ToString().Equals("ok"))
+                    {
+                        DialogManager.GetInstance().HideLoadingScreen();
+                        return;
+                    }
                     RemovingItem(removingItem);
 
                     Hide();

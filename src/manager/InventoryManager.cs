@@ -177,8 +177,8 @@ namespace manager {
 		}
 		
 		/// <summary>
-		/// Sells a bird. The action is recorded and the bird's sellReward is paid on any success
-		/// callback; the status field is not checked here.
+		/// Sells a bird. The action is recorded and the bird's sellReward is paid only when the
+		/// server replies "ok".
 		/// </summary>
 		public void  SellCreatureFromInventory(BirdData birdData)
 		{
@@ -191,6 +191,12 @@ namespace manager {
 					scene.RunOnMainThread(new GlobalScene.Runnable(()=>
 					                                               {
                         DialogManager.GetInstance().HideLoadingScreen();
+
+                        IDictionary dictionary = (IDictionary)jsonObject;
+                        if (!dictionary["status"].ToString().Equals("ok"))
+                        {
+                            return;
+                        }
 
                         ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_SELL_BIRD, birdData, false);
 
@@ -212,7 +218,7 @@ namespace manager {
 		}
 		
 		/// <summary>
-		/// Sells an item. As with birds, the status field is not read before the item is removed.
+		/// Sells an item. As with birds, the item is removed only when the server replies "ok".
 		/// </summary>
 		public void  SellItemFromInventory(ItemData itemData)
 		{
@@ -226,6 +232,11 @@ namespace manager {
 					scene.RunOnMainThread(new GlobalScene.Runnable(()=>
 					                                               {
 						DialogManager.GetInstance().HideLoadingScreen();
+						IDictionary dictionary = (IDictionary)jsonObject;
+						if(!dictionary["status"].ToString().Equals("ok"))
+						{
+							return;
+						}
 						ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_SELL_ITEM, itemData, false);
 						AnalyticsManager.instance.LogItemSellEvent(itemData);
                         util.Util.ShowToastMassage(StringsConstants.SUCCESSFULLY_SOLD,  Color.white, util.UtilConstants.TOAST_TIME);
@@ -372,6 +383,12 @@ namespace manager {
 
 				scene.RunOnMainThread(new GlobalScene.Runnable(()=>
 				{
+					IDictionary dictionary = (IDictionary)jsonObject;
+					if(!dictionary["status"].ToString().Equals("ok"))
+					{
+						DialogManager.GetInstance().HideLoadingScreen();
+						return;
+					}
 					string strBundelKey = util.Util.getBundleKey(themeData.type, themeData.bundleName);
 					moveThemeInventory(cageCurTheme);
 					scene.ShopDialogScript.Hide();
