@@ -528,11 +528,11 @@ namespace manager
 		}
 		
 		/// <summary>
-		/// Reads food as an int, but ClearUserData and saveUserData write this key as a string.
-		/// PlayerPrefs keys are typed, so a string stored here does not read back as the int.
+		/// ClearUserData and saveUserData write this key as a string, so it is read as a string
+		/// and parsed to an int. "-1" means unset.
 		/// </summary>
 		public int GetFood(){
-			return PlayerPrefs.GetInt(PREFERENCE_FOOD, -1);
+			return int.Parse(PlayerPrefs.GetString(PREFERENCE_FOOD, "-1"));
 		}
 		
 		/// <summary>
