@@ -272,7 +272,9 @@ namespace manager
 
                 if (dailyQuestRemainingTime == 0)
                 {
-                    if (GetDailyQuestData().isQuestStarted == false && GetDailyQuestData().isQuestCompleted == false)
+                    QuestData dailyData = GetDailyQuestData();
+
+                    if (dailyData == null || (dailyData.isQuestStarted == false && dailyData.isQuestCompleted == false))
                     {
                         GetUserQuests();
                     }
@@ -721,7 +723,7 @@ namespace manager
         {
             QuestData currentData = QuestsManager.GetInstance().GetStoryQuestData();
 
-            if (currentData.TimeRemaining == 0 && currentData.isQuestStarted == false && currentData.isQuestCompleted == false)
+            if (currentData == null || (currentData.TimeRemaining == 0 && currentData.isQuestStarted == false && currentData.isQuestCompleted == false))
             {
                 GetInstance().storySelectedDogs.Clear();
             }
