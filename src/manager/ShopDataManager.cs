@@ -204,8 +204,9 @@ namespace manager {
         public static void ClearInstance()
         {
             // After this the next GetInstance builds a new instance and reloads the catalogue;
-            // IsInitialized is not reset here.
+            // IsInitialized stays false until that reload has been parsed.
             instance = null;
+            IsInitialized = false;
         }
 
         private void GetStringResponse(string response)
@@ -368,6 +369,7 @@ namespace manager {
                         }
                         else if (shopItemData.Category.Equals(CATEGORY_DECORATION))
                         {
+                            decorations.Add(shopItemData);
                             // Every decoration lands in exactly one of decorWall or decorFloor,
                             // and may also land in one subcategory list.
                             if (shopItemData.IsWallItem)
@@ -519,13 +521,13 @@ namespace manager {
                     {
                         // Unlocked pets sort before locked ones, and ids within the unlocked group
                         // compare numerically, so "10" follows "9". Two unlocked pets with equal
-                        // ids return 1, never 0, and two locked pets also return 1 whatever their
+                        // ids return 0, and two locked pets also return 0 whatever their
                         // ids.
-                        return int.Parse(bd1.BirdId) < int.Parse(bd2.BirdId) ? -1 : 1;
+                        return int.Parse(bd1.BirdId).CompareTo(int.Parse(bd2.BirdId));
                     }
                     return -1;
                 }
-                return 1;
+                return unlockedBirdIds.Contains(bd2.BirdId) ? 1 : 0;
             }
         }
 
@@ -937,8 +939,8 @@ namespace manager {
                     }
                 }
 
-                // Decorations are added to decorFloor and decorWall, not to decorations, so as
-                // written only accessories and pets can return a category.
+                // Released decorations are also added to decorations, so they return their
+                // category here.
                 for (int i = 0; i < decorations.Count; i++)
                 {
                     ShopItemData item = (ShopItemData)decorations[i];

@@ -172,6 +172,7 @@ public class GameGapTests
 	public void BuyingTheTwoHundredCoinChestTakesItsPriceOnTheCoinsLabel()
 	{
 		TestGame.StartHome();
+		TestGame.Until(() => ShopDataManager.IsInitialized); // the chest button opens the shop once its catalogue is in
 		Player.Do("click chestButton");
 
 		GameObject silver = Object.FindObjectsOfType<UIButton>().Where(b => b.name == "chestBuyButton").Select(b => b.gameObject)
