@@ -266,7 +266,7 @@ namespace manager
                     {
                         return;
                     }
-                    soundMap.Add(soundName, clip);
+                    soundMap[soundName] = clip;
                 }
 
                 // With sound turned off the clip is still sent to the source, but the fixed scene
@@ -296,9 +296,9 @@ namespace manager
                 for (int soundNameIndex = 0; soundNameIndex < preloadSounds.Count; soundNameIndex++)
                 {
                     var clip = (AudioClip) Resources.Load(getSoundFilePath(preloadSounds[soundNameIndex]));
-                    // Add throws if playSound already cached this name, and a missing clip is
+                    // A name playSound already cached is overwritten, and a missing clip is
                     // stored as null, which playSound then reloads.
-                    soundMap.Add(preloadSounds[soundNameIndex], clip);
+                    soundMap[preloadSounds[soundNameIndex]] = clip;
                 }
                 isLoaded = true;
             }
