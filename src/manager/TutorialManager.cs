@@ -345,10 +345,12 @@ namespace manager
                 tutorialSteps[stepIndex].gameObject.SetActive(true);
             else
             {
-                // At the last index the step index stays put, so stepIndex - 1 points to the
-                // previous step.
+                // At the last index stepIndex moves past the end, so the tutorial completes;
+                // otherwise stepIndex - 1 points to the previous step.
                 if (currentStepIndex < tutorialSteps.Count - 1)
                     stepIndex = currentStepIndex += 1;
+                else
+                    stepIndex = tutorialSteps.Count;
                 if (stepIndex < tutorialSteps.Count)
                 {
                     // After passing steps 80 or 85 the persistent dog arrow is hidden and its
