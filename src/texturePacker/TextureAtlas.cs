@@ -294,6 +294,7 @@ namespace texturePacker
 			AtlasRegion region = new AtlasRegion(texture, x, y, width, height);
 			region.name = name;
 			Vector2 originalWH = new Vector2((float)width / util.Global.pixelsToUnits, (float)height / util.Global.pixelsToUnits);
+			region.originalWH = originalWH;
 			
 			region.index = -1;
 			
