@@ -63,7 +63,7 @@ namespace util
 				{
 						char paddingChar = ' ';
 						int size = 16;
-						int x = source.Length % size;
+						int x = System.Text.Encoding.UTF8.GetByteCount (source) % size;
 						int padLength = size - x;
 
 						for (int i = 0; i < padLength; i++) {
