@@ -58,6 +58,6 @@ public class ChestItem : ItemController {
 
         ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_CHEST, gameObject, true);
 		
-		abw.callSyncCage ();
+		scene.callSyncCage ();
 	}
 }

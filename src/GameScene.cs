@@ -1086,8 +1086,8 @@ public class GameScene : GlobalScene
 				curIndex = idx;
 			}
 			
-			DogAI dastScript = dogs[i].GetComponent<DogAI>();
-			if (dogs[i].activeSelf && dastScript != null && dastScript.dogData.age != BirdData.egg && dastScript.GetCurActionByType<BreedInterruption>() == null)
+			DogAI dogAI = dogs[i].GetComponent<DogAI>();
+			if (dogs[i].activeSelf && dogAI != null && dogAI.dogData.age != BirdData.egg && dogAI.GetCurActionByType<BreedInterruption>() == null)
 			{
 				offsetNotClosedDogs.Add(dogs[i]);
 				idx++;
@@ -1119,8 +1119,8 @@ public class GameScene : GlobalScene
                 curIndex = idx;
             }
 
-            DogAI dastScript = dogs[i].GetComponent<DogAI>();
-            if (dogs[i].activeSelf  && dastScript != null && dastScript.dogData.age != BirdData.egg && dastScript.GetCurActionByType<BreedInterruption>() == null)
+            DogAI dogAI = dogs[i].GetComponent<DogAI>();
+            if (dogs[i].activeSelf  && dogAI != null && dogAI.dogData.age != BirdData.egg && dogAI.GetCurActionByType<BreedInterruption>() == null)
             {
                 offsetNotClosedDogs.Add(dogs[i]);
                 idx++;

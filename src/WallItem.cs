@@ -226,22 +226,22 @@ public class WallItem : ItemController
         var y = itemData.y;
         // wallPosIndex 0..3 places the item at the middle of one wall; any other value leaves
         // position and wallIndex unchanged.
-        if (abw.wallPosIndex == 0)
+        if (scene.wallPosIndex == 0)
         {
             transform.position = new Vector3(0, y, maxZ);
             wallIndex = 1;
         }
-        else if (abw.wallPosIndex == 1)
+        else if (scene.wallPosIndex == 1)
         {
             transform.position = new Vector3(maxX, y, 0);
             wallIndex = 2;
         }
-        else if (abw.wallPosIndex == 2)
+        else if (scene.wallPosIndex == 2)
         {
             transform.position = new Vector3(0, y, minZ);
             wallIndex = 3;
         }
-        else if (abw.wallPosIndex == 3)
+        else if (scene.wallPosIndex == 3)
         {
             transform.position = new Vector3(minX, y, 0);
             wallIndex = 0;
@@ -487,28 +487,28 @@ public class WallItem : ItemController
     {
         // Each starting wall slot blocks the two walls listed with it.
         itemBlocked = false;
-        if (abw.wallPosIndex == 0)
+        if (scene.wallPosIndex == 0)
         {
             if (wallIndex == 1 || wallIndex == 4 || wallIndex == 0)
             {
                 itemBlocked = true;
             }
         }
-        else if (abw.wallPosIndex == 1)
+        else if (scene.wallPosIndex == 1)
         {
             if (wallIndex == 1 || wallIndex == 2)
             {
                 itemBlocked = true;
             }
         }
-        else if (abw.wallPosIndex == 2)
+        else if (scene.wallPosIndex == 2)
         {
             if (wallIndex == 2 || wallIndex == 3)
             {
                 itemBlocked = true;
             }
         }
-        else if (abw.wallPosIndex == 3)
+        else if (scene.wallPosIndex == 3)
         {
             if (wallIndex == 3 || wallIndex == 4 || wallIndex == 0)
             {

@@ -296,7 +296,7 @@ namespace item {
                     interactionFood = Mathf.CeilToInt(interactionFood);
                     // Compared by absolute value since the amount is negative.
                     if (Mathf.Abs(interactionFood) <= DataManager.GetInstanse().userData.food) {
-                        SoundManager.getInstance().playSound(SoundManager.getInstance().GetRandomSoundNameByKey(SoundManager.FILL_FOOD), abw.clickSoundSource, false);
+                        SoundManager.getInstance().playSound(SoundManager.getInstance().GetRandomSoundNameByKey(SoundManager.FILL_FOOD), scene.clickSoundSource, false);
                         float curFullness = itemData.currentFullness;
                         // Exp is scaled by the missing share, e.g. 25 of 100 left gives 0.75 of
                         // the configured exp.

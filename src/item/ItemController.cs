@@ -23,7 +23,7 @@ namespace item {
 		protected float minZ = -3.2f;
 		protected float minX = -3.2f;
 
-		protected GameScene abw;
+		protected GameScene scene;
 
 		public BoxCollider bc;
 		protected MeshRenderer itemRenderer;
@@ -159,7 +159,7 @@ namespace item {
 		public virtual void initItemSettings ()
 		{
 			isMouseDown = false;
-			abw = GameScene.instance;
+			scene = GameScene.instance;
 
 			string floorString = itemData.isWallItem ? "floor-collider-wall" : "floor-collider";
 			floor = GameObject.Find (floorString).GetComponent<BoxCollider>();
@@ -171,7 +171,7 @@ namespace item {
 
 			// With setBgSize set, the saved position and rotation are not applied and the current
 			// transform stands.
-			if (!abw.setBgSize) {
+			if (!scene.setBgSize) {
 				transform.position = new Vector3 (itemData.x, itemData.y, itemData.z);
 				transform.rotation = Quaternion.Euler (0f, itemData.rotateY, 0f);
 			}
@@ -304,13 +304,13 @@ namespace item {
 		/// </summary>
 		public virtual void SetFromShopItemRotateion()
 		{
-			if (abw.wallPosIndex == 0) {
+			if (scene.wallPosIndex == 0) {
 				RotateItem (0);
-			} else if (abw.wallPosIndex == 1) {
+			} else if (scene.wallPosIndex == 1) {
 				RotateItem (90);
-			} else if (abw.wallPosIndex == 2) {
+			} else if (scene.wallPosIndex == 2) {
 				RotateItem (180);
-			} else if (abw.wallPosIndex == 3) {
+			} else if (scene.wallPosIndex == 3) {
 				RotateItem (270);
 			}
 
@@ -452,7 +452,7 @@ namespace item {
 			if (other.GetComponent<PreCalculateItem> () != null)
 				return;
 
-			if(GameModeManager.instance.IsDecorMode() && !this.Equals(abw.itemPropertiesDialogScript.itemController) && this.Equals(abw.itemConfirmDialogScript.itemController))
+			if(GameModeManager.instance.IsDecorMode() && !this.Equals(scene.itemPropertiesDialogScript.itemController) && this.Equals(scene.itemConfirmDialogScript.itemController))
 			{
 
 			}
@@ -467,7 +467,7 @@ namespace item {
 			    ItemController itemController = other.gameObject.GetComponent<ItemController>();
 				// Overlap rules apply only to the item open in the properties or confirm dialog,
 				// that is, the one being placed.
-				if (this.Equals (abw.itemPropertiesDialogScript.itemController) || this.Equals (abw.itemConfirmDialogScript.itemController)) {
+				if (this.Equals (scene.itemPropertiesDialogScript.itemController) || this.Equals (scene.itemConfirmDialogScript.itemController)) {
 					// Pieces the moving item covers turn see-through, except dirt, and except when
 					// either side is an under-item.
 					if(other.GetComponent<DirtItem>() == null && !itemData.itemTypeString.Equals(ItemData.UNDER_ITEM))
@@ -523,7 +523,7 @@ namespace item {
 			// isJustRotated lets exits still be handled after a rotation rollback, even outside
 			// decor mode.
 			if (GameModeManager.instance.IsDecorMode() || isJustRotated) {
-				if (this.Equals (abw.itemPropertiesDialogScript.itemController) || this.Equals (abw.itemConfirmDialogScript.itemController) || isJustRotated) {
+				if (this.Equals (scene.itemPropertiesDialogScript.itemController) || this.Equals (scene.itemConfirmDialogScript.itemController) || isJustRotated) {
 					if (triggeredItems.Contains (other.gameObject))
 						triggeredItems.Remove (other.gameObject);
 					if (!itemData.itemTypeString.Equals (ItemData.UNDER_ITEM)) {
@@ -541,7 +541,7 @@ namespace item {
 
 							// With a dialog open the piece shows green (free to place); otherwise
 							// it goes back to its normal look.
-							if (abw.itemPropertiesDialogScript.IsOpen || abw.itemConfirmDialogScript.IsOpen) {
+							if (scene.itemPropertiesDialogScript.IsOpen || scene.itemConfirmDialogScript.IsOpen) {
 								SetItemFreeState ();
 							} else {
 								SetItemNormalState ();
@@ -550,7 +550,7 @@ namespace item {
 
 					}
 					if (itemData.itemTypeString.Equals (ItemData.UNDER_ITEM) && other.GetComponent<DirtItem> () == null && other.GetComponent<ItemController> () != null && other.GetComponent<ItemController> ().itemData.itemTypeString.Equals (ItemData.UNDER_ITEM)) {
-						if (abw.itemPropertiesDialogScript.IsOpen || abw.itemConfirmDialogScript.IsOpen) {
+						if (scene.itemPropertiesDialogScript.IsOpen || scene.itemConfirmDialogScript.IsOpen) {
 							SetItemFreeState ();
 						}
 					}
@@ -617,7 +617,7 @@ namespace item {
 				{
 					preCalculateItem.transform.rotation = transform.rotation;
 					preCalculateWall.transform.rotation = transform.rotation;
-					if (abw.itemPropertiesDialogScript.IsOpen || abw.itemConfirmDialogScript.IsOpen)
+					if (scene.itemPropertiesDialogScript.IsOpen || scene.itemConfirmDialogScript.IsOpen)
 						SetItemFreeState ();
 					else
 						SetItemNormalState ();
@@ -659,7 +659,7 @@ namespace item {
 				return false;
             }
 			
-			if (itemData.isConfirmed && abw.itemConfirmDialogScript.IsOpen){
+			if (itemData.isConfirmed && scene.itemConfirmDialogScript.IsOpen){
 				return false;
             }
 
@@ -678,7 +678,7 @@ namespace item {
 
 				// Obstacles are switched to the "rooms" layer for the drag and back to "Ignore
 				// Raycast" in MouseUp.
-				abw.SetObstaclesLayerByTag("rooms", OBSTACLE_TAG);
+				scene.SetObstaclesLayerByTag("rooms", OBSTACLE_TAG);
 
 				isTouchStarted = true;
 
@@ -686,8 +686,8 @@ namespace item {
 				// or play the pick sound.
 				if (!itemData.itemTypeString.Equals("chest") && itemData.isConfirmed && Global.currentViewMode != Global.ViewMode.viewModeFriend)
 				{
-					SoundManager.getInstance().playSound(SoundManager.getInstance().GetRandomSoundNameByKey(SoundManager.PICK_ITEMS), abw.clickSoundSource, false);
-					abw.itemPropertiesDialogScript.Show (this);
+					SoundManager.getInstance().playSound(SoundManager.getInstance().GetRandomSoundNameByKey(SoundManager.PICK_ITEMS), scene.clickSoundSource, false);
+					scene.itemPropertiesDialogScript.Show (this);
 				}
 			
 
@@ -715,7 +715,7 @@ namespace item {
 			if (!InputController.GetInstance ().AllowWorldTouch())
 				return false;
 
-			if (itemData.isConfirmed && abw.itemConfirmDialogScript.IsOpen)
+			if (itemData.isConfirmed && scene.itemConfirmDialogScript.IsOpen)
 				return false;
 			
 			if (isTouchOnItem) {
@@ -766,7 +766,7 @@ namespace item {
 		protected virtual void DragItem()
 		{
 			if (SemiDialog.GetCurDialog () != null)
-				abw.SetLayerRecursively (SemiDialog.GetCurDialog ().gameObject, "Ignore Raycast");
+				scene.SetLayerRecursively (SemiDialog.GetCurDialog ().gameObject, "Ignore Raycast");
 			
 			itemDragRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 			float distance = 0f;
@@ -808,19 +808,19 @@ namespace item {
 		{
 			isMouseDown = false;
 
-			if (itemData.isConfirmed && abw.itemConfirmDialogScript.IsOpen)
+			if (itemData.isConfirmed && scene.itemConfirmDialogScript.IsOpen)
 				return false;
 			if (!isTouchStarted)
 				return false;
 
 			isTouchStarted = false;
-			abw.dragCamera = false;
+			scene.dragCamera = false;
 
 			if (GameModeManager.instance.IsDecorMode ()) {
 
-				abw.SetObstaclesLayerByTag ("Ignore Raycast", OBSTACLE_TAG);
+				scene.SetObstaclesLayerByTag ("Ignore Raycast", OBSTACLE_TAG);
 				if (SemiDialog.GetCurDialog () != null)
-					abw.SetLayerRecursively (SemiDialog.GetCurDialog ().gameObject, "UI");
+					scene.SetLayerRecursively (SemiDialog.GetCurDialog ().gameObject, "UI");
 
 				// Letting go while overlapping undoes both position and rotation; otherwise the
 				// drop point becomes the new saved and starting position.
@@ -828,7 +828,7 @@ namespace item {
 				{
 					SetOldPosition();
 					SetOldRotation();
-					if (abw.itemPropertiesDialogScript.IsOpen || abw.itemConfirmDialogScript.IsOpen) {
+					if (scene.itemPropertiesDialogScript.IsOpen || scene.itemConfirmDialogScript.IsOpen) {
 						SetItemFreeState ();
 					} else {
 						SetItemNormalState ();
@@ -901,7 +901,7 @@ namespace item {
 
 		public void SetItemFreeState()
 		{
-			abw.SetItemsNormaleState();
+			scene.SetItemsNormaleState();
 			Util.TintMaterial(Color.green, gameObject);
 		}
 
@@ -911,7 +911,7 @@ namespace item {
 		/// </summary>
 		protected virtual void FixedUpdate()
 		{
-			if (!isMouseDown && !this.Equals (abw.itemConfirmDialogScript.itemController))
+			if (!isMouseDown && !this.Equals (scene.itemConfirmDialogScript.itemController))
 				return;
 
 			// Fallback position and angle are updated only on clash-free physics steps.

@@ -130,7 +130,7 @@ namespace item
             {
                 tempGameObject = new GameObject();
                 newItem = tempGameObject.AddComponent<BirdHouseItemEyes>();
-                newItem.InitEyes(tempTexture[i], abw);
+                newItem.InitEyes(tempTexture[i], scene);
                 newItem.transform.parent = gameObject.transform;
                 newItem.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                 birdHouseEyes.Add(tempGameObject);
