@@ -1489,7 +1489,7 @@ public class DogAI : Egg {
             Vector3 angelV = Quaternion.Inverse(transform.rotation) * agent.desiredVelocity;
             // Converts the desired velocity into the dog's local frame and takes its heading in
             // degrees, 0 for straight ahead and positive to the right.
-            float angle = Mathf.Atan2(angelV.x, angelV.z) * 180.0f / 3.1415927f;
+            float angle = Mathf.Atan2(angelV.x, angelV.z) * 180.0f / Mathf.PI;
 
             locomotion.DoWalk(timeScale, angle, false);
         }

@@ -60,12 +60,12 @@ public class DogMove : MonoBehaviour {
 
 		}else {
 			const float MAX_SPEED = 1f;
-			float charYAngle = (Mathf.Atan2 (this.transform.forward.x, this.transform.forward.z) * 180 / 3.1415927f);
+			float charYAngle = (Mathf.Atan2 (this.transform.forward.x, this.transform.forward.z) * 180 / Mathf.PI);
 
 			Vector3 vect = (this.targetPosition - this.transform.position);
 			// Heading relative to the dog's facing, in degrees. Facing +z with the target on +x
 			// gives 90. It is wrapped into ±180.
-			float targetAngle = Mathf.DeltaAngle(charYAngle, Mathf.Atan2(vect.x, vect.z) * 180 / 3.1415927f);
+			float targetAngle = Mathf.DeltaAngle(charYAngle, Mathf.Atan2(vect.x, vect.z) * 180 / Mathf.PI);
 			
 			this.locomotion.DoWalk (MAX_SPEED, targetAngle, false);
 		}

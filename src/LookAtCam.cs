@@ -8,8 +8,8 @@ using System.Collections.Generic;
 public class LookAtCam : MonoBehaviour
 {
 		public Transform player;
-		public float height = 0.8f;
-		public float distance = 1.8f;
+		public float height = DEFAULT_HEIGHT;
+		public float distance = DEFAULT_DISTANCE;
 		public float moveSpeed = 1.0f;
 		private GameObject curItem;
 		private Vector3 cameraOffset;
