@@ -106,7 +106,7 @@ public class ChestRewardItem : MonoBehaviour {
 			}
 		}
 		// The loader is expected to have cached the texture under the same path it reports back.
-		this.rewardTexture.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+		this.rewardTexture.mainTexture = DataLoader.getInstance().textures[path];
 	}
 
 	public void SetTokenImage(int tokeId) {

@@ -41,7 +41,7 @@ public class ClaimedGiftDialog : Dialog {
 				return;
 			}
 		}
-		this.picTex.mainTexture =(Texture) DataLoader.getInstance().textures[path];
+		this.picTex.mainTexture = DataLoader.getInstance().textures[path];
 
 		this.picTex.gameObject.SetActive(true);
 		this.elixirBg.gameObject.SetActive(false);

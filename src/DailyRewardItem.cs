@@ -222,7 +222,7 @@ public class DailyRewardItem : MonoBehaviour
             }
         }
 
-        rewardTexture.mainTexture = (Texture)loader.DataLoader.getInstance().textures[path];
+        rewardTexture.mainTexture = loader.DataLoader.getInstance().textures[path];
     }
     
     void Update()

@@ -55,6 +55,6 @@ public class DynamicTutorialItem : MonoBehaviour
             }
         }
 
-        texture.mainTexture = (Texture)loader.DataLoader.getInstance().textures[path];
+        texture.mainTexture = loader.DataLoader.getInstance().textures[path];
     }
 }

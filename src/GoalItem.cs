@@ -229,7 +229,7 @@ public class GoalItem : MonoBehaviour
         }
         // The callback only passes a path, and the texture is read from the loader's cache under
         // that key.
-        IconTexture.mainTexture = (Texture)loader.DataLoader.getInstance().textures[path];
+        IconTexture.mainTexture = loader.DataLoader.getInstance().textures[path];
     }
 
     public void SetGoalItemImage(GoalData goalData)

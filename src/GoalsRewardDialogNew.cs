@@ -152,7 +152,7 @@ public class GoalsRewardDialogNew : Dialog
             }
         }
 
-        chestImageBig.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+        chestImageBig.mainTexture = DataLoader.getInstance().textures[path];
 
     }
 
@@ -167,7 +167,7 @@ public class GoalsRewardDialogNew : Dialog
             }
         }
 
-        IconTextureGoal.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+        IconTextureGoal.mainTexture = DataLoader.getInstance().textures[path];
 
 
     }

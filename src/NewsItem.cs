@@ -109,6 +109,6 @@ public class NewsItem : MonoBehaviour
                 return;
             }
         }
-        texture.mainTexture = (Texture)loader.DataLoader.getInstance().textures[path];
+        texture.mainTexture = loader.DataLoader.getInstance().textures[path];
     }
 }

@@ -298,8 +298,8 @@ public class PackRewardItem : MonoBehaviour {
 			}
 			
 			
-			cardTexture.mainTexture = (Texture)DataLoader.getInstance().textures[path];
-			itemTexture.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+			cardTexture.mainTexture = DataLoader.getInstance().textures[path];
+			itemTexture.mainTexture = DataLoader.getInstance().textures[path];
 		} catch (Exception) {
 			Debug.Log("pack reward item already closed");
 		}

@@ -124,7 +124,7 @@ public class ProfileTab : MonoBehaviour {
 		// A new material is built on every load. It masks the texture with avatarMask through the
 		// "Unlit/Transparent Masked" shader.
 		Material mySharedMaterial = new Material(Shader.Find("Unlit/Transparent Masked"));
-		mySharedMaterial.SetTexture("_MainTex", (Texture)DataLoader.getInstance().textures[path]);
+		mySharedMaterial.SetTexture("_MainTex", DataLoader.getInstance().textures[path]);
 		mySharedMaterial.SetTexture("_Mask", Resources.Load("avatarMask") as Texture);
 		picture.material = mySharedMaterial;
 		

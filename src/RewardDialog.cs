@@ -117,7 +117,7 @@ public class RewardDialog : Dialog
             IconTextureGoal = GetComponent<UITexture>();
             if (IconTextureGoal == null) return;
         }
-        IconTextureGoal.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+        IconTextureGoal.mainTexture = DataLoader.getInstance().textures[path];
     }
 
     /// <summary>

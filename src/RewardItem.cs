@@ -158,7 +158,7 @@ public class RewardItem : MonoBehaviour
             rewardTexture = GetComponent<UITexture>();
             if (rewardTexture == null) return;
         }
-        rewardTexture.mainTexture = (Texture)DataLoader.getInstance().textures[path];
+        rewardTexture.mainTexture = DataLoader.getInstance().textures[path];
     }
 
     /// <summary>

@@ -34,13 +34,13 @@ namespace item
 			GameObject obj = AssetBundleManager.GetInstance().createItem(itemData);
 			ItemController itemController;
 			if (itemData.isFeed){
-				itemController = obj.AddComponent<FeederItem>() as FeederItem;	
+				itemController = obj.AddComponent<FeederItem>();	
 			} else if (itemData.isTypeProducer){
-				itemController = obj.AddComponent<ProducerItem>() as ProducerItem;		
+				itemController = obj.AddComponent<ProducerItem>();		
 			} else if (itemData.isBirdHouse){
-				itemController = obj.AddComponent<BirdHouseItem>() as BirdHouseItem;
+				itemController = obj.AddComponent<BirdHouseItem>();
 			} else if (itemData.isTypeNest){
-				itemController = obj.AddComponent<Nest>() as Nest;
+				itemController = obj.AddComponent<Nest>();
 				// The most recently created nest becomes the breed manager's current nest,
 				// replacing any earlier one.
 				QuestsBreedManager.GetInstance().nest = obj.GetComponent<Nest>();
@@ -50,17 +50,17 @@ namespace item
 					QuestsBreedManager.GetInstance().nestsDatas.Add(itemData.userItemId, itemData);
 				}
 			} else if (itemData.isWallItem){
-				itemController = obj.AddComponent<WallItem>() as WallItem;
+				itemController = obj.AddComponent<WallItem>();
 			} else if (itemData.isTypeTV){
-				itemController = obj.AddComponent<TVItem>() as TVItem;
+				itemController = obj.AddComponent<TVItem>();
 			} else if (itemData.isTypeUnderItem){
-				itemController = obj.AddComponent<BeddingItem>() as BeddingItem;
+				itemController = obj.AddComponent<BeddingItem>();
 			} else if (itemData.isTypeBed){
-				itemController = obj.AddComponent<BedItem>() as BedItem;
+				itemController = obj.AddComponent<BedItem>();
 			} else if (itemData.isTypeSofa){
-				itemController = obj.AddComponent<SofaItem>() as SofaItem;
+				itemController = obj.AddComponent<SofaItem>();
 			} else{
-				itemController = obj.AddComponent<ItemController>() as ItemController;	
+				itemController = obj.AddComponent<ItemController>();	
 			}
 			// itemData has to be assigned before initItemSettings, which runs straight away,
 			// before Unity calls Start on the new component.
