@@ -39,17 +39,16 @@ public class ProducerItemDialog : Dialog {
 		seconds -= hours * 3600;
 		int minutes = seconds / 60;
 		seconds -= minutes * 60;
-		int seconds10 = seconds;
 		
-		timeStr = (hours + "h " + minutes + "m " + seconds10 + "s");
+		timeStr = (hours + "h " + minutes + "m " + seconds + "s");
 		
 		if (hours == 0) {
 			background.width = defaultSize - delta;
-			timeStr = minutes + "m " + seconds10 + "s";
+			timeStr = minutes + "m " + seconds + "s";
 			if (minutes == 0) {
 				background.width = defaultSize - 2 * delta;
-				timeStr = seconds10 + "s";
-				if (seconds10 == 0) {
+				timeStr = seconds + "s";
+				if (seconds == 0) {
 					timeStr = string.Empty;
 				}
 			}
