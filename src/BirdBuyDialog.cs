@@ -81,8 +81,8 @@ public class BirdBuyDialog : Dialog
         // purchase.
         behaviorValueNum = 1;
 
-        // These handlers are added on every Show and never removed here, so opening the dialog
-        // again adds them again.
+        // These handlers are added on every Show and never removed here; EventDelegate.Add skips
+        // one already listed, so opening the dialog again adds no copies.
         EventDelegate.Add(this.cancelBtn.onClick, new EventDelegate.Callback(Hide));
         EventDelegate.Add(this.refreshBtn.onClick, new EventDelegate.Callback(OnRefresh));
         EventDelegate.Add(this.switchNameLeft.onClick, NameLeftSwitch);

@@ -85,8 +85,8 @@ public class CagesDialog : Dialog
 				editBtn.gameObject.SetActive(false);
 			}
 			editDesc.gameObject.SetActive(false);
-			// Each Show adds another edit handler; after several Shows one tap runs the toggle
-			// several times.
+			// Each Show adds the edit handler again; EventDelegate.Add skips one already listed,
+			// so one tap runs the toggle once.
 			EventDelegate.Add(editBtn.onClick, delegate() {
 				// The first branch opens edit mode and InitEditView sees false; the second passes
 				// true, which makes InitEditView hide the default buttons and reset isEditMode

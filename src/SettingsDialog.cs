@@ -124,8 +124,8 @@ public class SettingsDialog : Dialog
         base.Show();
         gameScene = GameScene.instance;
 
-        // Handlers are added on every Show, so each opening adds another copy and one click can
-        // run several times.
+        // Handlers are added on every Show; EventDelegate.Add skips one already listed, so one
+        // click runs each once.
         EventDelegate.Add(tutorialBtn.onClick,
                           () =>
                           {
