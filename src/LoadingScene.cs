@@ -315,12 +315,7 @@ public class LoadingScene : GlobalScene {
             progressBar.changeStep(false);
             // Only the first bundle is started here; DownloadAssetBundlesCompleted chains the rest
             // and sets isInitilized after the last one.
-            if (curIndex < downloadBundleNames.Count) {
-                AssetBundleManager.GetInstance().Download(downloadBundleNames[curIndex], downloaBundleVersion[curIndex], downloadBundleTypes[curIndex], DownloadAssetBundlesCompleted, GetProgress);
-            } else {
-                isInitilized = true;
-                progressBar.changeStep(true);
-            }
+            DownloadCurrentBundle();
 
             IList<object> itemResultList = (List<object>)jsonMap["items"];
             for (int i = 0; i < itemResultList.Count; i++) {
@@ -448,6 +443,11 @@ public class LoadingScene : GlobalScene {
     /// </summary>
     void DownloadAssetBundlesCompleted(string url) {
         curIndex++;
+        DownloadCurrentBundle();
+    }
+
+    // Downloads the bundle at curIndex, or completes the load when none is left.
+    void DownloadCurrentBundle() {
         if (curIndex < downloadBundleNames.Count) {
             AssetBundleManager.GetInstance().Download(downloadBundleNames[curIndex], downloaBundleVersion[curIndex], downloadBundleTypes[curIndex], DownloadAssetBundlesCompleted, GetProgress);
         } else {

@@ -161,15 +161,7 @@ namespace loader
 			}
 			// Starts the chain at curIndex; each completion callback starts the next one. If
 			// nothing was queued, the load completes at once.
-			if (curIndex < downloadBundleNames.Count) {
-				manager.AssetBundleManager.GetInstance ().Download (downloadBundleNames [curIndex], downloaBundleVersion [curIndex],
-					downloadBundleTypes [curIndex], DownloadAssetBundlesCompleted);
-			} else {
-				isInitilized = true;
-				if (onSuccess != null) {
-					onSuccess.Invoke ();
-				}
-			}
+			DownloadCurrentBundle ();
 		}
 
         public void processBirdResources (IDictionary jsonObject)
@@ -447,6 +439,11 @@ namespace loader
 
 		void DownloadAssetBundlesCompleted (string url) {
 			curIndex++;
+			DownloadCurrentBundle ();
+		}
+
+		// Downloads the bundle at curIndex, or completes the load when none is left.
+		void DownloadCurrentBundle () {
 			if (curIndex < downloadBundleNames.Count) {
 				manager.AssetBundleManager.GetInstance ().Download (downloadBundleNames [curIndex], downloaBundleVersion [curIndex],
 					downloadBundleTypes [curIndex], DownloadAssetBundlesCompleted);
