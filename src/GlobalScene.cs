@@ -23,11 +23,11 @@ public class GlobalScene : MonoBehaviour
 	public virtual void Start () {
         // Managers get a reference to this scene here. The lists must exist before any of them
         // calls RunOnMainThread or AddUpdateable, or those calls throw on a null list.
-        instance = this;
-        HttpClientManager.getInstance ().globalScene = this;
 		RunnableList = new List<Runnable> ();
         UpdateableList = new List<Updateable>();
         temporaryRunnable  = new List<Runnable>();
+        instance = this;
+        HttpClientManager.getInstance ().globalScene = this;
         DataManager.GetInstanse ().scene = this;
         logger.Logger.GetInstance ().globalScene = this;
 
