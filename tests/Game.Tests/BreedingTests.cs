@@ -10,11 +10,11 @@ using Xunit;
 // the sounds in the log; the prologue's slides, whose text their served listing gives.
 public class BreedingTests
 {
-	// the home scene once its downloads (bundles over HTTP) are in and the dogs go about their actions
+	// the home scene once its downloads (bundles over HTTP) and the shop catalogue, which the quest button waits for, are in and the dogs go about their actions
 	static void StartHomeSettled()
 	{
 		TestGame.StartHome();
-		TestGame.Until(() => AssetBundleManager.GetInstance().getCurrentChapterPrologue() != null && Object.FindObjectsOfType<DogAI>().All(d => d.GetCurGlobalAction() != null), 10);
+		TestGame.Until(() => ShopDataManager.IsInitialized && AssetBundleManager.GetInstance().getCurrentChapterPrologue() != null && Object.FindObjectsOfType<DogAI>().All(d => d.GetCurGlobalAction() != null), 10);
 	}
 
 	[Fact]
