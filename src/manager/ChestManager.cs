@@ -122,17 +122,6 @@ namespace manager
 			HttpClientManager.getInstance ().GetChests (request);
 		}
 
-		public bool CheckUserChestById(ChestData chestData){
-			bool check = false;
-			for (int i =0; i < userChests.Count; i++) {
-				if (userChests [i].id == chestData.id) {
-					check = true;
-					break;
-				}
-			}
-			return check;
-		}
-
 		public bool CheckUserChestByUserChestId(ChestData chestData){
 			bool check = false;
 			for (int i =0; i < userChests.Count; i++) {
