@@ -218,10 +218,14 @@ public class APIManager {
                     yield return www;
                     byte[] bytes = www.bytes;
                     // OpenWrite does not truncate, but this branch only runs when the file does
-                    // not exist yet.
-                    FileStream stream = File.OpenWrite(data.path + "/" + fileName);
-                    stream.Write(bytes, 0, bytes.Length);
-                    stream.Close();
+                    // not exist yet. A failed download writes no file, so a later request fetches
+                    // it again.
+                    if (www.error == null) {
+                        Directory.CreateDirectory(data.path);
+                        FileStream stream = File.OpenWrite(data.path + "/" + fileName);
+                        stream.Write(bytes, 0, bytes.Length);
+                        stream.Close();
+                    }
                     
                     if (fileName.EndsWith("jpg") || fileName.EndsWith("jpeg") || fileName.EndsWith("png")) {
                         Texture2D tmp = www.textureNonReadable;
@@ -344,8 +348,8 @@ public class APIManager {
     /// callback.
     /// </summary>
     static void GetRequestStreamCallback(IAsyncResult asynchronousResult) {
+        RequestObject requestObject = (RequestObject)asynchronousResult.AsyncState;
         try {
-            RequestObject requestObject = (RequestObject)asynchronousResult.AsyncState;
             HttpWebRequest myHttpWebRequest = (HttpWebRequest)requestObject.request;
             byte[] byteArray = Encoding.UTF8.GetBytes(requestObject.requestParams);
             myHttpWebRequest.ContentType = "application/x-www-form-urlencoded";
@@ -355,6 +359,7 @@ public class APIManager {
             myHttpWebRequest.BeginGetResponse(new AsyncCallback(GetResponseCallback), requestObject);
         } catch (Exception e) {
             Debug.Log(e.Message + e.StackTrace);
+            requestObject.OnRequestOnError(e.Message);
         }
     }
     
@@ -368,6 +373,7 @@ public class APIManager {
                 Stream responseStream = httpWebResponse.GetResponseStream();
                 StreamReader reader = new StreamReader(responseStream);
                 string responseString = reader.ReadToEnd();
+                httpWebResponse.Close();
                 requestObject.OnGetStringResponse(responseString);
                 object jsonObject = Json.Deserialize(responseString);
                 // The top-level JSON must be an object or an array; any other value fails the cast
@@ -388,6 +394,7 @@ public class APIManager {
             
         } catch (Exception e) {
             Debug.Log (e.Message + e.StackTrace);
+            requestObject.OnRequestOnError(e.Message);
         }
     }
 }

@@ -90,7 +90,10 @@ public class GlobalScene : MonoBehaviour
 
     public void CleareRunnables()
     {
-        temporaryRunnable.Clear();
+        lock (temporaryRunnable)
+        {
+            temporaryRunnable.Clear();
+        }
         UpdateableList.Clear();
         RunnableList.Clear();
     }

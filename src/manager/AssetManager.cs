@@ -135,8 +135,8 @@ namespace manager
 						byte[] downloadedBytes = new byte[0];
 						logger.Logger.GetInstance ().DebugLog ("Bytes length " + www.bytes.Length);
 						// An error or an empty body on an important file shows a quit-only dialog.
-						// Processing then continues, so an empty file is still written and
-						// callbacks still run.
+						// Processing then continues and callbacks still run; a failed download
+						// writes no file, so a later request fetches it again.
 						if (www.error != null || www.bytes.Length == 0) {
 							if (data.isImportant) {
 								// We don't care about wrong files
@@ -162,12 +162,12 @@ namespace manager
 						}
 						if (null == www.error) {
 							downloadedBytes = www.bytes;
-						}
 
-						Directory.CreateDirectory (data.path);
-						BinaryWriter bw = new BinaryWriter (File.Open (path, FileMode.Create));
-						bw.Write (downloadedBytes);
-						bw.Close ();
+							Directory.CreateDirectory (data.path);
+							BinaryWriter bw = new BinaryWriter (File.Open (path, FileMode.Create));
+							bw.Write (downloadedBytes);
+							bw.Close ();
+						}
 
 						if (fileName.EndsWith ("jpg") || fileName.EndsWith ("jpeg") || fileName.EndsWith ("png")) {
 							// A failed download caches a null texture, so LoadImage will not retry

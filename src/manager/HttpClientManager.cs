@@ -809,7 +809,7 @@ namespace manager
             StringBuilder sb = new StringBuilder()
                 .Append("&")
                 .Append("contract_id").Append("=").Append(contractId);
-            requestObject.command = ADD_FOOD_CONTRACT;
+            requestObject.command = UPGRADE_CAGE;
             requestObject.requestMethod = "POST";
             SendRequestAsync(requestObject, sb.ToString());
         }
@@ -1365,16 +1365,18 @@ namespace manager
 
         private void OnErrorHandle(object jsonObject)
         {
+            // The connection check is a web request, so it runs here on the request's thread.
+            bool connected = CheckForInternetConnection();
             globalScene.RunOnMainThread(delegate
             {
-                ShowErrorDialog(jsonObject);
+                ShowErrorDialog(connected);
             });
         }
 
-        private void ShowErrorDialog(object jsonObject)
+        private void ShowErrorDialog(bool connected)
         {
             GameScene gameScene = GameScene.instance as GameScene;
-            if (CheckForInternetConnection())
+            if (connected)
             {
                 DialogManager.GetInstance().ShowSomethingWentWrong();
             }
@@ -1405,6 +1407,7 @@ namespace manager
             }
             catch(Exception e)
             {
+                isPendingRequest = false;
                 if (CheckForInternetConnection())
                 {
                     HttpClientManager.getInstance().globalScene.RunOnMainThread(delegate
@@ -1466,6 +1469,7 @@ namespace manager
                     Stream streamResponse = response.GetResponseStream();
                     StreamReader streamRead = new StreamReader(streamResponse);
                     string responseString = streamRead.ReadToEnd();
+                    response.Close();
                     
                     requestObject.OnGetStringResponse(responseString);
                     
@@ -1498,6 +1502,7 @@ namespace manager
                 }
                 else
                 {
+                    isPendingRequest = false;
                     requestObject.OnRequestOnError("Bad response from server..");
                     
 
@@ -1506,6 +1511,7 @@ namespace manager
             }
             catch (Exception e)
             {
+                isPendingRequest = false;
                 if (CheckForInternetConnection())
                 {
                     
@@ -1605,6 +1611,7 @@ namespace manager
 					Stream streamResponse = response.GetResponseStream();
 					StreamReader streamRead = new StreamReader(streamResponse);
 					string responseString = streamRead.ReadToEnd();
+					response.Close();
 				}
 				else
 				{

@@ -184,6 +184,49 @@ public class GameGapTests
 	}
 
 	[Fact]
+	public void ADalmatianNurturedFromItsCardsTakesTheFiveCardsItNeeds()
+	{
+		TestGame.StartHome();
+		PreferenceManager.getInstance().SetTutorialPassed(true);
+		lock (TestGame.Server.World) { Kept.Cards[1] = 6; Kept.First.Pets.RemoveAll(p => ((Dictionary<string, object>)p)["parrot_id"].ToString() == "1"); } // six cards and no Dalmatian
+		TestGame.StartHome(newPlayer: false);
+		TestGame.Until(() => ShopDataManager.IsInitialized);
+		Player.Do("click collectBtn");
+
+		Player.Do("click LeftMultimediaButton");
+		Player.Do("click shopBtn");
+		Player.Do("click birdButton");
+		Player.Do("click buyBtn 1"); // the Dalmatian's cell
+		TestGame.Until(() => DataManager.GetInstanse().userData.GetUserCardById(1).count != 6);
+
+		Assert.Equal(1, DataManager.GetInstanse().userData.GetUserCardById(1).count);
+	}
+
+	[Fact]
+	public void APlayerWhoLeftWhileTheServerWasDownComesBackToTheHomeSceneOnceItIsUp()
+	{
+		TestGame.StartHome();
+		int port = TestGame.Server.Port;
+		TestGame.Server.Stop();
+		try
+		{
+			EngineLoop.SendToAll("OnApplicationPause", true); // the player leaves: the room's sync fails
+			TestGame.Until(() => GameScene.instance.alertDialogScript.IsOpen);
+		}
+		finally
+		{
+			TestGame.Server.Start(port);
+		}
+		PreferenceManager.getInstance().SetAppPausedTime((System.DateTime.Now.TimeOfDay.TotalSeconds - 30).ToString()); // away for half a minute
+		EngineLoop.SendToAll("OnApplicationPause", false); // the game starts again
+		TestGame.RunFrames(1);
+		Assert.Equal("Loading", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		TestGame.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameScene", 60);
+
+		Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
 	public void TheGiftButtonShowsTheReceivedGiftsAndTheFriendsScreenTheGiftLimit()
 	{
 		TestGame.StartHome();
