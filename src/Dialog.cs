@@ -69,10 +69,6 @@ public class Dialog : MonoBehaviour
         }
         AssetManager.GetInstance().ClearDownloadDataList();
         ClickSound();
-        IsReady = false;
-        // Collapses the dialog before TweenDialog scales it to full size; IsReady stays false
-        // until that tween ends.
-        gameObject.transform.localScale = new Vector3(0.001f, 0.001f, 0f);
         // Reopening an open modal dialog does nothing; a non-modal one is hidden and then shown
         // again.
         if (IsOpen)
@@ -83,6 +79,10 @@ public class Dialog : MonoBehaviour
             }
             Hide();
         }
+        IsReady = false;
+        // Collapses the dialog before TweenDialog scales it to full size; IsReady stays false
+        // until that tween ends.
+        gameObject.transform.localScale = new Vector3(0.001f, 0.001f, 0f);
         if (onDialogOpened != null)
         {
             onDialogOpened();
@@ -178,7 +178,7 @@ public class Dialog : MonoBehaviour
         if (gameScene != null)
         {
             // The queue only advances when a scene is known.
-            DialogQueueManager.instance.unblockNextDialog();
+            DialogQueueManager.instance.unblockNextDialog(this);
         }
         DisableBgTween();
     }

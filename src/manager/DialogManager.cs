@@ -79,11 +79,16 @@ namespace manager
             {
                 alertDialog = loadingScene.alertDialogScript;
             }
-            // Reset comes before adding onDialogClose so the new close handler is not wiped along
-            // with earlier ones.
+            // The close handler runs once, on this alert's close, and then leaves the reused
+            // dialog.
             alertDialog.Reset();
             if (onDialogClose != null)
-                alertDialog.onHide += onDialogClose;
+            {
+                AlertDialog shownAlert = alertDialog;
+                Dialog.DialogAction closeOnce = null;
+                closeOnce = () => { shownAlert.onHide -= closeOnce; onDialogClose(); };
+                shownAlert.onHide += closeOnce;
+            }
             alertDialog.setTitle(title);
             alertDialog.setDescription(description);
             alertDialog.setOkLabelText(okLblText);
@@ -161,15 +166,18 @@ namespace manager
         }
 
         /// <summary>
-        /// Unlike the alert, this does not reset onHide, so each call with a close handler adds
-        /// another one to the same dialog.
+        /// As with the alert, the close handler runs once, on this dialog's close.
         /// </summary>
         public void ShowGiftClaimDialog(data.OptimalData birdData, string title, string description, EventDelegate.Callback okBtnClick, EventDelegate.Callback cancelBtnClick, Dialog.DialogAction onDialogClose = null)
         {
             GiftClaimDialog dialogScript = gameScene.giftClaimDialog;
 
             if (onDialogClose != null)
-                dialogScript.onHide += onDialogClose;
+            {
+                Dialog.DialogAction closeOnce = null;
+                closeOnce = () => { dialogScript.onHide -= closeOnce; onDialogClose(); };
+                dialogScript.onHide += closeOnce;
+            }
 
             dialogScript.setTitle(title);
             dialogScript.setDescription(description);

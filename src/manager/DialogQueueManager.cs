@@ -40,11 +40,14 @@ namespace manager
         /// <summary>
         /// Called when a dialog closes. A sub-dialog's close only clears the unBlockQueue flag, so
         /// the dialog beneath it keeps blocking the queue; only a normal close lets Update show the
-        /// next entry. The head entry is removed in both cases.
+        /// next entry. The head entry is removed in both cases when it is the closing dialog's.
         /// </summary>
-        public void unblockNextDialog()
+        public void unblockNextDialog(Dialog dialog)
         {
-            RemoveDialogFirst();
+            if (dialogQueue.First != null && dialogQueue.First.Value.dialog == dialog)
+            {
+                RemoveDialogFirst();
+            }
             if (!unBlockQueue) 
             {
                 unBlockQueue = true;

@@ -90,6 +90,31 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void AForcedAlertLeavesTheQueuedDialogItsTurnRunsItsCloseHandlerOnceAndStaysShownWhenShownAgain()
+	{
+		GameScene scene = OpenGameScene();
+		AllCleanDialog cleaned = scene.allCleanDialogScript = Layout<AllCleanDialog>(LayoutManager.ALL_CLEAN_DIALOG);
+		AlertDialog alert = scene.alertDialogScript = Layout<AlertDialog>(LayoutManager.ALERT_DIALOG);
+		TestGame.RunFrames(1);
+		int closed = 0;
+		DialogManager.GetInstance().ShowAllCleanDialog();
+		DialogManager.GetInstance().ShowAlertDialog(null, "Sell Rex?", "SELL", "CANCEL", false, null, DialogManager.GetInstance().HideAlertDialog, () => closed++);
+		NGUITools.Click(alert.cancelButton.gameObject);
+		TestGame.RunFrames(2);
+		Assert.True(cleaned.IsOpen); // the queued dialog comes once the forced one closes
+		NGUITools.Click(cleaned.okBtn.gameObject);
+		DialogManager.GetInstance().ShowAlertDialog(null, "Sell Bella?", "SELL", "CANCEL", false, null, DialogManager.GetInstance().HideAlertDialog);
+		NGUITools.Click(alert.cancelButton.gameObject);
+		Assert.Equal(1, closed);
+
+		// an open modal alert shown again keeps its full size
+		DialogManager.GetInstance().ShowOkDialog(null, "No network", "QUIT", null);
+		TestGame.RunFrames(10);
+		DialogManager.GetInstance().ShowAlertDialog(null, "Something went wrong", "QUIT", "RESTART", false, null, null);
+		Assert.True(alert.IsReady && alert.transform.localScale == Vector3.one);
+	}
+
+	[Fact]
 	public void NewsScreenFillsItsGridFromTheNewsOnceAndMarksThemSeen()
 	{
 		GameScene scene = OpenGameScene();
