@@ -1091,10 +1091,9 @@ namespace manager {
                             EventManager.TriggerEvent(TutorialManager.CARD_SPEEDUP_ACTION);
                             //decrease card
                             CardData cd = DataManager.GetInstanse().userData.GetUserCardById(shopBirdData.CardId).Clone();
-                            // The count is used as a change of -1, so one card is used per
-                            // hatchling even though CardCount is only compared above; the goal
-                            // gets the same amount as 1.
-                            cd.count = -1;
+                            // A negative count removes cards: the CardCount checked above is
+                            // used, and the goal gets the same amount.
+                            cd.count = -shopBirdData.CardCount;
                             ActionManager.getInstanse().DoAction(ActionManager.Actions.ACTION_ADD_CARD, cd, false);
                             GoalManager.getInstance().NurtureCard(Math.Abs(cd.count), shopBirdData.geneId);
 
