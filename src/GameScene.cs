@@ -1036,7 +1036,7 @@ public class GameScene : GlobalScene
         
 		foreach (GameObject bird in DataManager.GetInstanse().birdObjects)
 		{
-			if (bird.GetComponent<DogAI>().bubbleScript != null)
+			if (bird.GetComponent<DogAI>() != null && bird.GetComponent<DogAI>().bubbleScript != null)
 			{
 				bird.GetComponent<DogAI>().bubbleScript.gameObject.SetActive(false);
 			}
@@ -1052,7 +1052,10 @@ public class GameScene : GlobalScene
         
 		foreach (GameObject bird in DataManager.GetInstanse().birdObjects)
 		{
-			bird.GetComponent<DogAI>().bubbleScript.gameObject.SetActive(true);
+			if (bird.GetComponent<DogAI>() != null && bird.GetComponent<DogAI>().bubbleScript != null)
+			{
+				bird.GetComponent<DogAI>().bubbleScript.gameObject.SetActive(true);
+			}
 		}
 	}
 
@@ -1755,9 +1758,8 @@ public class GameScene : GlobalScene
 					IDictionary param = new Hashtable();
 					Vector3 pos = new Vector3(itemController.itemData.x, itemController.itemData.y, itemController.itemData.z);
 					// Builds the position as a single string, for example
-					// "x:1.5,y:0,z:-2,rotateY:90,wallIndex:0". The numbers use the current
-					// culture's formatting.
-					param.Add("position", "x:" + pos.x + ",y:" + pos.y + ",z:" + pos.z + ",rotateY:" + itemController.itemData.rotateY + ",wallIndex:" + itemController.itemData.wallIndex);
+					// "x:1.5,y:0,z:-2,rotateY:90,wallIndex:0", with a decimal point in any culture.
+					param.Add("position", string.Format(System.Globalization.CultureInfo.InvariantCulture, "x:{0},y:{1},z:{2},rotateY:{3},wallIndex:{4}", pos.x, pos.y, pos.z, itemController.itemData.rotateY, itemController.itemData.wallIndex));
 					param.Add("user_item_id", itemController.itemData.userItemId);
 					param.Add("user_cage_id", itemController.itemData.userCageId);
 					itemChangedArray.Add(param);

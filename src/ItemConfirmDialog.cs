@@ -311,12 +311,12 @@ public class ItemConfirmDialog : SemiDialog
                 AnalyticsManager.instance.LogItemBuyEvent(itemData);
 
                 // Placement is sent as a comma-separated key:value string built from the item's
-                // current position and rotation.
+                // current position and rotation, with a decimal point in any culture.
                 HttpClientManager.getInstance().BuyItem(itemData.itemId,
-                    "x:" + itemData.x +
-                    ",y:" + itemData.y +
-                    ",z:" + itemData.z +
-                    ",rotateY:" + itemData.rotateY +
+                    "x:" + itemData.x.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                    ",y:" + itemData.y.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                    ",z:" + itemData.z.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                    ",rotateY:" + itemData.rotateY.ToString(System.Globalization.CultureInfo.InvariantCulture) +
                     ",onOff:false" +
                     ",wallIndex:" + itemData.wallIndex,
                     false,

@@ -38,6 +38,14 @@ public class TouchTests
 	[Fact]
 	public void ATapOnADogOpensItsCardAndADragMovesAPlacedItemAndSendsWhereTo()
 	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a device whose numbers have a decimal comma
+		try { TapAndDrag(); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+	}
+
+	static void TapAndDrag()
+	{
 		StartHomeAfterTutorial();
 		DogAI dog = InSightSoon(() => DataManager.GetInstanse().birdObjects.Select(d => d.GetComponent<DogAI>()));
 		Player.Do("tap " + dog.name);
@@ -53,7 +61,7 @@ public class TouchTests
 		Assert.True(Vector3.Distance(item.transform.position, from) > 0.1f);
 		Player.Do("click exitDecorModeBtn");
 		var kept = TestGame.Server.World.Users.Values.Single().First.Items.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(i => i["user_item_id"].ToString() == item.itemData.userItemId);
-		Assert.StartsWith("x:" + item.transform.position.x, (string)kept["position"]);
+		Assert.StartsWith("x:" + item.transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",y:", (string)kept["position"]);
 	}
 
 	[Fact]
