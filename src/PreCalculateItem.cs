@@ -43,23 +43,23 @@ public class PreCalculateItem : MonoBehaviour
     
     private void Start()
     {
-        // Setup runs only when bc is unassigned, so an inspector-assigned collider skips the
-        // corner slots and CalculateABCD would then index an empty list.
+        // An inspector-assigned collider is kept; the corner slots are made either way, as
+        // CalculateABCD writes them by index.
         if (bc == null)
         {
             bc = GetComponent<BoxCollider>();    
-            
-            abcd.Add(new Vector3());
-            abcd.Add(new Vector3());
-            abcd.Add(new Vector3());
-            abcd.Add(new Vector3());
-            
-            CalculateABCD();
-
-            gameObject.layer = 23;
-            
-            lastPosition = transform.position;
         }
+            
+        abcd.Add(new Vector3());
+        abcd.Add(new Vector3());
+        abcd.Add(new Vector3());
+        abcd.Add(new Vector3());
+            
+        CalculateABCD();
+
+        gameObject.layer = 23;
+            
+        lastPosition = transform.position;
     }
 
     private void Update()

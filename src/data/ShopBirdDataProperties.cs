@@ -8,7 +8,7 @@ namespace data
     /// <summary>
     /// Body-part values of a pet; every property defaults to 0 when absent.
     /// </summary>
-    public class ShopBirdDataProperties : MonoBehaviour
+    public class ShopBirdDataProperties
     {
         public ShopBirdDataProperties(IDictionary propertiesJSON)
         {

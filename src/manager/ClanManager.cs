@@ -151,8 +151,7 @@ namespace manager
 		}
 
 		/// <summary>
-		/// closeClanDialog runs before the status check, so the dialog closes and the "created"
-		/// toast shows even when the server does not return ok.
+		/// The dialog closes with the "created" toast only when the server returns ok.
 		/// </summary>
 		public void createClan(string clanName, string clanSymbolId, string clanDescription, string clanTypeId, string requiredTrophies)
 		{
@@ -162,10 +161,10 @@ namespace manager
 				scene.RunOnMainThread(delegate
 				{
 					DialogManager.GetInstance().HideLoadingScreen();
-					closeClanDialog(false);
 					IDictionary response = (IDictionary)jsonObject;
 					if (response["status"].ToString().Equals("ok"))
 					{
+						closeClanDialog(false);
 						DataManager.GetInstanse().userData.clanData = new ClanData((IDictionary)response["clan_data"]);
 						DataManager.GetInstanse().userData.clanRole = ClanMemberData.ROLE_OWNER;
 
