@@ -87,15 +87,8 @@ public class SceneTests
 		Assert.False(alert.cancelButton.gameObject.activeSelf);
 		NGUITools.Click(alert.okButton.gameObject);
 		Assert.False(alert.IsOpen || sold);
-	}
 
-	[Fact]
-	public void AForcedAlertLeavesTheQueuedDialogItsTurnRunsItsCloseHandlerOnceAndStaysShownWhenShownAgain()
-	{
-		GameScene scene = OpenGameScene();
-		AllCleanDialog cleaned = scene.allCleanDialogScript = Layout<AllCleanDialog>(LayoutManager.ALL_CLEAN_DIALOG);
-		AlertDialog alert = scene.alertDialogScript = Layout<AlertDialog>(LayoutManager.ALERT_DIALOG);
-		TestGame.RunFrames(1);
+		// a forced alert leaves the queued dialog its turn, and its close handler runs once
 		int closed = 0;
 		DialogManager.GetInstance().ShowAllCleanDialog();
 		DialogManager.GetInstance().ShowAlertDialog(null, "Sell Rex?", "SELL", "CANCEL", false, null, DialogManager.GetInstance().HideAlertDialog, () => closed++);
